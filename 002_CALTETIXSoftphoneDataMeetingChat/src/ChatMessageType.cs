@@ -1,0 +1,24 @@
+using System;
+
+namespace CALTETIX.Softphone.DataMeeting.Chat
+{
+	/// <summary>
+	/// チャットメッセージの種類を表す列挙型です。
+	/// </summary>
+	[Serializable]
+	public enum ChatMessageType
+	{
+		/// <summary>
+		/// チャットメッセージ
+		/// </summary>
+		Message,
+		/// <summary>
+		/// チャットキャッチアップリクエスト
+		/// </summary>
+		CatchupRequest,
+		/// <summary>
+		/// チャットキャッチアップレスポンス
+		/// </summary>
+		CatchupResponse,
+	}
+}

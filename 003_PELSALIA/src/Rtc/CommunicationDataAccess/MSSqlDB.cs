@@ -1,0 +1,181 @@
+using System;
+using System.Data;
+using System.Diagnostics;
+using System.Text;
+using System.Data.SqlClient;
+using PELSALIA.Rtc.GenericTableCS;
+
+namespace PELSALIA.Rtc.CommunicationDataAccess
+{
+    public class MSSqlDB
+    {
+        #region Constants
+        private const string DBINFO_TABLE_NAME = "MSSQLServer";
+
+        private const string SERVER_FIELD_NAME = "Server";
+
+        private const string DATABASE_FIELD_NAME = "Database";
+
+        private const string USERID_FIELD_NAME = "UserID";
+
+        private const string PASSWORD_FIELD_NAME = "Password";      
+
+        #endregion Constants
+
+        #region Class Fields
+
+        string m_strDbConectInfo;
+
+        #endregion Class Fields
+
+        #region Private Fields
+
+        private string MSSQL_DB_SERVER_CONFIG;
+        #endregion Private Fields
+        #region Public Methods
+
+        public MSSqlDB()
+        {
+        }
+
+        /// <summary>
+        /// Returns 0 on success, or ERR_UNKNOWN if the settings file cannot be read; Select and
+        /// Exec rely on the connection string built here.
+        /// </summary>
+        public int Initalize()
+        {
+            int nRet = 0;
+
+            // The settings file is looked up in the application's base directory, not next to this
+            // assembly.
+            MSSQL_DB_SERVER_CONFIG = System.AppDomain.CurrentDomain.BaseDirectory + @"communicationdataaccess.dll.config";
+            string[] strDbConectInfo = null;
+
+            try
+            {                
+                ReadXML xmlCh = new ReadXML(MSSQL_DB_SERVER_CONFIG, false);
+                string[] tableFileld = { SERVER_FIELD_NAME, DATABASE_FIELD_NAME, USERID_FIELD_NAME, PASSWORD_FIELD_NAME };
+                strDbConectInfo = xmlCh.GetXMLMultiData(DBINFO_TABLE_NAME, tableFileld);
+
+                // The four values are used in the same order as tableFileld: server, database,
+                // user ID, password.
+                m_strDbConectInfo = "Server=" + strDbConectInfo[0] + ";Database=" + strDbConectInfo[1] + ";UID=" + strDbConectInfo[2] + ";PWD=" + strDbConectInfo[3];
+            }
+            catch (Exception e)
+            {
+                Trace.WriteLine(e.Message);
+                nRet = (int)Result.ERR_UNKNOWN;
+            }
+
+            return nRet;
+        }
+
+        /// <summary>
+        /// Runs a SELECT query and returns the result as a GenericTable.
+        /// </summary>
+        /// <param name="selectStr"></param>
+        public GenericTable Select(string selectStr)
+        {
+            GenericTable _retTable = new GenericTable();
+            SqlConnection conn = new SqlConnection(m_strDbConectInfo);
+            SqlCommand sqlComandSelect = new SqlCommand(selectStr, conn);
+
+            try
+            {
+                conn.Open();
+                SqlDataReader dr = sqlComandSelect.ExecuteReader();
+                try
+                {
+                    int index = 0;
+                    while (dr.Read())
+                    {
+                        string[] recordRow = new string[dr.FieldCount];
+                        // The row is appended before its cells are filled, so index must match the
+                        // position of this row in the table; index starts at zero and increases
+                        // once per row read.
+                        _retTable.AppendRecord(recordRow);
+
+                        for (int i = 0; i < dr.FieldCount; ++i)
+                        {
+                            if (dr.IsDBNull(i))
+                            {
+                                // A database NULL is stored as an empty string, so callers cannot
+                                // tell NULL apart from an empty text value.
+                                _retTable.SetRecordValue("", index, i);
+                            }
+                            else
+                            {
+                                switch (dr.GetFieldType(i).ToString())
+                                {
+                                    case "System.DateTime":
+                                        string strDatetime;
+                                        strDatetime = dr.GetDateTime(i).ToString("yyyyMMddHHmmff");
+                                        _retTable.SetRecordValue(strDatetime, index, i);
+                                        break;
+                                    case "System.Int32":
+                                        _retTable.SetRecordValue(dr.GetInt32(i).ToString(), index, i);
+                                        break;
+                                    default:
+                                        // Any column type other than DateTime or Int32 is read
+                                        // with GetString, which throws for non-string types; the
+                                        // catch below then marks the whole table with ERR_UNKNOWN.
+                                        _retTable.SetRecordValue(dr.GetString(i), index, i);
+                                        break;
+                                }
+                            }
+                        }
+                        index++;
+                    }
+                }
+                finally
+                {
+                    // Closing both here ensures the connection is released even when reading a row
+                    // throws.
+                    dr.Close();
+                    conn.Close();
+                }
+            }
+            catch (Exception e)
+            {
+                Trace.WriteLine(e.Message);
+                // On failure the table is still returned, holding any rows already read, with only
+                // its status set.
+                _retTable.SetStatus((int)Result.ERR_UNKNOWN);
+            }
+
+            return _retTable;
+        }
+
+        
+        public int Exec(string execStr)
+        {
+
+            int nRet = 0;
+            SqlConnection conn = new SqlConnection(m_strDbConectInfo);
+            SqlCommand cmd = new SqlCommand(execStr);
+            cmd.Connection = conn;
+            try
+            {
+                conn.Open();
+                try
+                {
+                    nRet = cmd.ExecuteNonQuery();
+                }
+                finally
+                {
+                    cmd.Connection.Close();
+                }
+            }
+            catch (Exception e)
+            {
+                Trace.WriteLine(e.Message);
+                // Any failure, including connection errors, returns -1, so callers cannot tell it
+                // apart from a command that reports -1 affected rows.
+                return -1;
+            }
+
+            return nRet;
+        }
+        #endregion Public Methods
+    }
+}

@@ -1,0 +1,7 @@
+namespace CALTETIX.Rtc.RtcClCntnrCS
+{
+    /// <summary>
+    /// FCInstantMessageStart
+    /// </summary>
+    public delegate void FCIMStart();
+}
