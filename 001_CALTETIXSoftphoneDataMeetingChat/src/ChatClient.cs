@@ -219,7 +219,7 @@ namespace CALTETIX.Softphone.DataMeeting.Chat
             _loggingNet.Debug( "I_SendChat" );
 
             bool retFlag = true;
-            MCUSendStatus result = MCUSendStatus.NG_PARAM;
+            MCUSendStatus result = MCUSendStatus.Send_NG;
 
             try
             {
@@ -267,9 +267,9 @@ namespace CALTETIX.Softphone.DataMeeting.Chat
                 _loggingNet.Error( "SendChat (Chat transmission failure)" + methodName + ex.ToString() );
             }
 
-            // result starts as NG_PARAM, so any exception thrown before Send returns leaves it
+            // result starts as Send_NG, so any exception thrown before Send returns leaves it
             // unchanged and the method returns false; only an OK status from Send yields true.
-            if (result != MCUSendStatus.OK) {
+            if (result != MCUSendStatus.Send_OK) {
                 retFlag = false;
             }
 

@@ -11,7 +11,7 @@ namespace CALTETIX.Softphone.DataMeeting.Chat
 		/// <summary>
 		/// チャットメッセージ
 		/// </summary>
-		Message,
+		ChatInformation,
 		/// <summary>
 		/// チャットキャッチアップリクエスト
 		/// </summary>

@@ -389,7 +389,7 @@ namespace CALTETIX.Rtc.RtcFoundationNet
                     if (ret == -266985185)
                     {
                         _loggingNet.Information("McuSend (MCU_MCUSEND_SENDQUEUE_UPPERLIMIT)");
-                        if (_mcuSendMode == MCUSendMode.File)
+                        if (_mcuSendMode == MCUSendMode.Normal)
                         {
                             // While _canMcuSend is false, messages are written to files in arrival
                             // order. Only the resend thread sets it back to true, once the file
@@ -733,7 +733,7 @@ namespace CALTETIX.Rtc.RtcFoundationNet
         /// </summary>
         public override void tcpClientCS_ReceivedCommand(object sender, ReceivedDataEventArgs e)
         {
-            _instance.OnSocketReceive(e.ReceivedData);
+            _instance.OnSocketReceive(e.receivedData);
         }
         #endregion (ソケット処理)
 

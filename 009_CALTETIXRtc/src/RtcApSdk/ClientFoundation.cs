@@ -309,7 +309,7 @@ namespace CALTETIX.Rtc.RtcApSdk {
 								// The transport is created only once, and the log and save
 								// settings are copied to it only at that point. Set those
 								// properties before the first InitStart.
-								_clientTransport = new ClientTransport(this, _logFileName, _mcuSendMode);
+								_clientTransport = new ClientTransport(this, _logFileName, (RtcFoundationNet.MCUSendMode)_mcuSendMode);
 								_clientTransport.LogLevel = _logLevel;
 								// The function name is passed on only when it differs from the
 								// default, so the transport otherwise keeps its own default.
@@ -642,7 +642,7 @@ namespace CALTETIX.Rtc.RtcApSdk {
 						// Messages that InterpretMessage rejects are dropped without any event.
 						// Convert.ToInt32 throws OverflowException for command IDs above
 						// int.MaxValue.
-						if(_msgLibrary.InterpretMessage(buffer , size , ref messageType , ref slapID , ref commandID , ref dataSize , ref commandData)) {
+						if(_msgLibrary.InterpretMessage(buffer , size , out messageType , out slapID , out commandID , out dataSize , out commandData)) {
 								OnSetReceiveData(new SetReceivedDataEventArgs(Convert.ToInt32(commandID), commandData));
 						}
 				}

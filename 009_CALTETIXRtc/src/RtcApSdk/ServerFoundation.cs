@@ -485,7 +485,7 @@ namespace CALTETIX.Rtc.RtcApSdk
 				_slapID					=		 slapID;
 				_groupID				=		 groupID;
 				//サーバ側：転送基盤生成応答
-				_serverTransport		=		new ServerTransport(this, _logFileName, _mcuSendMode);
+				_serverTransport		=		new ServerTransport(this, _logFileName, (RtcFoundationNet.MCUSendMode)_mcuSendMode);
 				_serverTransport.LogLevel = _logLevel;
 				if (_logFunctionName.Equals(RTCAPSDK_Define.LOG_DEFAULT_FUNCTIONNAME) == false)
 				{

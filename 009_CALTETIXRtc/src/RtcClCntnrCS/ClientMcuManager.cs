@@ -551,10 +551,10 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
             // The size is read from the message header first, and interpretation uses that size.
             // If reading the size fails, interpretation is skipped and the negative code falls
             // through to the check below.
-            int nRet = _msgLibrary.GetMessageSize(buffer, ref nDataSize);
+            int nRet = _msgLibrary.GetMessageSize(buffer, out nDataSize);
             if (RtcError.IsSucceeded(nRet))
             {
-                nRet = _msgLibrary.InterpretMessage(buffer, nDataSize, ref nMsgKind, ref strSLAPID, ref nCommandID, ref nOption, ref SendData);
+                nRet = _msgLibrary.InterpretMessage(buffer, nDataSize, out nMsgKind, out strSLAPID, out nCommandID, out nOption, out SendData) ? RtcErrorCode.RTC_OK : _msgLibrary.GetMsgLibraryLastError();
             }
 
             // A negative nRet covers failure in both the size step and the interpret step. No
@@ -1675,7 +1675,7 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
             UInt32 nDataSize = 0;
             // The size comes from the built message, not from strSend, because McuSend needs the
             // full message length.
-            nRet = _msgLibrary.GetMessageSize(sendMsg, ref nDataSize);
+            nRet = _msgLibrary.GetMessageSize(sendMsg, out nDataSize);
 
             if (RtcError.IsFailure(nRet))
             {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using PELSALIA.Rtc.GenericTableCS;
 using CALTETIX.Rtc.RtcApSdk;
+using CALTETIX.Rtc.RtcFoundationNet;
 
 namespace CALTETIX.Rtc.RtcClCntnrCS
 {

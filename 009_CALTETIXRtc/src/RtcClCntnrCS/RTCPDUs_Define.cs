@@ -1,8 +1,7 @@
 namespace CALTETIX.Rtc.RtcClCntnrCS
 {
 	using System;using System.Diagnostics;using System.Collections;using System.IO;using System.Runtime.InteropServices;using System.Windows.Forms;
-	using CALTETIX.Rtc.RtcTraceLogCS;
-	using CALTETIX.Rtc.GenericTableCS;
+	using PELSALIA.Rtc.GenericTableCS;
 
 	internal class RTCPDUs_Define
 	{
