@@ -31,6 +31,24 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 		public const string OPERATION_RIGHTS = "OperationRights";
 		/// <summary>抽出フォーマットマスタ</summary>
 		public const string RTC_TABLE = "RtcTable";
+		/// <summary>回線制御情報管理テーブル名（DB）</summary>
+		public const string RTC_MAIN_MASTER_INFO = COMMUNICATION_MASTER;
+		/// <summary>通信回線SLAP管理テーブル名（DB）</summary>
+		public const string RTC_SLAP_INFO = COMMUNICATION_SLAP;
+		/// <summary>機能制限管理テーブル名（DB）</summary>
+		public const string RTC_USER_OPERATION_RIGHTS_INFO = OPERATION_RIGHTS;
+		/// <summary>参加者情報管理テーブル名（DB）</summary>
+		public const string RTC_USER_INFO = PARTICIPANT;
+		/// <summary>SLAPマスタテーブル名（DB）</summary>
+		public const string RTC_SLAP_MASTER_INFO = SLAP_MASTER;
+		/// <summary>ユーザ権限管理テーブル名（DB）</summary>
+		public const string RTC_USER_RIGHTS_INFO = USERS_RIGHTS;
+		/// <summary>エラー発生箇所（MakeErrorCode のモジュール部）</summary>
+		public enum errorCode { Trouble_at_BussinessLogic = 1, NODATA_at_BussinessLogic = 2 }
+		/// <summary>エラー種別（MakeErrorCode のタイプ部）</summary>
+		public enum errorType { InitializeFailed = TYPE_NOT_FOUND_CONFIG, FAILPARAMETER = TYPE_PARAMETER_ERROR }
+		/// <summary>DB処理結果（正常時=0）</summary>
+		public enum executeCode { SUCCESS = 0, FAILREGIST = -1 }
 		/// <summary>回線制御情報管理テーブル：フィールド名 回線ID</summary>
 		public const string FIELD_COMMUNICATIONMASTER_COMMUNICATIONID = "CommunicationID";
 		/// <summary>回線制御情報管理テーブル：フィールド名 回線情報</summary>
@@ -1220,7 +1238,7 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			int[] condition = { NULL , NOT_NULL };
 			
 			int ret = 0;
-			ret = chackNullParameter(data,condition,ERROR_DETAIL_SLAP_MASTER);
+			ret = chackNullParameter(data,condition,ERROR_DETAIL_COMMUNICATION_MASTER);
 			//必須指定の項目に空文字がある場合のリターンを行う
 			if(ret != 0)
 			{

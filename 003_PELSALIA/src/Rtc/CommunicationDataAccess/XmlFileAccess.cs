@@ -303,9 +303,30 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 		/// </list>
 		public GenericTable ReadXML(string tableName , GenericTable gTable)
 		{
-			// No file is read here. An empty table is always returned whatever the table name.
-			GenericTable resultGTable = new GenericTable();
-		
+			// The definition is the meeting file's RtcTable document, as the DB back end builds
+			// it, in one value. Other table names return an empty table.
+			GenericTable resultGTable = new GenericTable(new string[] { CommunicationDataAccess.FIELD_COMMUNICATIONMASTER_FILEDATA });
+			if (!tableName.Equals("CommunicationInfo"))
+			{
+				return resultGTable;
+			}
+			string communicationID = gTable.GetRecordValue(0, "CommunicationID");
+			if (!IsFileNamePart(communicationID))
+			{
+				resultGTable.SetStatus(CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,1,107));
+				return resultGTable;
+			}
+			XmlDocument xmlDoc = new XmlDocument();
+			try
+			{
+				xmlDoc.Load(FolderPath + "CommunicationInfo" + CONNECT_UNDERSCORE + communicationID + EXTENSION_XML);
+			}
+			catch (Exception ex)
+			{
+				resultGTable.SetStatus(CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,1,107));
+				return resultGTable;
+			}
+			resultGTable.AppendRecord(new string[] { xmlDoc.DocumentElement.OuterXml });
 			return resultGTable;
 		}
 
@@ -330,7 +351,20 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			switch (tableName)
 			{
 				case "CommunicationInfo":
-					status = WriteCommunicationMasterXML(gt);
+					// The requests of InitializeCommunicationStatus and EndCommunication are told
+					// apart by their first field name, as in the DB back end.
+					if (CommunicationDataAccess.INITIALIZE_COMMUNICATION_STATUS[0].Equals(gt.GetFieldName(0)))
+					{
+						status = InitializeCommunicationStatusXML();
+					}
+					else if (CommunicationDataAccess.END_COMMUNICATION[0].Equals(gt.GetFieldName(0)))
+					{
+						status = EndCommunicationXML(gt.GetRecordValue(0, "CommunicationID"));
+					}
+					else
+					{
+						status = WriteCommunicationMasterXML(gt);
+					}
 					break;
 				
 				case "Participant":
@@ -413,8 +447,7 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 					status = DeleteParticipantXML(gt);
 				}
 				break;
-				// Deleting the module assignments of a session deletes the whole session file, the
-				// same file that holds the general data and the participants.
+				// Module assignments are removed from inside the session file.
 				case "CommunicationSLAP":
 				{
 					if (!IsFileNamePart(gt.GetRecordValue(0, 0)))
@@ -427,7 +460,7 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 					strSearch.Append(CONNECT_UNDERSCORE);
 					strSearch.Append(gt.GetRecordValue(0, 0));
 					strSearch.Append(EXTENSION_XML);
-					searchWord = strSearch.ToString();
+					status = DeleteCommunicationSLAPXML(strSearch.ToString(), gt.GetRecordValue(0, "InnerSLAPID"));
 				}
 				break;
 				case "SLAPMaster":
@@ -561,11 +594,10 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			strSearch.Append(EXTENSION_XML);
 
 			// File names have the form CommunicationInfo_<ID>.xml, so the ID list is recovered by
-			// stripping the folder prefix and the extension.
+			// stripping the prefix and the extension from the file name.
 			string[] searchStr = System.IO.Directory.GetFiles(FolderPath, strSearch.ToString());
 
 			System.Text.StringBuilder deleteStr  = new System.Text.StringBuilder();
-			deleteStr.Append(FolderPath);
 			deleteStr.Append("CommunicationInfo");
 			deleteStr.Append(CONNECT_UNDERSCORE);
 
@@ -573,7 +605,7 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			{
 				// Replace removes every occurrence, not just the prefix or suffix. For example,
 				// the file "CommunicationInfo_a.xml.b.xml" yields "a.b" rather than "a.xml.b".
-				searchStr[i] = searchStr[i].Replace(deleteStr.ToString(), "");
+				searchStr[i] = System.IO.Path.GetFileName(searchStr[i]).Replace(deleteStr.ToString(), "");
 				searchStr[i] = searchStr[i].Replace(EXTENSION_XML, "");
 				gTable.AppendRecord(new string []{searchStr[i]});
 			}
@@ -705,7 +737,7 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 		/// </list>
 		private GenericTable GetCommunicationMaster(string searchUserID, string searchCommunicationStatus)
 		{
-			GenericTable gTable = new GenericTable();
+			GenericTable gTable = new GenericTable(CommunicationDataAccess.COMMUNICATIONMASTER_FIELD_GET);
 			
 			// Only the user ID is required. A null status value is read below with Equals and
 			// would throw, so callers pass an empty string to mean "any status".
@@ -1119,9 +1151,7 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 
 			string slapID = gt.GetRecordValue(0, "SLAPID");
 			System.Text.StringBuilder strBuil = new System.Text.StringBuilder();
-			// The module catalogue is read from the application base directory, not from
-			// FolderPath.
-			strBuil.Append(System.AppDomain.CurrentDomain.BaseDirectory);
+			strBuil.Append(FolderPath);
 			strBuil.Append("SLAPMaster");
 			strBuil.Append(EXTENSION_XML);
 			if(!System.IO.File.Exists(strBuil.ToString()))
@@ -1199,7 +1229,7 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 		{
 			GenericTable gTable = new GenericTable(CommunicationDataAccess.SLAP_MASTER_FIELD_UPDATE);
 			System.Text.StringBuilder strBuil = new System.Text.StringBuilder();
-			strBuil.Append(System.AppDomain.CurrentDomain.BaseDirectory);
+			strBuil.Append(FolderPath);
 			strBuil.Append("SLAPMaster");
 			strBuil.Append(EXTENSION_XML);
 			if(!System.IO.File.Exists(strBuil.ToString()))
@@ -1728,8 +1758,8 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			}
 			XmlElement xmlBuildDoc = xmlDoc.DocumentElement;
 
-			// Module assignments are matched by InnerSLAPID inside SLAP elements.
-			XmlNodeList slapNodeList = xmlBuildDoc.GetElementsByTagName("SLAP");
+			// Module assignments are matched by InnerSLAPID inside CommunicationSLAP elements.
+			XmlNodeList slapNodeList = xmlBuildDoc.GetElementsByTagName("CommunicationSLAP");
 			
 			XmlElement slapElement = null;
 			if(slapNodeList != null)
@@ -1744,11 +1774,11 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 					}
 				}
 			}
-			// An unmatched InnerSLAPID adds a new SLAP element under the root. Each child is then
-			// created on demand and overwritten, so update and insert share one path.
+			// An unmatched InnerSLAPID adds a new CommunicationSLAP element under the root. Each
+			// child is then created on demand and overwritten, so update and insert share one path.
 			if (slapElement == null)
 			{
-				slapElement = xmlDoc.CreateElement("SLAP");
+				slapElement = xmlDoc.CreateElement("CommunicationSLAP");
 				xmlBuildDoc.AppendChild(slapElement);
 			}
 			if (slapElement.GetElementsByTagName("InnerSLAPID").Count == 0)
@@ -1831,8 +1861,6 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			}
 
 			System.Text.StringBuilder xmlfilename = new System.Text.StringBuilder();
-			// The catalogue is written under FolderPath, while the readers above load it from the
-			// application base directory. The two coincide only when those folders are the same.
 			xmlfilename.Append(FolderPath);
 			xmlfilename.Append("SLAPMaster");
 			xmlfilename.Append(EXTENSION_XML);
@@ -2087,6 +2115,60 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 		}
 
 		/// <summary>
+		/// 通信系ステータスの初期化
+		/// </summary>
+		/// <remarks>
+		/// <para>通信系ステータスが 1、6、7 以外の会議を 7 にする。</para>
+		///</remarks>
+		/// <returns>更新成功 (0)</returns>
+		private int InitializeCommunicationStatusXML()
+		{
+			GenericTable idList = GetCommunicationMasterIDList(null);
+			for (int i = 0; i < idList.GetRecordCount(); i++)
+			{
+				GenericTable master = GetCommunicationMaster(idList.GetRecordValue(i, 0));
+				string communicationStatus = master.GetRecordCount() > 0 ? master.GetRecordValue(0, "CommunicationStatus") : "1";
+				if (communicationStatus.Equals("1") || communicationStatus.Equals("6") || communicationStatus.Equals("7"))
+				{
+					continue;
+				}
+				GenericTable record = new GenericTable(CommunicationDataAccess.COMMUNICATIONMASTER_FIELD_COMMUNICATIONID_STATUS);
+				record.AppendRecord(new string[] { idList.GetRecordValue(i, 0), "7" });
+				int ret = WriteCommunicationStatus(record);
+				if (ret != 0)
+				{
+					return ret;
+				}
+			}
+			return idList.GetStatus();
+		}
+
+		/// <summary>
+		/// 会議終了
+		/// </summary>
+		/// <remarks>
+		/// <para>終了時刻を過ぎていれば通信系ステータスを 6、過ぎていなければ 7 にする。</para>
+		///</remarks>
+		/// <param name="communicationID">回線ID</param>
+		/// <returns>更新成功 (0)</returns>
+		private int EndCommunicationXML(string communicationID)
+		{
+			GenericTable master = GetCommunicationMaster(communicationID);
+			if (master.GetStatus() != 0)
+			{
+				return master.GetStatus();
+			}
+			DateTime endDateTime;
+			if (!DateTime.TryParse(master.GetRecordValue(0, "EndDateTime"), out endDateTime))
+			{
+				return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,5,108);
+			}
+			GenericTable record = new GenericTable(CommunicationDataAccess.COMMUNICATIONMASTER_FIELD_COMMUNICATIONID_STATUS);
+			record.AppendRecord(new string[] { communicationID, DateTime.Now >= endDateTime ? "6" : "7" });
+			return WriteCommunicationStatus(record);
+		}
+
+		/// <summary>
 		/// SLAPマスタテーブルからレコードを削除
 		/// </summary>
 		/// <remarks>
@@ -2127,7 +2209,9 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 					string slapid = newEle.InnerText;
 					if ( slapid.Equals(gTable.GetRecordValue(0, "SLAPID")))
 					{
-						myRoot3.RemoveChild(targetRoot);
+						XmlNode removeNode = targetRoot;
+						targetRoot = targetRoot.NextSibling;
+						myRoot3.RemoveChild(removeNode);
 						System.Text.StringBuilder strBuil1 = new System.Text.StringBuilder();
 						strBuil1.Append(FolderPath);
 						strBuil1.Append(table);
@@ -2135,7 +2219,6 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 						// The file is saved right after each removal, so every matching entry is
 						// persisted as soon as it is removed.
 						xmlDoc.Save(strBuil1.ToString());
-						targetRoot = targetRoot.NextSibling;
 						cnt ++;
 					}
 					else
@@ -2266,6 +2349,43 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 
 
 		/// <summary>
+		/// 小運用SLAPテーブルからレコードを削除
+		/// </summary>
+		/// <remarks>
+		/// <para>会議ファイルから内部SLAPIDが一致するCommunicationSLAPを削除する。</para>
+		/// <para>内部SLAPIDが指定されない場合は全て削除する。ファイルがなければ何もしない。</para>
+		///</remarks>
+		/// <param name="fileName">会議ファイル名</param>
+		/// <param name="innerSLAPID">内部SLAPID</param>
+		/// <returns>削除成功 (0)</returns>
+		private int DeleteCommunicationSLAPXML(string fileName, string innerSLAPID)
+		{
+			if (!System.IO.File.Exists(fileName))
+			{
+				return 0;
+			}
+			XmlDocument xmlDoc = new XmlDocument();
+			try
+			{
+				xmlDoc.Load(fileName);
+				XmlNodeList slapNodeList = xmlDoc.DocumentElement.SelectNodes("CommunicationSLAP");
+				for (int i = slapNodeList.Count - 1; i >= 0; i--)
+				{
+					if (innerSLAPID == null || innerSLAPID.Equals(slapNodeList[i]["InnerSLAPID"].InnerText))
+					{
+						xmlDoc.DocumentElement.RemoveChild(slapNodeList[i]);
+					}
+				}
+				xmlDoc.Save(fileName);
+			}
+			catch (Exception ex)
+			{
+				return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,1,106);
+			}
+			return 0;
+		}
+
+		/// <summary>
 		/// ファイル作成
 		/// </summary>
 		/// <remarks>
@@ -2343,9 +2463,9 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 					// encoding.
 					xmlDoc.AppendChild(xmlDoc.CreateXmlDeclaration(XML_VERSION, XML_ENCODING, null));
 				
-					// The default layout holds one CommunicationInfo, one Participant and one
-					// CommunicationSLAP under the RtcTable root. Fields missing from the record
-					// become empty text.
+					// The default layout holds one CommunicationInfo under the RtcTable root, and one
+					// Participant and one CommunicationSLAP when the record carries them. Other
+					// fields missing from the record become empty text.
 					System.Xml.XmlElement root = xmlDoc.CreateElement("RtcTable");
 					xmlDoc.AppendChild(root);
 				
@@ -2424,6 +2544,14 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 					element12.AppendChild(element16);
 					System.Xml.XmlText el16Text = xmlDoc.CreateTextNode(gTable.GetRecordValue(0, "ChannelID"));
 					element16.AppendChild(el16Text);	
+					if (gTable.GetRecordValue(0, "UserID") == null)
+					{
+						root.RemoveChild(element9);
+					}
+					if (gTable.GetRecordValue(0, "InnerSLAPID") == null)
+					{
+						root.RemoveChild(element12);
+					}
 
 					System.Text.StringBuilder xmlfilename = new System.Text.StringBuilder();
 					xmlfilename.Append(FolderPath);
@@ -2431,7 +2559,7 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 					// update methods, giving CommunicationInfo_<ID>.xml.
 					xmlfilename.Append(tableName);
 					xmlfilename.Append(CONNECT_UNDERSCORE);
-					xmlfilename.Append(gTable.GetRecordValue(0, 0));
+					xmlfilename.Append(gTable.GetRecordValue(0, "CommunicationID"));
 					xmlfilename.Append(EXTENSION_XML);
 					xmlDoc.Save(xmlfilename.ToString());
 				}

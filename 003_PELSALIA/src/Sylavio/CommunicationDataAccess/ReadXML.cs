@@ -2,9 +2,8 @@ using System;
 using System.IO;
 using System.Data;
 using System.Text;
-using GenericTableCS;
 
-namespace PELSALIA.Sylavio.CommunicationDataAccess
+namespace PELSALIA.Rtc.CommunicationDataAccess
 {
 	/// <summary>
 	/// XMLファイルの読み取りのためのクラスです。
