@@ -2,11 +2,6 @@ using System;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
-using CALTETIX.Softphone.DataMeeting.Whiteboard.Utils;
-using CALTETIX.Softphone.DataMeeting.Foundation;
-using CALTETIX.Softphone.Foundation;
-using WBDOC2SWFNET;
-
 namespace CALTETIX.Softphone.DataMeeting.Whiteboard
 {
 	/// <summary>

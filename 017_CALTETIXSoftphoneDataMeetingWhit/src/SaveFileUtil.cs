@@ -27,15 +27,15 @@ namespace CALTETIX.Softphone.DataMeeting.Whiteboard
 
         public static void SetSaveFileFilter(DocumentInfo docInfo, ref System.Windows.Forms.SaveFileDialog saveFileDialog)
         {
-            string fileName = GetSaveFileName(saveFileDialog.InitialDirectory, docInfo.DocName);
+            string fileName = GetSaveFileName(saveFileDialog.InitialDirectory, docInfo.DocName + System.IO.Path.GetExtension(docInfo.BaseDocument));
             saveFileDialog.FileName = fileName;
             saveFileDialog.Tag = docInfo;
 
             string savePath = System.IO.Path.Combine(saveFileDialog.InitialDirectory, fileName);
             System.IO.FileInfo fileInfo = new System.IO.FileInfo(savePath);
-            // Extension taken from the chosen name without its dot, e.g. "doc" for "a.doc", then
+            // Extension taken from the chosen name with its dot, e.g. ".doc" for "a.doc", then
             // used as default extension and filter pattern.
-            string fileExtension = fileInfo.Extension.Trim(new char[] { '.' }); // trim dot
+            string fileExtension = fileInfo.Extension;
 
             // Whiteboard documents are always offered as ".ppt", whatever their name carries.
             if (DocumentAttribute.WHITEBOARD.Equals(docInfo.Attribute))

@@ -276,6 +276,7 @@ namespace CALTETIX.Softphone.DataMeeting.Whiteboard.Embedding {
         /// </summary>
         /// <param name="releaseObject">This object will release.</param>
         protected void ReleaseObject(Object releaseObject) {
+            if (!System.Runtime.InteropServices.Marshal.IsComObject(releaseObject)) return;
             // ReleaseComObject returns the remaining reference count of the runtime wrapper.
             // Looping until it reaches zero drops every reference this process holds, so the
             // object must not be used by any caller after this returns.
@@ -500,7 +501,7 @@ namespace CALTETIX.Softphone.DataMeeting.Whiteboard.Embedding {
                             // 2 and a shift of 10, the result is 100 + 50 * 2 - 10 = 190.
                             point.X = origin_x + (Convert.ToSingle(x) - origin_x) * xscale - xtrans;
                             point.Y = origin_y + (Convert.ToSingle(y) - origin_y) * yscale - ytrans;
-                            stroke.PointList.Add(point);
+                            stroke.AddPoint(point);
                             #endregion
                             break;
                         }
@@ -521,7 +522,7 @@ namespace CALTETIX.Softphone.DataMeeting.Whiteboard.Embedding {
                             Point point = new Point();
                             point.X = origin_x + (Convert.ToSingle(x) - origin_x) * xscale - xtrans;
                             point.Y = origin_y + (Convert.ToSingle(y) - origin_y) * yscale - ytrans;
-                            stroke.PointList.Add(point);
+                            stroke.AddPoint(point);
                             #endregion
                             break;
                         }

@@ -35,7 +35,7 @@ namespace CALTETIX.Softphone.DataMeeting.Whiteboard.Embedding
 		private float size;
 
 		/// <summary>
-		/// 透明度
+		/// 透明度 (0..255, 255 is opaque, as the transparency mapping used when drawing shows)
 		/// </summary>
 		private int alpha;
 

@@ -40,7 +40,7 @@ namespace CALTETIX.Softphone.DataMeeting.Whiteboard.Embedding
 				catch (System.Exception ex)
 				{
                     // The failure is only logged. If every attempt fails, application stays null
-                    // and later calls throw NullReferenceException instead of this exception.
+                    // and Version reads null.
                     log.Information("PowerPointAutomation() Error : " + ex.ToString());
 				}
 			}
@@ -60,7 +60,7 @@ namespace CALTETIX.Softphone.DataMeeting.Whiteboard.Embedding
 		{
 			get
 			{
-				return application.Version;
+				return application == null ? null : application.Version;
 			}
 		}
 
@@ -617,7 +617,7 @@ namespace CALTETIX.Softphone.DataMeeting.Whiteboard.Embedding
 			float height = ConvertSizeY(picture.Height);
 			// 描画
 			Microsoft.Office.Interop.PowerPoint.Shapes shapes = slide.Shapes;
-			Microsoft.Office.Interop.PowerPoint.Shape shape = shapes.AddPicture(src, savewithdocument, linktofile, left, top, width, height);
+			Microsoft.Office.Interop.PowerPoint.Shape shape = shapes.AddPicture(src, linktofile, savewithdocument, left, top, width, height);
 			shape.Visible = MsoTriState.msoTrue;
 			// Shape リリース
 			ReleaseObject(shape); shape = null;

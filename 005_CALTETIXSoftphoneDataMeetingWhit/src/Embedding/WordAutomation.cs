@@ -20,7 +20,15 @@ namespace CALTETIX.Softphone.DataMeeting.Whiteboard.Embedding
 		
 		public WordAutomation()
 		{
-			application = new Microsoft.Office.Interop.Word.ApplicationClass();
+			try
+			{
+				application = new Microsoft.Office.Interop.Word.ApplicationClass();
+			}
+			catch (System.Exception ex)
+			{
+				// Word could not be started: application stays null and Version reads null.
+				log.Information("WordAutomation() Error : " + ex.ToString());
+			}
 			document = null;
 			// Page size is zero until a document is opened and SetDocumentSize reads the real
 			// values.
@@ -31,7 +39,7 @@ namespace CALTETIX.Softphone.DataMeeting.Whiteboard.Embedding
 		
 		public string Version
 		{
-			get { return application.Version; }
+			get { return application == null ? null : application.Version; }
 		}
 		
 		public float PageWidth
@@ -436,7 +444,7 @@ namespace CALTETIX.Softphone.DataMeeting.Whiteboard.Embedding
 		
 		public void Dispose()
 		{
-			application.Quit(ref missing, ref missing, ref missing);
+			if (application != null) application.Quit(ref missing, ref missing, ref missing);
 		}
 	}
 }
