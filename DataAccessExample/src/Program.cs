@@ -7,28 +7,29 @@ using PELSALIA.Rtc.GenericTableCS;
 namespace DataAccessExample
 {
     /// <summary>
-    /// CommunicationDataAccess の XML 版で会議を作成し、読み出し、終了して削除する例です。
+    /// CommunicationDataAccess の XML 版（または DB 版）で会議を作成し、読み出し、終了して削除する例です。
     /// </summary>
     public class Program
     {
         /// <summary>
-        /// 引数: XML ファイルのフォルダ（SLAPMaster.xml を置くフォルダ）
+        /// 引数: XML ファイルのフォルダ（SLAPMaster.xml を置くフォルダ）、または DB 版を使う -db
         /// </summary>
         public static int Main(string[] args)
         {
             if (args.Length != 1)
             {
-                Console.WriteLine("usage: DataAccessExample.exe <folder>");
+                Console.WriteLine("usage: DataAccessExample.exe <folder> | -db");
                 return 2;
             }
             string id = "M001";
             CommunicationDataAccess access = new CommunicationDataAccess();
-            Check("Initialize", access.Initialize(CommunicationDataAccess.STRAGE_TYPE_XML, Path.GetFullPath(args[0])));
+            bool db = args[0] == "-db";
+            Check("Initialize", db ? access.Initialize(CommunicationDataAccess.STRAGE_TYPE_DB) : access.Initialize(CommunicationDataAccess.STRAGE_TYPE_XML, Path.GetFullPath(args[0])));
             GenericTable chat = access.GetSLAPMaster("1001");
             Show("GetSLAPMaster 1001", chat);
             if (chat.GetRecordCount() == 0)
             {
-                Console.WriteLine("SLAPMaster.xml with SLAPID 1001 is missing in " + args[0]);
+                Console.WriteLine((db ? "The SLAPMaster table" : "SLAPMaster.xml in " + args[0]) + " lacks SLAPID 1001");
                 return 1;
             }
             Check("UpdateCommunicationMaster", access.UpdateCommunicationMaster(id, "Weekly meeting", "20250107100000", "20250107110000", "1"));

@@ -274,6 +274,13 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 					//ユーザーテーブル///////////////////////////////////////////////////////////////////
 					gggTableTemp = m_sqlDB.Select(sbSqlParam.ToString());
 
+					// 取得失敗時はエラーステータスを返す
+					if(gTableTemp.GetStatus() != 0 || ggTableTemp.GetStatus() != 0 || gggTableTemp.GetStatus() != 0)
+					{
+						retTable.SetStatus((int)Result.ERR_UNKNOWN);
+						break;
+					}
+
 					//戻り値作成///////////////////////////////////////////////////////////////////
 					if(gTableTemp.GetRecordCount() > 0)
 						sbSqlStr.Append(gTableTemp.GetRecordValue(0, 0));

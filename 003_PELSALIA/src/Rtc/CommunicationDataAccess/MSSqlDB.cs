@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Data.Common;
 using System.Diagnostics;
 using System.Text;
 using System.Data.SqlClient;
@@ -20,11 +21,20 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 
         private const string PASSWORD_FIELD_NAME = "Password";      
 
+        private const string PROVIDER_FIELD_NAME = "Provider";
+
+        private const string PORT_FIELD_NAME = "Port";
+
         #endregion Constants
 
         #region Class Fields
 
         string m_strDbConectInfo;
+
+        /// <summary>
+        /// The ADO.NET provider named in the settings file (SQL Server when none is named)
+        /// </summary>
+        DbProviderFactory m_factory = SqlClientFactory.Instance;
 
         #endregion Class Fields
 
@@ -39,7 +49,8 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
         }
 
         /// <summary>
-        /// Returns 0 on success, or ERR_UNKNOWN if the settings file cannot be read; Select and
+        /// Returns 0 on success, or ERR_UNKNOWN if the settings file cannot be read or names a
+        /// provider that is not registered; Select and
         /// Exec rely on the connection string built here.
         /// </summary>
         public int Initalize()
@@ -47,8 +58,9 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
             int nRet = 0;
 
             // The settings file is looked up in the application's base directory, not next to this
-            // assembly.
-            MSSQL_DB_SERVER_CONFIG = System.AppDomain.CurrentDomain.BaseDirectory + @"communicationdataaccess.dll.config";
+            // assembly. The base directory may come without a trailing separator (as in a test
+            // runner's application domain).
+            MSSQL_DB_SERVER_CONFIG = System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, @"communicationdataaccess.dll.config");
             string[] strDbConectInfo = null;
 
             try
@@ -56,10 +68,16 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
                 ReadXML xmlCh = new ReadXML(MSSQL_DB_SERVER_CONFIG, false);
                 string[] tableFileld = { SERVER_FIELD_NAME, DATABASE_FIELD_NAME, USERID_FIELD_NAME, PASSWORD_FIELD_NAME };
                 strDbConectInfo = xmlCh.GetXMLMultiData(DBINFO_TABLE_NAME, tableFileld);
+                string provider = ReadOptionalSetting(xmlCh, PROVIDER_FIELD_NAME);
+                string port = ReadOptionalSetting(xmlCh, PORT_FIELD_NAME);
+                if (provider != null)
+                {
+                    m_factory = DbProviderFactories.GetFactory(provider);
+                }
 
                 // The four values are used in the same order as tableFileld: server, database,
-                // user ID, password.
-                m_strDbConectInfo = "Server=" + strDbConectInfo[0] + ";Database=" + strDbConectInfo[1] + ";UID=" + strDbConectInfo[2] + ";PWD=" + strDbConectInfo[3];
+                // user ID, password. A port goes after the server name, as SQL Server takes it.
+                m_strDbConectInfo = "Server=" + strDbConectInfo[0] + (port == null ? "" : "," + port) + ";Database=" + strDbConectInfo[1] + ";UID=" + strDbConectInfo[2] + ";PWD=" + strDbConectInfo[3];
             }
             catch (Exception e)
             {
@@ -77,13 +95,15 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
         public GenericTable Select(string selectStr)
         {
             GenericTable _retTable = new GenericTable();
-            SqlConnection conn = new SqlConnection(m_strDbConectInfo);
-            SqlCommand sqlComandSelect = new SqlCommand(selectStr, conn);
+            DbConnection conn = m_factory.CreateConnection();
+            conn.ConnectionString = m_strDbConectInfo;
+            DbCommand sqlComandSelect = conn.CreateCommand();
+            sqlComandSelect.CommandText = selectStr;
 
             try
             {
                 conn.Open();
-                SqlDataReader dr = sqlComandSelect.ExecuteReader();
+                DbDataReader dr = sqlComandSelect.ExecuteReader();
                 try
                 {
                     int index = 0;
@@ -109,7 +129,7 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
                                 {
                                     case "System.DateTime":
                                         string strDatetime;
-                                        strDatetime = dr.GetDateTime(i).ToString("yyyyMMddHHmmff");
+                                        strDatetime = dr.GetDateTime(i).ToString("yyyyMMddHHmmss");
                                         _retTable.SetRecordValue(strDatetime, index, i);
                                         break;
                                     case "System.Int32":
@@ -129,10 +149,8 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
                 }
                 finally
                 {
-                    // Closing both here ensures the connection is released even when reading a row
-                    // throws.
+                    // Closing the reader here ensures it is released even when reading a row throws.
                     dr.Close();
-                    conn.Close();
                 }
             }
             catch (Exception e)
@@ -141,6 +159,11 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
                 // On failure the table is still returned, holding any rows already read, with only
                 // its status set.
                 _retTable.SetStatus((int)Result.ERR_UNKNOWN);
+            }
+            finally
+            {
+                // The connection is released whether opening, running or reading fails.
+                conn.Close();
             }
 
             return _retTable;
@@ -151,9 +174,10 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
         {
 
             int nRet = 0;
-            SqlConnection conn = new SqlConnection(m_strDbConectInfo);
-            SqlCommand cmd = new SqlCommand(execStr);
-            cmd.Connection = conn;
+            DbConnection conn = m_factory.CreateConnection();
+            conn.ConnectionString = m_strDbConectInfo;
+            DbCommand cmd = conn.CreateCommand();
+            cmd.CommandText = execStr;
             try
             {
                 conn.Open();
@@ -177,5 +201,23 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
             return nRet;
         }
         #endregion Public Methods
+
+        #region Private Methods
+
+        /// <summary>
+        /// Returns the value of a setting that the settings file may leave out, or null.
+        /// </summary>
+        private static string ReadOptionalSetting(ReadXML xmlCh, string fieldName)
+        {
+            try
+            {
+                return xmlCh.GetXMLData(DBINFO_TABLE_NAME, fieldName);
+            }
+            catch (ArgumentException)
+            {
+                return null;
+            }
+        }
+        #endregion Private Methods
     }
 }
