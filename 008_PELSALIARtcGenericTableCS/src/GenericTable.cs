@@ -145,9 +145,8 @@ namespace PELSALIA.Rtc.GenericTableCS
 				}
 			}
 
-			// When no row matches this returns 0, which cannot be told apart from a match in the
-			// first row.
-			return 0;
+			// When no row matches this returns -1.
+			return -1;
 		}
 
         public int GetRecordPosition(string colName, string val)
@@ -167,7 +166,7 @@ namespace PELSALIA.Rtc.GenericTableCS
 
             if (col == -1)
             {
-                return 0;
+                return -1;
             }
 
             size = m_DataTable.Count;
@@ -182,7 +181,7 @@ namespace PELSALIA.Rtc.GenericTableCS
                 }
             }
 
-            return 0;
+            return -1;
         }
 
 		public string[][] GetRecordValue()

@@ -894,9 +894,9 @@ namespace CALTETIX.Rtc.RtcFoundationNet
 
 				// The library reads these arrays up to a null entry. If the last element is not
 				// null, the ids are copied into an array one slot longer whose last slot is null,
-				// for example {"a","b"} becomes {"a","b",null}. An array already ending in null is
-				// passed as is.
-				if (to[to.Length-1] != null)
+				// for example {"a","b"} becomes {"a","b",null}, and {} becomes {null}. An array
+				// already ending in null is passed as is.
+				if (to.Length == 0 || to[to.Length-1] != null)
 				{
 					toArray = new string[to.Length +1];
 					Array.Copy(to, toArray, to.Length);
@@ -917,7 +917,7 @@ namespace CALTETIX.Rtc.RtcFoundationNet
 
 				// The exclusion list is terminated by a null entry in the same way as the
 				// recipient list.
-				if (except[except.Length-1] != null)
+				if (except.Length == 0 || except[except.Length-1] != null)
 				{
 					execArray = new string[except.Length +1];
 					Array.Copy(except, execArray, except.Length);

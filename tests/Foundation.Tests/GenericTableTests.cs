@@ -20,6 +20,8 @@ namespace Foundation.Tests
             Assert.Equal("Alice", copy.GetRecordValue(0, "Name"));
             Assert.Equal("", copy.GetRecordValue(1, "Name"));
             Assert.Equal(1, copy.GetRecordPosition("UserID", "1002"));
+            Assert.Equal(-1, copy.GetRecordPosition("UserID", "9999"));
+            Assert.Equal(-1, copy.GetRecordPosition(0, "9999"));
             Assert.Null(copy.GetRecordValue(0, "Missing"));
         }
     }

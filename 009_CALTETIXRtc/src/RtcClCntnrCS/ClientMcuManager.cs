@@ -322,9 +322,7 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
                 string strMcuPort = string.Format("{0}", m_clcntnr.m_nUseMcuPort);
 
                 List<string> lst = new List<string>();
-                // The first column holds the current field count of McuInfo. The record order here
-                // must match the McuInfo columns.
-                lst.Add(m_clientcontainer.McuInfo.GetFieldCount().ToString());
+                // The record order here must match the McuInfo columns.
                 lst.Add(m_clcntnr.m_strUseMcuAddress);
                 lst.Add(strMcuPort);
                 lst.Add(m_clcntnr.m_strPassword);
@@ -1012,13 +1010,13 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
                 "MeetingInfoRsp");
 
             // 要求アリなら
-            foreach (string strSLAPID in m_mapRequestData.Keys)
+            foreach (string strSLAPID in new ArrayList(m_mapRequestData.Keys))
             {
                 string strIndex = strSLAPID;
 
                 // The meeting info is restored and handed on once for each key pending in
-                // m_mapRequestData, while requestMEETINGINFO is set.
-                if ((m_nRequestData & requestMEETINGINFO) != requestNONE)
+                // m_mapRequestData with requestMEETINGINFO.
+                if (Equals(m_mapRequestData[strIndex], requestMEETINGINFO))
                 {
                     // リストから削除
                     m_mapRequestData.Remove(strIndex);
@@ -1067,9 +1065,9 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
                 {
                     string strIndex = strSLAP;
 
-                    // The response is handed to each SLAP in the dictionary while requestSTATUS is
-                    // set. A new table is restored for each SLAP, so each one gets its own copy.
-                    if ((m_nRequestData & requestSTATUS) != requestNONE)
+                    // The response is handed to each SLAP whose request in m_mapRequestData is
+                    // requestSTATUS. A new table is restored for each SLAP, so each one gets its own copy.
+                    if (Equals(m_mapRequestData[strIndex], requestSTATUS))
                     {
                         // リストから削除
                         m_mapRequestData.Remove(strIndex);
@@ -1622,7 +1620,7 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
         {
             int nRet = 0;
             nRet = this.SetConnectionAddress(
-                (uint)MCUConstants.RTC_MCU_PROTOCOL_HTTP,
+                this.m_clcntnr.m_nMcuProtocol,
                 m_clcntnr.m_strLocalAddress,
                 m_clcntnr.m_nLocalPortMin,
                 m_clcntnr.m_nLocalPortMax,
@@ -1923,9 +1921,9 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
                     string strIndex = strSLAP;
 
 
-                    // The user list is restored and handed on once for each SLAP in the dictionary
-                    // while requestUSERLIST is set.
-                    if ((m_nRequestData & requestUSERLIST) != requestNONE)
+                    // The user list is restored and handed on once for each SLAP whose request in
+                    // m_mapRequestData is requestUSERLIST.
+                    if (Equals(m_mapRequestData[strIndex], requestUSERLIST))
                     {
                         // リストから削除
                         m_mapRequestData.Remove(strIndex);

@@ -396,8 +396,7 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
 
             lock (this)
             {
-                // Bit 0x0001 marks that meeting info has arrived. StartupInd needs all of the low
-                // four bits set, and this method sets only this one.
+                // Bit 0x0001 marks that meeting info has arrived, which StartupInd waits for.
                 m_nStartupFlag |= 0x0001;
             }
 
@@ -477,9 +476,9 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
         /// </remarks>
         public void StartupInd()
         {
-            // Startup continues only when all of bits 0x000F are set; until then the call only
-            // logs the current flags.
-            if ((m_nStartupFlag & 0x000F) != 0x000F)
+            // Startup continues only when the meeting info has arrived (0x0001); until then the
+            // call only logs the current flags.
+            if ((m_nStartupFlag & 0x0001) != 0x0001)
             {
                 _loggingNet.Information(string.Format("MtgSL StartupInd ([{0}])", m_nStartupFlag));
                 return;
@@ -495,7 +494,8 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
                     m_nStartupFlag |= 0x0010;
                 }
 
-                m_clcntnr.OnCCStartupClSLAPInd("00000");
+                // The SL (00000) has already reported its start from NextAPBoot; reporting it
+                // again here would send the AP list again and boot every AP a second time.
 
                 if (!m_bIsMulticast)     //通常会議時 
                 {

@@ -157,6 +157,9 @@ namespace CALTETIX.Rtc.RtcApSdk.Prosessing
                 if (_commandItemQueue.Count <= 0)
                 {
                     wait = true;
+                    // Reset under the lock that Push sets it under, so a Push after the count
+                    // check is not lost.
+                    _pushEvent.Reset();
                 }
             }
 
@@ -168,10 +171,6 @@ namespace CALTETIX.Rtc.RtcApSdk.Prosessing
                     return null;
                 }
                 _loggingNet.Debug("Pop (pushEvent 非シグナル)");
-                // Pop resets the push event before waiting. A Push that completes between the
-                // count check and this Reset can have its Set wiped out, leaving Pop waiting until
-                // another Push arrives.
-                _pushEvent.Reset();
                 _pushEvent.WaitOne();
 
                 if (_queuePushEnd)
