@@ -47,6 +47,9 @@ namespace CALTETIX.Softphone.DataMeeting.ServerAp
                 return 2;
             }
             terminated.WaitOne();
+            // Terminate comes from closing the MCU connection, just before the AP answers the GM's
+            // termination request on the GM link; give that answer a moment to go out.
+            Thread.Sleep(1000);
             server.Dispose();
             return 0;
         }

@@ -49,6 +49,7 @@ namespace Meeting.Tests
                 first.Container.CloseMeeting();
                 User.WaitFor(() => first.Statuses.Contains((ulong)LauncherEvents.RtcLogout), "first logged out");
                 Assert.True(server.Process.WaitForExit(20000), "the meeting server did not close");
+                server.Process.WaitForExit();
                 Assert.True(server.Printed("GM: 1010 from server AP 1001"), "the chat server AP did not terminate");
             }
         }
