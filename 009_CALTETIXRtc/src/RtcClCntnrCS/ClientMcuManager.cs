@@ -87,6 +87,15 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
         private uint m_nRequestData = requestNONE;
 
         /// <summary>
+        /// The request bits pending for a SLAPID in m_mapRequestData.
+        /// </summary>
+        private uint GetRequestData(string strSLAPID)
+        {
+            object requestData = m_mapRequestData[strSLAPID];
+            return requestData == null ? requestNONE : (uint)requestData;
+        }
+
+        /// <summary>
         /// GC
         /// </summary>
         private ClientSlApManager m_clientSlApManager = null;
@@ -1016,10 +1025,10 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
 
                 // The meeting info is restored and handed on once for each key pending in
                 // m_mapRequestData with requestMEETINGINFO.
-                if (Equals(m_mapRequestData[strIndex], requestMEETINGINFO))
+                if ((GetRequestData(strIndex) & requestMEETINGINFO) != requestNONE)
                 {
                     // リストから削除
-                    m_mapRequestData.Remove(strIndex);
+                    m_mapRequestData[strIndex] = GetRequestData(strIndex) & ~requestMEETINGINFO;
 
                     string strMeetingInfo = m_clcntnr.ConvertStringToByte(byData);
 
@@ -1065,12 +1074,12 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
                 {
                     string strIndex = strSLAP;
 
-                    // The response is handed to each SLAP whose request in m_mapRequestData is
+                    // The response is handed to each SLAP whose requests in m_mapRequestData include
                     // requestSTATUS. A new table is restored for each SLAP, so each one gets its own copy.
-                    if (Equals(m_mapRequestData[strIndex], requestSTATUS))
+                    if ((GetRequestData(strIndex) & requestSTATUS) != requestNONE)
                     {
                         // リストから削除
-                        m_mapRequestData.Remove(strIndex);
+                        m_mapRequestData[strIndex] = GetRequestData(strIndex) & ~requestSTATUS;
 
                         GenericTable objTable = new GenericTable();
                         string strStatus = m_clcntnr.ConvertStringToByte(byData);
@@ -1548,9 +1557,9 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
             }
             else
             {
-                // The SLAPID is recorded only after a successful send. Hashtable.Add throws
-                // ArgumentException if the SLAPID is already pending.
-                m_mapRequestData.Add(strSLAPID, requestUSERLIST);
+                // The SLAPID is recorded only after a successful send, with the bits of the
+                // requests it has pending.
+                m_mapRequestData[strSLAPID] = GetRequestData(strSLAPID) | requestUSERLIST;
             }
 
             return nRet;
@@ -1581,9 +1590,8 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
             }
             else
             {
-                // This shares m_mapRequestData with the user-list requests, so the same SLAPID
-                // cannot have a status request and a user-list request pending at once.
-                m_mapRequestData.Add(strSLAPID, requestSTATUS);
+                // This shares m_mapRequestData with the user-list requests; each keeps its own bit.
+                m_mapRequestData[strSLAPID] = GetRequestData(strSLAPID) | requestSTATUS;
             }
 
             return nRet;
@@ -1921,12 +1929,12 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
                     string strIndex = strSLAP;
 
 
-                    // The user list is restored and handed on once for each SLAP whose request in
-                    // m_mapRequestData is requestUSERLIST.
-                    if (Equals(m_mapRequestData[strIndex], requestUSERLIST))
+                    // The user list is restored and handed on once for each SLAP whose requests in
+                    // m_mapRequestData include requestUSERLIST.
+                    if ((GetRequestData(strIndex) & requestUSERLIST) != requestNONE)
                     {
                         // リストから削除
-                        m_mapRequestData.Remove(strIndex);
+                        m_mapRequestData[strIndex] = GetRequestData(strIndex) & ~requestUSERLIST;
 
                         string strUserList = m_clcntnr.ConvertStringToByte(byData);
 
