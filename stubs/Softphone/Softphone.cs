@@ -441,34 +441,34 @@ namespace Softphone
             }
             return value.ToString();
         }
+    }
 
-        /// <summary>
-        /// A Unix socket path as an endpoint: the address family, then the path bytes and a NUL.
-        /// </summary>
-        private class UnixSocketEndPoint : EndPoint
+    /// <summary>
+    /// A Unix socket path as an endpoint: the address family, then the path bytes and a NUL.
+    /// </summary>
+    public class UnixSocketEndPoint : EndPoint
+    {
+        private string _path;
+
+        public UnixSocketEndPoint(string path)
         {
-            private string _path;
+            _path = path;
+        }
 
-            public UnixSocketEndPoint(string path)
-            {
-                _path = path;
-            }
+        public override AddressFamily AddressFamily
+        {
+            get { return AddressFamily.Unix; }
+        }
 
-            public override AddressFamily AddressFamily
+        public override SocketAddress Serialize()
+        {
+            byte[] path = Encoding.UTF8.GetBytes(_path);
+            SocketAddress address = new SocketAddress(AddressFamily.Unix, 2 + path.Length + 1);
+            for (int i = 0; i < path.Length; i++)
             {
-                get { return AddressFamily.Unix; }
+                address[2 + i] = path[i];
             }
-
-            public override SocketAddress Serialize()
-            {
-                byte[] path = Encoding.UTF8.GetBytes(_path);
-                SocketAddress address = new SocketAddress(AddressFamily.Unix, 2 + path.Length + 1);
-                for (int i = 0; i < path.Length; i++)
-                {
-                    address[2 + i] = path[i];
-                }
-                return address;
-            }
+            return address;
         }
     }
 }

@@ -6,6 +6,7 @@ using System.Net.Sockets;
 using System.Text;
 using CALTETIX.Softphone.DataMeeting.Common;
 using CALTETIX.Softphone.DataMeeting.SoftphoneConnector;
+using Softphone;
 using Xunit;
 
 namespace Meeting.Tests
@@ -72,32 +73,6 @@ namespace Meeting.Tests
             if (!Program.WaitForExit(10000))
             {
                 Program.Kill();
-            }
-        }
-
-        private class UnixSocketEndPoint : EndPoint
-        {
-            private readonly string _path;
-
-            public UnixSocketEndPoint(string path)
-            {
-                _path = path;
-            }
-
-            public override AddressFamily AddressFamily
-            {
-                get { return AddressFamily.Unix; }
-            }
-
-            public override SocketAddress Serialize()
-            {
-                byte[] path = Encoding.UTF8.GetBytes(_path);
-                SocketAddress address = new SocketAddress(AddressFamily.Unix, 2 + path.Length + 1);
-                for (int i = 0; i < path.Length; i++)
-                {
-                    address[2 + i] = path[i];
-                }
-                return address;
             }
         }
     }
