@@ -152,7 +152,7 @@ namespace CALTETIX.Softphone.DataMeeting.Video
 
                 MCUSendStatus status = Send(new string[] { ServerID },
                     null, (int)command.CommandID, command.Serialize());
-                if (MCUSendStatus.Success != status)
+                if (MCUSendStatus.Send_OK != status)
                 {
                     _loggingNet.Debug(string.Format("McuSend Fatal ErrorCode:[{0}]", status));
                 }
@@ -274,7 +274,7 @@ namespace CALTETIX.Softphone.DataMeeting.Video
             _loggingNet.Information("VideoClient Receive_I");
             switch ((CommandID)commandID)
             {
-                case CommandID.VideoUserListUpdateNotify:
+                case CommandID.UserListUpdateNotify:
                     {
                         _loggingNet.Information(string.Format(@"receive Message:{0}", ((CommandID)commandID).ToString()));
 
@@ -342,7 +342,7 @@ namespace CALTETIX.Softphone.DataMeeting.Video
                     }
 
                     break;
-                case CommandID.VideoUserLogoutNotify:
+                case CommandID.UserLogoutNotify:
                    {
                        _loggingNet.Information(string.Format(@"receive Message:{0}", ((CommandID)commandID).ToString()));
 
@@ -443,8 +443,8 @@ namespace CALTETIX.Softphone.DataMeeting.Video
                 throw new ArgumentException("phoneNo");
             }
 
-            // Unknown and unappended users return quietly. An unappended entry stays in the
-            // dictionary.
+            // Unknown users return quietly. An unappended entry is only dropped from the
+            // dictionary, so a later list update does not add it.
             if (false == _videoClientInfoDictionary.ContainsKey(phoneNo))
             {
                 _loggingNet.Debug(String.Format("The PhoneNo is not registered phoneNo:[{0}]", phoneNo));
@@ -452,10 +452,11 @@ namespace CALTETIX.Softphone.DataMeeting.Video
             }
 
             VideoClientInfo videoClientInfo = _videoClientInfoDictionary[phoneNo];
-            // Append済みでなければ何もしない
+            // Append済みでなければディクショナリから削除するのみ
             if (false == videoClientInfo.Appended)
             {
                 _loggingNet.Debug(String.Format("The PhoneNo is not Appended phoneNo:[{0}]", phoneNo));
+                _videoClientInfoDictionary.Remove(phoneNo);
                 return;
             }
 
@@ -529,7 +530,7 @@ namespace CALTETIX.Softphone.DataMeeting.Video
 
                 MCUSendStatus status = Send(new string[] { ServerID },
                     null, (int)command.CommandID, command.Serialize());
-                if (MCUSendStatus.Success != status)
+                if (MCUSendStatus.Send_OK != status)
                 {
                     _loggingNet.Debug(string.Format("McuSend Fatal ErrorCode:[{0}]", status));
                 }

@@ -6,7 +6,7 @@ namespace CALTETIX.Softphone.DataMeeting.Video
     /// <summary>
     /// VideoClient.Settings ใฎใฉใใใผใฏใฉใน
     /// </summary>
-    class VideoClientWrapper : IVideoSettings
+    public class VideoClientWrapper : IVideoSettings
     {
         /// <summary>
         /// Settings other than the listening ports pass straight through to this object without

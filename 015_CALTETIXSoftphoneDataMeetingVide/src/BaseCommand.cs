@@ -18,7 +18,7 @@ namespace CALTETIX.Softphone.DataMeeting.Video
            using (MemoryStream ms = new MemoryStream())
            {
                bf.Serialize(ms, this);
-               return ms.GetBuffer();
+               return ms.ToArray();
            }
 
        }

@@ -132,12 +132,17 @@ namespace CALTETIX.Softphone.DataMeeting
                 LeaveMeeting(data, GuiCallbackData.MESSAGE_TYPE_ENDMEETINGENDED, true);
                 break;
             case SphoneSendData.METHOD_TYPE_ENDGUI:
-                if (container != null)
+                Answer(GuiCallbackData.MESSAGE_TYPE_ENDGUIENDED, data, GuiCallbackData.RESULT_OK);
+                if (inMeeting)
                 {
+                    // Closes once the container reports the logout
+                    pendingRequests[SphoneSendData.METHOD_TYPE_ENDGUI] = data;
                     container.ExitMeeting();
                 }
-                Answer(GuiCallbackData.MESSAGE_TYPE_ENDGUIENDED, data, GuiCallbackData.RESULT_OK);
-                Close();
+                else
+                {
+                    Close();
+                }
                 break;
             }
         }
@@ -302,6 +307,10 @@ namespace CALTETIX.Softphone.DataMeeting
                 {
                     Answer(GuiCallbackData.MESSAGE_TYPE_EXITMEETINGENDED, request, GuiCallbackData.RESULT_OK);
                 }
+                else if (pendingRequests.ContainsKey(SphoneSendData.METHOD_TYPE_ENDGUI))
+                {
+                    Close();
+                }
                 else
                 {
                     // The meeting was closed by another member
@@ -399,12 +408,18 @@ namespace CALTETIX.Softphone.DataMeeting
         /// <summary>
         /// Adds the tool parts' controls to the window.
         /// </summary>
-        partial void InitializeTools();
+        private void InitializeTools()
+        {
+            InitializeVideo();
+        }
 
         /// <summary>
         /// Creates and registers the client APs of the other tools that ToolList names.
         /// </summary>
-        partial void CreateToolAps(SphoneSendData data, string logFileName);
+        private void CreateToolAps(SphoneSendData data, string logFileName)
+        {
+            CreateVideo(data, logFileName);
+        }
 
         /// <summary>
         /// PREPARESENDFILE, SENDFILE and STOPSENDFILE.
@@ -419,12 +434,18 @@ namespace CALTETIX.Softphone.DataMeeting
         /// <summary>
         /// Shows or hides a tool part (CHANGEGUISTATUS).
         /// </summary>
-        partial void ChangeToolVisible(ToolComponentStatus status);
+        private void ChangeToolVisible(ToolComponentStatus status)
+        {
+            ChangeVideoVisible(status);
+        }
 
         /// <summary>
         /// Ends the tools when the meeting ends.
         /// </summary>
-        partial void EndToolAps();
+        private void EndToolAps()
+        {
+            EndVideo();
+        }
 
         #endregion
 

@@ -5,6 +5,7 @@ using System.Threading;
 using CALTETIX.Rtc.RtcApSdk;
 using CALTETIX.Softphone.DataMeeting.Chat;
 using CALTETIX.Softphone.DataMeeting.Common;
+using CALTETIX.Softphone.DataMeeting.Video;
 
 namespace CALTETIX.Softphone.DataMeeting.ServerAp
 {
@@ -63,6 +64,8 @@ namespace CALTETIX.Softphone.DataMeeting.ServerAp
             {
                 case "Chat":
                     return new ChatServer(logFileName);
+                case "Video":
+                    return new VideoServer(logFileName);
                 default:
                     return null;
             }
