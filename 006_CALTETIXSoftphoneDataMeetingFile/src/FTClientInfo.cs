@@ -4,11 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Text;
 
-using RtcLib;
-using RtcLog;
-using DataMeeting.CommonLib.Data;
-using DataMeeting.CommonLib.Win32;
-
 namespace CALTETIX.Softphone.DataMeeting.FileTransfer
 {
     /// <summary>

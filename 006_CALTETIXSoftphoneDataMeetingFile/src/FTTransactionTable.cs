@@ -138,9 +138,15 @@ namespace CALTETIX.Softphone.DataMeeting.FileTransfer
             // レコードを生成して登録
             mutex.WaitOne();
             FTTransactionRecord record = new FTTransactionRecord();
-            // Dictionary.Add throws on a duplicate key, and that throw happens before
-            // ReleaseMutex, so a second Add of the same transaction leaves the mutex held.
-            table.Add(hashKey, record);
+            // Dictionary.Add throws on a duplicate key; the mutex is released either way.
+            try
+            {
+                table.Add(hashKey, record);
+            }
+            catch (Exception)
+            {
+                record = null;
+            }
             mutex.ReleaseMutex();
 
             return record;

@@ -11,30 +11,6 @@ using CALTETIX.Softphone.DataMeeting.Common;
 
 namespace CALTETIX.Softphone.DataMeeting.FileTransfer
 {
-    // ファイル送受信イベント
-    // 送信開始
-    public delegate void FileTransferClient_SendStart(FileTransferInfo transInfo, string[] addressList);
-    // 送信中止
-    public delegate void FileTransferClient_SendCanceled(FileTransferInfo transInfo);
-    // 送信完了
-    public delegate void FileTransferClient_SendCompleted(FileTransferInfo transInfo);
-    // 送信ビジー状態
-    public delegate void FileTransferClient_SendBusy();
-    // 送信可能状態
-    public delegate void FileTransferClient_SendReady();
-    // 受信要求
-    public delegate bool FileTransferClient_ReceiveRequested(FileTransferInfo transInfo);
-    // 受信開始
-    public delegate void FileTransferClient_ReceiveStart(FileTransferInfo transInfo);
-    // 受信中止
-    public delegate void FileTransferClient_ReceiveCanceled(FileTransferInfo transInfo);
-    // 受信完了
-    public delegate void FileTransferClient_ReceiveCompleted(FileTransferInfo transInfo);
-    // 送信開始成員追加
-    public delegate void FileTransferClient_MemberSendStart(string address, long transID);
-    // 送信完了成員削除
-    public delegate void FileTransferClient_MemberSendEnd(string address, long transID);
-
     // ファイル送受信クライアント
     public class FileTransferClient : RtcApSdkClient
     {
@@ -319,7 +295,7 @@ namespace CALTETIX.Softphone.DataMeeting.FileTransfer
                     writer.Flush();
 
                     // 転送対象のバイト配列を取得
-                    return memStr.GetBuffer();
+                    return memStr.ToArray();
                 }
             }
 
@@ -445,7 +421,7 @@ namespace CALTETIX.Softphone.DataMeeting.FileTransfer
         /// <param name="info">クライアント情報</param>
         /// <param name="logFileName">ログファイル名</param>
         public FileTransferClient(string myAddress, FTClientInfo info, string logFileName)
-            : base(logFileName, MCUSendMode.StarSend)
+            : base(logFileName, MCUSendMode.NoFileSave)
         {
             this.control = null;
 
@@ -789,12 +765,12 @@ namespace CALTETIX.Softphone.DataMeeting.FileTransfer
             // The one-byte probe goes to this client's own address only. Its purpose is the
             // returned status, not delivery to anyone else.
             MCUSendStatus status = base.Send(SendListAddr, SendListName, commandID, transData);
-            if (status == MCUSendStatus.Error)
+            if (status == MCUSendStatus.Send_NG)
             {
                 logger.Information("It makes an error while testing the state of Busy.");
                 return false;
             }
-            else if (status == MCUSendStatus.Busy)
+            else if (status == MCUSendStatus.Send_Busy)
             {
                 // A Busy status still counts as success: the test only resets the handles. The
                 // following WaitAny in SendStarted then holds the thread until the relay reports
@@ -1021,12 +997,12 @@ namespace CALTETIX.Softphone.DataMeeting.FileTransfer
             byte[] transData = FileTransferInfo.GetBytes(transInfo);
 
             MCUSendStatus status = base.Send(SendListAddr, SendListName, commandID, transData);
-            if (status == MCUSendStatus.Error)
+            if (status == MCUSendStatus.Send_NG)
             {
                 logger.Information("It failed in the transmission of file transfer information.");
                 return false;
             }
-            else if (status == MCUSendStatus.Busy)
+            else if (status == MCUSendStatus.Send_Busy)
             {
                 OnSendBusy(this, new EventArgs());
             }
@@ -1052,11 +1028,11 @@ namespace CALTETIX.Softphone.DataMeeting.FileTransfer
             byte[] buffer = BaseMessageParam.GetBytes(param);
 
             MCUSendStatus status = base.Send(addressArray, nameArray, commandID, buffer);
-            if (status == MCUSendStatus.Error)
+            if (status == MCUSendStatus.Send_NG)
             {
                 logger.Information("The transmission beginning was not able to be notified to those who sponsored it.");
             }
-            else if (status == MCUSendStatus.Busy)
+            else if (status == MCUSendStatus.Send_Busy)
             {
                 OnSendBusy(this, new EventArgs());
             }
@@ -1104,7 +1080,7 @@ namespace CALTETIX.Softphone.DataMeeting.FileTransfer
 
 
             // Each call opens and closes its own builder. Every return path below must call
-            // CloseFile, except the cancel return after the wait.
+            // CloseFile.
             FileBuilder builder = new FileBuilder(filePath);
             builder.TempFileExt = this.clientInfo.TempFileExt; //一時ファイル用拡張子
             builder.TempFileHide = true; //一時ファイルを隠しファイル
@@ -1154,9 +1130,11 @@ namespace CALTETIX.Softphone.DataMeeting.FileTransfer
                 WaitHandle.WaitAny(handleSet);
                 logger.Debug("After : Wait_SendPacket");
 
-                // A cancel seen here returns without CloseFile, unlike the other exits.
                 if (this.sendThreadFlag == false)
+                {
+                    builder.CloseFile();
                     return false;
+                }
 
 
                 if (SendPacket(address, packet) == false)
@@ -1199,12 +1177,12 @@ namespace CALTETIX.Softphone.DataMeeting.FileTransfer
             byte[] transData = PacketData.GetBytes(packetData);
 
             MCUSendStatus status = base.Send(SendListAddr, SendListName, commandID, transData);
-            if (status == MCUSendStatus.Error)
+            if (status == MCUSendStatus.Send_NG)
             {
                 logger.Information("It failed in the packet transmission.");
                 return false;
             }
-            else if (status == MCUSendStatus.Busy)
+            else if (status == MCUSendStatus.Send_Busy)
             {
                 OnSendBusy(this, new EventArgs());
             }
@@ -1232,11 +1210,11 @@ namespace CALTETIX.Softphone.DataMeeting.FileTransfer
             byte[] transData = PacketData.GetBytes(packetData);
 
             MCUSendStatus status = base.Send(SendListAddr, SendListName, commandID, transData);
-            if (status == MCUSendStatus.Error)
+            if (status == MCUSendStatus.Send_NG)
             {
                 logger.Information("The terminal notification of the file was not able to be transmitted.");
             }
-            else if (status == MCUSendStatus.Busy)
+            else if (status == MCUSendStatus.Send_Busy)
             {
                 OnSendBusy(this, new EventArgs());
             }
@@ -1370,11 +1348,11 @@ namespace CALTETIX.Softphone.DataMeeting.FileTransfer
 
             MCUSendStatus status = base.Send(SendListAddr, SendListName, commandID, transData);
 
-            if (status == MCUSendStatus.Error)
+            if (status == MCUSendStatus.Send_NG)
             {
                 logger.Information("The transmission discontinuance message was not able to be transmitted.");
             }
-            else if (status == MCUSendStatus.Busy)
+            else if (status == MCUSendStatus.Send_Busy)
             {
                 OnSendBusy(this, new EventArgs());
             }
@@ -1400,7 +1378,10 @@ namespace CALTETIX.Softphone.DataMeeting.FileTransfer
 
 
             // 送信完了を通知(Master)
-            NotifyMemberEndSend(this.mtMasterAddr, transID);
+            if (this.mtMasterAddr != null)
+            {
+                NotifyMemberEndSend(this.mtMasterAddr, transID);
+            }
 
 
             // 送信完了
@@ -1437,11 +1418,11 @@ namespace CALTETIX.Softphone.DataMeeting.FileTransfer
 
             MCUSendStatus status = base.Send(SendListAddr, SendListName, commandID, transData);
             
-            if (status == MCUSendStatus.Error)
+            if (status == MCUSendStatus.Send_NG)
             {
                 logger.Information("The transmission completion message cannot be notified.");
             }
-            else if (status == MCUSendStatus.Busy)
+            else if (status == MCUSendStatus.Send_Busy)
             {
                 OnSendBusy(this, new EventArgs());
             }
@@ -1468,11 +1449,11 @@ namespace CALTETIX.Softphone.DataMeeting.FileTransfer
 
             MCUSendStatus status = base.Send(SendListAddr, SendListName, commandID, transData);
 
-            if (status == MCUSendStatus.Error)
+            if (status == MCUSendStatus.Send_NG)
             {
                 logger.Information("The transmission end cannot be notified to those who sponsor it.");
             }
-            else if (status == MCUSendStatus.Busy)
+            else if (status == MCUSendStatus.Send_Busy)
             {
                 OnSendBusy(this, new EventArgs());
             }

@@ -1,6 +1,4 @@
-using CALTETIX.Softphone.DataMeeting.FileTransfer.Client;
 using CALTETIX.Softphone.DataMeeting.FileTransfer;
-using CALTETIX.Softphone.DataMeeting.Common.Component;
 
 namespace CALTETIX.Softphone.DataMeeting.FileTransfer
 {

@@ -1,5 +1,3 @@
-using CALTETIX.Softphone.DataMeeting.Common.Component;
-
 namespace CALTETIX.Softphone.DataMeeting.FileTransfer
 {
 	/// <summary>

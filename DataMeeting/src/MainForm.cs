@@ -411,6 +411,7 @@ namespace CALTETIX.Softphone.DataMeeting
         private void InitializeTools()
         {
             InitializeVideo();
+            InitializeFileTransfer();
         }
 
         /// <summary>
@@ -419,6 +420,7 @@ namespace CALTETIX.Softphone.DataMeeting
         private void CreateToolAps(SphoneSendData data, string logFileName)
         {
             CreateVideo(data, logFileName);
+            CreateFileTransfer(data, logFileName);
         }
 
         /// <summary>
@@ -437,6 +439,7 @@ namespace CALTETIX.Softphone.DataMeeting
         private void ChangeToolVisible(ToolComponentStatus status)
         {
             ChangeVideoVisible(status);
+            ChangeFileTransferVisible(status);
         }
 
         /// <summary>
@@ -445,6 +448,7 @@ namespace CALTETIX.Softphone.DataMeeting
         private void EndToolAps()
         {
             EndVideo();
+            EndFileTransfer();
         }
 
         #endregion
