@@ -332,17 +332,6 @@ namespace CALTETIX.Softphone.DataMeeting
         #endregion
 
         /// <summary>
-        /// Shows or hides the file transfer status line (CHANGEGUISTATUS).
-        /// </summary>
-        private void ChangeFileTransferVisible(ToolComponentStatus status)
-        {
-            if (fileTransferClient != null && (status.ToolComponentId & ToolComponentId.TOOL_COMPONENT_ID_FILE_TRANSFER) != 0)
-            {
-                fileTransferStatus.Visible = status.Visible;
-            }
-        }
-
-        /// <summary>
         /// Ends file transfer when the meeting ends.
         /// </summary>
         private void EndFileTransfer()

@@ -149,17 +149,6 @@ namespace CALTETIX.Softphone.DataMeeting
         }
 
         /// <summary>
-        /// Shows or hides the video area (CHANGEGUISTATUS).
-        /// </summary>
-        private void ChangeVideoVisible(ToolComponentStatus status)
-        {
-            if (videoClient != null && (status.ToolComponentId & ToolComponentId.TOOL_COMPONENT_ID_VIDEO) != 0)
-            {
-                videoPanel.Visible = status.Visible;
-            }
-        }
-
-        /// <summary>
         /// Ends the video when the meeting ends and removes the members' pictures.
         /// </summary>
         private void EndVideo()

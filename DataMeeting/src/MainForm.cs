@@ -247,7 +247,14 @@ namespace CALTETIX.Softphone.DataMeeting
                 {
                     chatPanel.Visible = status.Visible;
                 }
-                ChangeToolVisible(status);
+                if (videoClient != null && (status.ToolComponentId & ToolComponentId.TOOL_COMPONENT_ID_VIDEO) != 0)
+                {
+                    videoPanel.Visible = status.Visible;
+                }
+                if (fileTransferClient != null && (status.ToolComponentId & ToolComponentId.TOOL_COMPONENT_ID_FILE_TRANSFER) != 0)
+                {
+                    fileTransferStatus.Visible = status.Visible;
+                }
             }
             GuiCallbackData answer = NewAnswer(GuiCallbackData.MESSAGE_TYPE_CHANGEGUISTATUSENDED, data, GuiCallbackData.RESULT_OK);
             answer.ToolComponentStatusList = data.ToolComponentStatusList;
@@ -432,15 +439,6 @@ namespace CALTETIX.Softphone.DataMeeting
         /// OPERATEGUI.
         /// </summary>
         partial void OperateGui(SphoneSendData data);
-
-        /// <summary>
-        /// Shows or hides a tool part (CHANGEGUISTATUS).
-        /// </summary>
-        private void ChangeToolVisible(ToolComponentStatus status)
-        {
-            ChangeVideoVisible(status);
-            ChangeFileTransferVisible(status);
-        }
 
         /// <summary>
         /// Ends the tools when the meeting ends.
