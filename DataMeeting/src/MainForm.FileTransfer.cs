@@ -87,7 +87,7 @@ namespace CALTETIX.Softphone.DataMeeting
         /// PREPARESENDFILE keeps the files to send, SENDFILE sends them (or the one it names) to the
         /// selected members or, with none selected, to every member, STOPSENDFILE cancels.
         /// </summary>
-        partial void FileTransferRequest(SphoneSendData data)
+        private void FileTransferRequest(SphoneSendData data)
         {
             switch (data.MethodType)
             {
@@ -138,15 +138,8 @@ namespace CALTETIX.Softphone.DataMeeting
         /// </summary>
         private string[] FileTransferTargets()
         {
-            List<string> targets = new List<string>();
-            if (memberList.SelectedItems.Count > 0)
-            {
-                foreach (string member in memberList.SelectedItems)
-                {
-                    targets.Add(member);
-                }
-            }
-            else
+            List<string> targets = new List<string>(SelectedMembers());
+            if (targets.Count == 0)
             {
                 foreach (TelephoneUserInformation member in members)
                 {

@@ -73,7 +73,7 @@ namespace CALTETIX.Softphone.DataMeeting
         /// OPERATEGUI: adds or updates the listed members' pictures, or removes them (every
         /// member's when the list is empty).
         /// </summary>
-        partial void OperateGui(SphoneSendData data)
+        private void OperateGui(SphoneSendData data)
         {
             OperateGuiInformation operate = data.OperateGuiInfo;
             if (videoClient == null || operate == null)

@@ -78,7 +78,8 @@ namespace CALTETIX.Softphone.DataMeeting
 
             Controls.Add(chatPanel);
             Controls.Add(memberList);
-            InitializeTools();
+            InitializeVideo();
+            InitializeFileTransfer();
 
             connector.SoftphoneDataReceived += delegate(SphoneSendData data) { BeginInvoke(new SoftphoneDataReceivedEvent(HandleRequest), data); };
         }
@@ -205,7 +206,8 @@ namespace CALTETIX.Softphone.DataMeeting
                 chatClient.OutputChat += delegate(object sender, OutputChatEventArgs e) { BeginInvoke(new MethodInvoker(delegate { ShowChat(e); })); };
                 container.AddClientAp(ConfigurationManager.AppSettings["ChatSlapID"], chatClient);
             }
-            CreateToolAps(data, logFileName);
+            CreateVideo(data, logFileName);
+            CreateFileTransfer(data, logFileName);
 
             memberList.Items.Clear();
             foreach (TelephoneUserInformation member in members)
@@ -305,7 +307,8 @@ namespace CALTETIX.Softphone.DataMeeting
             case LauncherEvents.RtcLogout:
                 inMeeting = false;
                 sendButton.Enabled = false;
-                EndToolAps();
+                EndVideo();
+                EndFileTransfer();
                 if (pendingRequests.TryGetValue(SphoneSendData.METHOD_TYPE_ENDMEETING, out request))
                 {
                     Answer(GuiCallbackData.MESSAGE_TYPE_ENDMEETINGENDED, request, GuiCallbackData.RESULT_OK);
@@ -392,11 +395,10 @@ namespace CALTETIX.Softphone.DataMeeting
         /// </summary>
         private void SendChat()
         {
-            string[] address = null;
-            if (memberList.SelectedItems.Count > 0)
+            string[] address = SelectedMembers();
+            if (address.Length == 0)
             {
-                address = new string[memberList.SelectedItems.Count];
-                memberList.SelectedItems.CopyTo(address, 0);
+                address = null;
             }
             if (chatClient.SendChat(address, null, chatInput.Text))
             {
@@ -408,45 +410,14 @@ namespace CALTETIX.Softphone.DataMeeting
             }
         }
 
-        #endregion
-
-        #region Tool parts
-
         /// <summary>
-        /// Adds the tool parts' controls to the window.
+        /// The user IDs selected in the member list.
         /// </summary>
-        private void InitializeTools()
+        private string[] SelectedMembers()
         {
-            InitializeVideo();
-            InitializeFileTransfer();
-        }
-
-        /// <summary>
-        /// Creates and registers the client APs of the other tools that ToolList names.
-        /// </summary>
-        private void CreateToolAps(SphoneSendData data, string logFileName)
-        {
-            CreateVideo(data, logFileName);
-            CreateFileTransfer(data, logFileName);
-        }
-
-        /// <summary>
-        /// PREPARESENDFILE, SENDFILE and STOPSENDFILE.
-        /// </summary>
-        partial void FileTransferRequest(SphoneSendData data);
-
-        /// <summary>
-        /// OPERATEGUI.
-        /// </summary>
-        partial void OperateGui(SphoneSendData data);
-
-        /// <summary>
-        /// Ends the tools when the meeting ends.
-        /// </summary>
-        private void EndToolAps()
-        {
-            EndVideo();
-            EndFileTransfer();
+            string[] selected = new string[memberList.SelectedItems.Count];
+            memberList.SelectedItems.CopyTo(selected, 0);
+            return selected;
         }
 
         #endregion
