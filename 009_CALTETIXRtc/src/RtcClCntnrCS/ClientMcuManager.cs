@@ -1432,6 +1432,11 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
 
             _loggingNet.Information("SendSCAppListReq");
 
+            // This is an increment, not a bitwise OR. After the reset in OnMcuLogin, it turns 0
+            // into requestAPLIST (1), the bit AppListRsp checks. It is done before the send, since
+            // the answer may be handled before the send returns; a failed send takes it back.
+            m_nRequestData++;
+
             nRet = this.SendToMCU(
                 m_clcntnr.m_strServerID,
                 PublicConstants.RTC_SLAPID_BROADCAST,
@@ -1440,15 +1445,13 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
 
             if (nRet != 0)
             {
+                m_nRequestData--;
                 _loggingNet.Error(
                     "SendSCAppListReq (【MCU送信失敗】APリスト要求)");
 
                 return nRet;
             }
 
-            // This is an increment, not a bitwise OR. After the reset in OnMcuLogin, it turns 0
-            // into requestAPLIST (1), the bit AppListRsp checks.
-            m_nRequestData++;
             return nRet;
         }
 
@@ -1542,6 +1545,11 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
 
             _loggingNet.Information("SendSCUserListReq");
 
+            // The SLAPID is recorded with the bits of the requests it has pending before the
+            // send, since the answer may be handled before the send returns; a failed send takes
+            // the bit back.
+            m_mapRequestData[strSLAPID] = GetRequestData(strSLAPID) | requestUSERLIST;
+
             nRet = this.SendToMCU(
 				m_clcntnr.m_strServerID,
                 PublicConstants.RTC_SLAPID_BROADCAST,
@@ -1550,16 +1558,11 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
 
             if (nRet != 0)
             {
+                m_mapRequestData[strSLAPID] = GetRequestData(strSLAPID) & ~requestUSERLIST;
                 _loggingNet.Error(
                     "SendSCUserListReq (【MCU送信失敗】ユーザリスト要求)");
 
                 return nRet;
-            }
-            else
-            {
-                // The SLAPID is recorded only after a successful send, with the bits of the
-                // requests it has pending.
-                m_mapRequestData[strSLAPID] = GetRequestData(strSLAPID) | requestUSERLIST;
             }
 
             return nRet;
@@ -1575,6 +1578,11 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
             _loggingNet.Information(
                 "SendSCStatusReq");
 
+            // The SLAPID is recorded with the bits of the requests it has pending before the
+            // send, since the answer may be handled before the send returns; a failed send takes
+            // the bit back.
+            m_mapRequestData[strSLAPID] = GetRequestData(strSLAPID) | requestSTATUS;
+
             nRet = this.SendToMCU(
 				m_clcntnr.m_strServerID,
                 PublicConstants.RTC_SLAPID_BROADCAST,
@@ -1583,15 +1591,11 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
 
             if (nRet != 0)
             {
+                m_mapRequestData[strSLAPID] = GetRequestData(strSLAPID) & ~requestSTATUS;
                 _loggingNet.Error(
                     "SendSCStatusReq (【MCU送信失敗】ステータス要求)");
 
                 return nRet;
-            }
-            else
-            {
-                // This shares m_mapRequestData with the user-list requests; each keeps its own bit.
-                m_mapRequestData[strSLAPID] = GetRequestData(strSLAPID) | requestSTATUS;
             }
 
             return nRet;
