@@ -445,11 +445,11 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
             string sApid = m_APInfo.GetInitialBootAPID();
             if (sApid != String.Empty)
             {
-                m_slap.APStartInstruction(sApid);
-
-                // Marked "1" right after the start instruction, so the next search moves on to the
-                // following pending application.
+                // Marked "1" before the start instruction, so the next search moves on to the
+                // following pending application: the started application may report its start,
+                // and run that search on the MCU callback thread, before the instruction returns.
                 m_APInfo.SetServerBootStatus(sApid, "1");               // 起動しましたにセットする。
+                m_slap.APStartInstruction(sApid);
 
             }
             else
@@ -604,8 +604,9 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
             string AP_Id = m_APInfo.GetInitialBootAPID();
             if (AP_Id != String.Empty)
             {
-                m_slap.APStartInstruction(AP_Id);
+                // Marked before the start instruction, as in NextApBoot.
                 m_APInfo.SetServerBootStatus(AP_Id, "1");               // 起動しましたにセットする。
+                m_slap.APStartInstruction(AP_Id);
             }
             else
             {
