@@ -106,8 +106,9 @@ namespace MeetingServer
             }
 
             _closed.WaitOne();
-            // Wait for the server APs to answer the termination
-            for (int i = 0; i < 100 && _terminated < _gmClients.Count; i++)
+            // Wait for the server APs to answer the termination, and for the users to log out
+            // before the relay ends with this program
+            for (int i = 0; i < 100 && (_terminated < _gmClients.Count || LoggedIn().Length > 0); i++)
             {
                 Thread.Sleep(100);
             }

@@ -65,10 +65,29 @@ namespace Meeting.Tests
             return port;
         }
 
+        /// <summary>
+        /// Ends the server side: the relay and the server AP programs it started, then itself.
+        /// </summary>
         public void Dispose()
         {
             if (!Process.HasExited)
             {
+                foreach (string stat in Directory.GetDirectories("/proc", "*"))
+                {
+                    try
+                    {
+                        // /proc/<pid>/stat: pid (name) state ppid ...
+                        string text = File.ReadAllText(Path.Combine(stat, "stat"));
+                        if (text.Substring(text.LastIndexOf(')') + 2).Split(' ')[1] == Process.Id.ToString())
+                        {
+                            Process.GetProcessById(int.Parse(Path.GetFileName(stat))).Kill();
+                        }
+                    }
+                    catch (Exception)
+                    {
+                        // not a process, or it has ended meanwhile
+                    }
+                }
                 Process.Kill();
             }
         }
