@@ -69,6 +69,7 @@ namespace Meeting.Tests
                 Assert.True(second.Window.Saw("receive started " + canceled));
                 Assert.False(second.Window.Saw("receive completed " + canceled));
                 Assert.Equal(0, second.Transfer.RecvTransactionCount);
+                server.Close(second.Container, first.Container);
             }
         }
 
@@ -90,6 +91,7 @@ namespace Meeting.Tests
         private class Member
         {
             public readonly FileTransferClient Transfer;
+            public readonly RtcClCntnr Container;
             public readonly MemberWindow Window;
             public readonly string TempFolder;
             public readonly ManualResetEvent Booted = new ManualResetEvent(false);
@@ -136,10 +138,10 @@ namespace Meeting.Tests
                     Booted.Set();
                 };
 
-                RtcClCntnr container = new RtcClCntnr(log);
-                container.AddClientAp(MeetingServerProcess.ChatSlapID, new ChatClient(log));
-                container.AddClientAp(FileTransferSlapID, Transfer);
-                container.Start("127.0.0.1", (uint)server.McuPort, id, MeetingServerProcess.ServerID, MeetingServerProcess.MeetingID, "otp" + id, "127.0.0.1", 0, 0);
+                Container = new RtcClCntnr(log);
+                Container.AddClientAp(MeetingServerProcess.ChatSlapID, new ChatClient(log));
+                Container.AddClientAp(FileTransferSlapID, Transfer);
+                Container.Start("127.0.0.1", (uint)server.McuPort, id, MeetingServerProcess.ServerID, MeetingServerProcess.MeetingID, "otp" + id, "127.0.0.1", 0, 0);
             }
         }
 

@@ -5,6 +5,7 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
+using CALTETIX.Rtc.RtcApSdk;
 using CALTETIX.Rtc.RtcClCntnrCS;
 using CALTETIX.Softphone.DataMeeting.Chat;
 using Xunit;
@@ -63,6 +64,36 @@ namespace Meeting.Tests
             int port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
             return port;
+        }
+
+        /// <summary>
+        /// Ends the meeting as its users do, one at a time, for the client container keeps its
+        /// logout state per process: each container but the last leaves, the last closes the
+        /// meeting, and the server side ends once they have all logged out.
+        /// </summary>
+        public void Close(params RtcClCntnr[] containers)
+        {
+            for (int i = 0; i < containers.Length; i++)
+            {
+                ManualResetEvent loggedOut = new ManualResetEvent(false);
+                containers[i].ConnectionStatusReport += delegate(object sender, ConnectionStatusReportEventArgs e)
+                {
+                    if (e.nStatus == (ulong)LauncherEvents.RtcLogout)
+                    {
+                        loggedOut.Set();
+                    }
+                };
+                if (i < containers.Length - 1)
+                {
+                    containers[i].ExitMeeting();
+                }
+                else
+                {
+                    containers[i].CloseMeeting();
+                }
+                Assert.True(loggedOut.WaitOne(20000), "a user did not log out");
+            }
+            Assert.True(Process.WaitForExit(20000), "the meeting server did not close");
         }
 
         /// <summary>

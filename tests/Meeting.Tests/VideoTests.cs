@@ -44,7 +44,7 @@ namespace Meeting.Tests
                     video.AddUser("1002", "127.0.0.1", secondPanel);
                     video.DeleteUser("1002");
                 });
-                Join(server, "1001", video);
+                RtcClCntnr firstContainer = Join(server, "1001", video);
 
                 // The second user tells their port; the server sends both users with their SSRCs
                 PortAnnouncer second = new PortAnnouncer(Log("1002"), port);
@@ -69,6 +69,7 @@ namespace Meeting.Tests
                 // The second user leaves: the first stops sending to them
                 secondContainer.ExitMeeting();
                 User.WaitFor(() => Receive(secondPort) == null, "no more pictures after the second user left");
+                server.Close(firstContainer);
 
                 window.Do(delegate
                 {
