@@ -103,15 +103,15 @@ namespace Meeting.Tests
         {
             if (!Process.HasExited)
             {
-                foreach (string stat in Directory.GetDirectories("/proc", "*"))
+                foreach (string dir in Directory.GetDirectories("/proc"))
                 {
                     try
                     {
                         // /proc/<pid>/stat: pid (name) state ppid ...
-                        string text = File.ReadAllText(Path.Combine(stat, "stat"));
+                        string text = File.ReadAllText(Path.Combine(dir, "stat"));
                         if (text.Substring(text.LastIndexOf(')') + 2).Split(' ')[1] == Process.Id.ToString())
                         {
-                            Process.GetProcessById(int.Parse(Path.GetFileName(stat))).Kill();
+                            Process.GetProcessById(int.Parse(Path.GetFileName(dir))).Kill();
                         }
                     }
                     catch (Exception)
