@@ -46,9 +46,7 @@ namespace Meeting.Tests
                 User.WaitFor(() => first.LoginOut.Contains("1002 out"), "the first user sees the second leave");
 
                 // Closing the meeting ends it for everyone and the server APs terminate
-                first.Container.CloseMeeting();
-                User.WaitFor(() => first.Statuses.Contains((ulong)LauncherEvents.RtcLogout), "first logged out");
-                Assert.True(server.Process.WaitForExit(20000), "the meeting server did not close");
+                server.Close(first.Container);
                 server.Process.WaitForExit();
                 Assert.True(server.Printed("GM: 1010 from server AP 1001"), "the chat server AP did not terminate");
             }

@@ -73,6 +73,7 @@ namespace Meeting.Tests
         /// </summary>
         public void Close(params RtcClCntnr[] containers)
         {
+            List<int> started = Children();
             for (int i = 0; i < containers.Length; i++)
             {
                 ManualResetEvent loggedOut = new ManualResetEvent(false);
@@ -94,6 +95,7 @@ namespace Meeting.Tests
                 Assert.True(loggedOut.WaitOne(20000), "a user did not log out");
             }
             Assert.True(Process.WaitForExit(20000), "the meeting server did not close");
+            User.WaitFor(() => started.TrueForAll(pid => Stat("/proc/" + pid) == null), "the relay and the server APs did not end");
         }
 
         /// <summary>
@@ -103,23 +105,53 @@ namespace Meeting.Tests
         {
             if (!Process.HasExited)
             {
-                foreach (string dir in Directory.GetDirectories("/proc"))
+                foreach (int pid in Children())
                 {
                     try
                     {
-                        // /proc/<pid>/stat: pid (name) state ppid ...
-                        string text = File.ReadAllText(Path.Combine(dir, "stat"));
-                        if (text.Substring(text.LastIndexOf(')') + 2).Split(' ')[1] == Process.Id.ToString())
-                        {
-                            Process.GetProcessById(int.Parse(Path.GetFileName(dir))).Kill();
-                        }
+                        Process.GetProcessById(pid).Kill();
                     }
                     catch (Exception)
                     {
-                        // not a process, or it has ended meanwhile
+                        // it has ended meanwhile
                     }
                 }
                 Process.Kill();
+            }
+        }
+
+        /// <summary>
+        /// The running processes the server side started.
+        /// </summary>
+        private List<int> Children()
+        {
+            List<int> children = new List<int>();
+            foreach (string dir in Directory.GetDirectories("/proc"))
+            {
+                string[] stat = Stat(dir);
+                if (stat != null && stat[1] == Process.Id.ToString())
+                {
+                    children.Add(int.Parse(Path.GetFileName(dir)));
+                }
+            }
+            return children;
+        }
+
+        /// <summary>
+        /// The state and parent of a running process from /proc/[pid]/stat ("pid (name) state ppid ..."),
+        /// or null once it has ended.
+        /// </summary>
+        private static string[] Stat(string dir)
+        {
+            try
+            {
+                string text = File.ReadAllText(Path.Combine(dir, "stat"));
+                string[] stat = text.Substring(text.LastIndexOf(')') + 2).Split(' ');
+                return stat[0] == "Z" ? null : stat;
+            }
+            catch (Exception)
+            {
+                return null;
             }
         }
     }
