@@ -196,6 +196,31 @@ namespace DataAccess.Tests
         }
 
         [Fact]
+        public void AWriteOrDeleteWithABlankKeyTouchesNoOtherRow()
+        {
+            Meeting("M1", XmlStore.FUTURE);
+            DataBaseAccess db = new DataBaseAccess();
+            Assert.Equal(0, db.Initialize());
+            GenericTable blankUser = new GenericTable(CommunicationDataAccess.PARTICIPANT_FIELD_UPDATE);
+            blankUser.AppendRecord(new[] { "M1", "", "Nobody" });
+            Assert.NotEqual(0, db.Write(CommunicationDataAccess.PARTICIPANT, blankUser));
+            GenericTable blankKeys = new GenericTable(CommunicationDataAccess.FIELD_COMMUNICATIONID_USERID);
+            blankKeys.AppendRecord(new[] { "", "" });
+            Assert.NotEqual(0, db.Delete(CommunicationDataAccess.PARTICIPANT, blankKeys));
+            Assert.Equal(new[] { "Alice", "Bob" }, Column(access.GetParticipant("M1"), "UserName"));
+        }
+
+        [Fact]
+        public void SelectReadsDecimalBigintAndBitColumns()
+        {
+            MSSqlDB sql = new MSSqlDB();
+            Assert.Equal(0, sql.Initalize());
+            GenericTable row = sql.Select("SELECT CAST(1.5 AS decimal(3,1)), CAST(2 AS bigint), CAST(1 AS bit)");
+            Assert.Equal(0, row.GetStatus());
+            Assert.Equal(new[] { "1.5", "2" }, row.GetRecordValue(0).Take(2));
+        }
+
+        [Fact]
         public void RightsAreAddedUpdatedAndDeleted()
         {
             Meeting("M1", XmlStore.FUTURE);

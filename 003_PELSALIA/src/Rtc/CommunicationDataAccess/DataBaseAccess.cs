@@ -508,6 +508,10 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			int ret=0;
 			// 削除のSQLを作ってfacadeへ
 			string deleteTable = makeDeleteString(tableName, gTable);
+			if (deleteTable == null)
+			{
+				return (int)CommunicationDataAccess.executeCode.FAILREGIST;
+			}
 			ret = m_sqlDB.Exec(deleteTable);
 			if (ret > 0) 
 			{
@@ -710,25 +714,23 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 				sbSqlStr.Append("'");
 			}
 			bool hasWhere = false;
+			// 主キーは空文字でも条件に含める(除くと他の行まで更新される)
 			for(int i=0;i<skipCount;i++)
 			{
 				string recValue = gTable.GetRecordValue(0,i);
-				if(!recValue.Equals(""))
+				if(!hasWhere)
 				{
-					if(!hasWhere)
-					{
-						sbSqlStr.Append(" WHERE ");
-						hasWhere = true;
-					}
-					else
-					{
-						sbSqlStr.Append(" AND ");
-					}
-					sbSqlStr.Append(gTable.GetFieldName(i));
-					sbSqlStr.Append(" = '");
-					sbSqlStr.Append(escapeSqlValue(recValue));
-					sbSqlStr.Append("'");
+					sbSqlStr.Append(" WHERE ");
+					hasWhere = true;
 				}
+				else
+				{
+					sbSqlStr.Append(" AND ");
+				}
+				sbSqlStr.Append(gTable.GetFieldName(i));
+				sbSqlStr.Append(" = '");
+				sbSqlStr.Append(escapeSqlValue(recValue));
+				sbSqlStr.Append("'");
 			}
 			sbSqlStr.Append(";");
 			return sbSqlStr.ToString();
@@ -748,9 +750,9 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 
 			sbSqlStr.Append(tableName);
 			int fCount = gTable.GetFieldCount();
+			bool hasWhere = false;
 			if ( fCount > 0 ) 
 			{
-				bool hasWhere = false;
 				for(int i=0;fCount > i;i++)
 				{
 					string recValue = gTable.GetRecordValue(0,i);
@@ -771,6 +773,11 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 						sbSqlStr.Append("'");
 					}
 				}
+			}
+			// 条件文がない場合は全件削除になるため、SQLを作らない
+			if(!hasWhere)
+			{
+				return null;
 			}
 			sbSqlStr.Append(";");
 			return sbSqlStr.ToString();

@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.Data.Common;
 using System.Diagnostics;
+using System.Globalization;
 using System.Text;
 using System.Data.SqlClient;
 using PELSALIA.Rtc.GenericTableCS;
@@ -136,10 +137,9 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
                                         _retTable.SetRecordValue(dr.GetInt32(i).ToString(), index, i);
                                         break;
                                     default:
-                                        // Any column type other than DateTime or Int32 is read
-                                        // with GetString, which throws for non-string types; the
-                                        // catch below then marks the whole table with ERR_UNKNOWN.
-                                        _retTable.SetRecordValue(dr.GetString(i), index, i);
+                                        // Any other column type (text, decimal, bigint, bit, float,
+                                        // guid, ...) is stored as its value's text.
+                                        _retTable.SetRecordValue(Convert.ToString(dr.GetValue(i), CultureInfo.InvariantCulture), index, i);
                                         break;
                                 }
                             }
