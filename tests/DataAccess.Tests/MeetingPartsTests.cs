@@ -51,5 +51,18 @@ namespace DataAccess.Tests
             Assert.Equal(new[] { "1001" }, Column(access.GetCommunicationSLAP("M1", ""), "SLAPID"));
             Assert.Equal(0, access.GetParticipant("M1").GetRecordCount());
         }
+
+        [Fact]
+        public void CreatingAParticipantCreatesItsMeeting()
+        {
+            string folder;
+            CommunicationDataAccess access = XmlStore.Open(out folder);
+            XmlFileAccess xml = new XmlFileAccess();
+            Assert.Equal(0, xml.Initialize(folder));
+            GenericTable participant = new GenericTable(CommunicationDataAccess.PARTICIPANT_FIELD_UPDATE);
+            participant.AppendRecord(new[] { "M1", "user1", "Alice" });
+            Assert.Equal(0, xml.Create(CommunicationDataAccess.PARTICIPANT, participant));
+            Assert.Equal(new[] { "Alice" }, Column(access.GetParticipant("M1"), "UserName"));
+        }
     }
 }

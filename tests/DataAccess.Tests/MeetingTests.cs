@@ -31,6 +31,17 @@ namespace DataAccess.Tests
         }
 
         [Fact]
+        public void ABlankShortOrFalseDateIsAParameterError()
+        {
+            CommunicationDataAccess access = XmlStore.Open();
+            int expected = CommunicationDataAccess.MakeErrorCode(CommunicationDataAccess.MODULE_CODE, CommunicationDataAccess.TYPE_PARAMETER_ERROR, CommunicationDataAccess.ERROR_DETAIL_COMMUNICATION_MASTER);
+            Assert.Equal(expected, access.UpdateCommunicationMaster("M1", "Meeting", "", XmlStore.FUTURE, "1"));
+            Assert.Equal(expected, access.UpdateCommunicationMaster("M1", "Meeting", "20250107100000", "202501", "1"));
+            Assert.Equal(expected, access.UpdateCommunicationMaster("M1", "Meeting", "20251307100000", XmlStore.FUTURE, "1"));
+            Assert.Equal(0, access.GetCommunicationList().GetRecordCount());
+        }
+
+        [Fact]
         public void StoresStatusAndErrorStatus()
         {
             CommunicationDataAccess access = XmlStore.Open();

@@ -475,13 +475,16 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			// The first attempt uses DateTime.Parse with the current culture. If it fails, the
 			// value is treated as a 14-character block: chars 0-3 year, 4-5 month, 6-7 day, 8-9
 			// hour, 10-11 minute, 12-13 second, rebuilt as "yyyy/MM/dd HH:mm:ss". A shorter
-			// fallback string throws ArgumentOutOfRangeException from Substring. A null string
-			// throws NullReferenceException. So start and end are effectively required here even
+			// value, or one that is no real date, is a parameter error. A null string throws
+			// NullReferenceException. So start and end are effectively required here even
 			// though their condition entries below are NULL.
 			try {
 				DateTime _sDate = DateTime.Parse(startDate);
 				_startDate = _sDate.ToString("yyyy/MM/dd HH:mm:ss");
 			} catch {
+				if (startDate.Length < 14) {
+					return MakeErrorCode(MODULE_CODE, TYPE_PARAMETER_ERROR, ERROR_DETAIL_COMMUNICATION_MASTER);
+				}
 				_startDate = startDate.Substring(0,4) + "/" + startDate.Substring(4,2) + "/" +
 					startDate.Substring(6,2) + " " + startDate.Substring(8,2) + ":" + 
 					startDate.Substring(10,2) + ":" + startDate.Substring(12,2);
@@ -490,14 +493,20 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 				DateTime _eDate = DateTime.Parse(endDate);
 				_endDate = _eDate.ToString("yyyy/MM/dd HH:mm:ss");
 			} catch {
+				if (endDate.Length < 14) {
+					return MakeErrorCode(MODULE_CODE, TYPE_PARAMETER_ERROR, ERROR_DETAIL_COMMUNICATION_MASTER);
+				}
 				_endDate = endDate.Substring(0,4) + "/" + endDate.Substring(4,2) + "/" +
 					endDate.Substring(6,2) + " " + endDate.Substring(8,2) + ":" + 
 					endDate.Substring(10,2) + ":" + endDate.Substring(12,2);
 			}
 			// Re-parses the normalised text. A fallback result that is not a real date, such as
-			// month 13, throws FormatException here rather than returning an error code.
-			DateTime SDate = DateTime.Parse(_startDate);
-			DateTime EDate = DateTime.Parse(_endDate);
+			// month 13, is a parameter error.
+			DateTime SDate;
+			DateTime EDate;
+			if (!DateTime.TryParse(_startDate, out SDate) || !DateTime.TryParse(_endDate, out EDate)) {
+				return MakeErrorCode(MODULE_CODE, TYPE_PARAMETER_ERROR, ERROR_DETAIL_COMMUNICATION_MASTER);
+			}
 
 			// 開始時刻・終了時刻の大小チェック
 			if (SDate >= EDate) {

@@ -201,18 +201,17 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 		/// <returns></returns>
 		/// <list type="bullet">
 		/// <item><description>初期化成功 (0)</description></item>
-		/// <item><description>エラー：XMLコンフィグファイル情報取得エラー (14 + MODULE_CODE_XML_FILE_ACCESS)</description></item>
 		/// </list>
 		public int Initialize(string xmlFilePath)
 		{
-			// The config-based Initialize runs first and its status is returned, but the folder is
-			// then overwritten with the argument. A config read failure is reported even though
-			// the folder in use comes from the caller.
-			int initStatus = Initialize();
+			// The config-based Initialize runs first, but the folder is then overwritten with the
+			// argument. A config read failure is therefore not reported, as the folder in use
+			// comes from the caller.
+			Initialize();
 
 			FolderPath = xmlFilePath;
 
-			return initStatus;
+			return 0;
 		}
 
 		/// <summary>
@@ -1162,8 +1161,16 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			}
 
 			XmlDocument xmlDoc = new XmlDocument();
-			// Load failures are not caught here, so a malformed catalogue throws out of Read.
-			xmlDoc.Load(strBuil.ToString());
+			// A catalogue that cannot be read is reported like a missing one.
+			try
+			{
+				xmlDoc.Load(strBuil.ToString());
+			}
+			catch (Exception ex)
+			{
+				gTable.SetStatus(CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,1,69));
+				return gTable;
+			}
 			XmlElement sLAPMaster = xmlDoc.DocumentElement;
 
 			gTable.SetFieldName(CommunicationDataAccess.SLAP_MASTER_FIELD_UPDATE);
@@ -1240,7 +1247,15 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			}
 
 			XmlDocument xmlDoc = new XmlDocument();
-			xmlDoc.Load(strBuil.ToString());
+			try
+			{
+				xmlDoc.Load(strBuil.ToString());
+			}
+			catch (Exception ex)
+			{
+				gTable.SetStatus(CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,1,92));
+				return gTable;
+			}
 			XmlElement sLAPMaster = xmlDoc.DocumentElement;
 
 			gTable.SetFieldName(CommunicationDataAccess.SLAP_MASTER_FIELD_UPDATE);
@@ -1632,7 +1647,7 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 					// duplicates after it are left as they are.
 					if (participantElement.GetElementsByTagName("UserID") != null && userID.Equals(participantElement.GetElementsByTagName("UserID")[0].InnerText))
 					{
-						if (participantElement.GetElementsByTagName("UserName") == null)
+						if (participantElement.GetElementsByTagName("UserName").Count == 0)
 						{
 							XmlElement xe = xmlDoc.CreateElement("UserName");
 							participantElement.AppendChild(xe);
@@ -2285,11 +2300,10 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			strBuil.Append(communicationID);
 			strBuil.Append(EXTENSION_XML);
 			XmlDocument xmlDoc = new XmlDocument();
-			// With no session file, deleting a participant creates a new session file from the
-			// record instead.
+			// With no session file there is no participant to delete, and 0 is returned as for
+			// the other deletes.
 			if (!System.IO.File.Exists(strBuil.ToString()))
 			{
-				ret = Create("CommunicationInfo", record);
 				return ret;
 			}
 			else
@@ -2435,7 +2449,7 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 				
 					System.Text.StringBuilder xmlfilename1 = new System.Text.StringBuilder();
 					xmlfilename1.Append(FolderPath);
-					xmlfilename1.Append(tableName);
+					xmlfilename1.Append("CommunicationInfo");
 					xmlfilename1.Append(CONNECT_UNDERSCORE);
 					// The file name uses the first column of the record. For the session tables
 					// that column is expected to be the CommunicationID, so that later lookups
@@ -2555,9 +2569,9 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 
 					System.Text.StringBuilder xmlfilename = new System.Text.StringBuilder();
 					xmlfilename.Append(FolderPath);
-					// tableName is always "CommunicationInfo" when Create is reached from the
-					// update methods, giving CommunicationInfo_<ID>.xml.
-					xmlfilename.Append(tableName);
+					// The three session tables share the file CommunicationInfo_<ID>.xml, whichever
+					// of them is named.
+					xmlfilename.Append("CommunicationInfo");
 					xmlfilename.Append(CONNECT_UNDERSCORE);
 					xmlfilename.Append(gTable.GetRecordValue(0, "CommunicationID"));
 					xmlfilename.Append(EXTENSION_XML);
