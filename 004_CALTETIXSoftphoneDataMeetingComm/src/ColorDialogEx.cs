@@ -136,9 +136,9 @@ namespace CALTETIX.Softphone.DataMeeting.Common
 
                 //ダイアログを閉じるリクエスト受信
                 case WM_USER_CLOSEDLG:
-                    // EndDialog is called with the handle returned by GetParent; when GetParent
-                    // returns zero the request is ignored.
-                    IntPtr hDlg = GetParent(hWnd);
+                    // A color dialog's hook receives the dialog window itself, not a child of it,
+                    // so EndDialog is called with that handle.
+                    IntPtr hDlg = hWnd;
                     if (hDlg != IntPtr.Zero)
                     {
                         // Result 0 makes ShowDialog return Cancel.

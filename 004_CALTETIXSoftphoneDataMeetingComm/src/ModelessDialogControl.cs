@@ -40,8 +40,9 @@ namespace CALTETIX.Softphone.DataMeeting.Common
                 // Windows Forms dialogs need a single-threaded apartment; the apartment must be
                 // set before Start.
                 this.showDialogThread.SetApartmentState(ApartmentState.STA);
-                this.showDialogThread.Start();
+                // Set before Start, so a dialog that closes at once still clears it afterwards.
                 this.isShowDialog = true;
+                this.showDialogThread.Start();
             }
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Text;
 using System.Xml.Serialization;
@@ -15,7 +16,13 @@ namespace CALTETIX.Softphone.DataMeeting.Common
         /// <summary>
         /// Xの シリアル化ヘルパー
         /// </summary>
-        private static Dictionary<Type, XmlSerializer> serializerTable = new Dictionary<Type, XmlSerializer>();
+        private static ConcurrentDictionary<Type, XmlSerializer> serializerTable = new ConcurrentDictionary<Type, XmlSerializer>();
+
+        /// <summary>
+        /// Serializers made with extra types, one per type and its extra types: XmlSerializer builds
+        /// and loads a new assembly for each one, which is never unloaded.
+        /// </summary>
+        private static ConcurrentDictionary<string, XmlSerializer> extraTypesSerializerTable = new ConcurrentDictionary<string, XmlSerializer>();
 
         /// <summary>
         /// コンストラクタ
@@ -27,8 +34,8 @@ namespace CALTETIX.Softphone.DataMeeting.Common
             // that type is built.
             if (!serializerTable.TryGetValue(this.GetType(), out xmlSerializer))
             {
-                // The table is a plain static Dictionary with no lock, so instances constructed at
-                // the same moment on different threads can write to it together.
+                // The table is a ConcurrentDictionary, so instances can be constructed on several
+                // threads at once.
                 serializerTable[this.GetType()] = new XmlSerializer(this.GetType());
             }
         }
@@ -67,8 +74,7 @@ namespace CALTETIX.Softphone.DataMeeting.Common
         /// <returns>文字列変換済みのインスタンス</returns>
         public String Serialize(Type[] extraTypes)
         {
-            // Calls with extra types skip the cache, because the cache holds one serializer per
-            // type with no extra types.
+            // Calls with extra types use their own cache, keyed by the type and its extra types.
             return SerializableData.Serialize(this, extraTypes);
         }
 
@@ -110,7 +116,7 @@ namespace CALTETIX.Softphone.DataMeeting.Common
 
             // The extra types let derived objects held in base-typed members be written with
             // xsi:type.
-            XmlSerializer xmlSerializer = new XmlSerializer(data.GetType(), extraTypes);
+            XmlSerializer xmlSerializer = GetSerializer(data.GetType(), extraTypes);
 
             /* シリアライズ */
             StringBuilder sb = new StringBuilder();
@@ -164,13 +170,26 @@ namespace CALTETIX.Softphone.DataMeeting.Common
 
             // XML written with extra types has to be read back with the same extra types, or the
             // derived elements cannot be resolved.
-            XmlSerializer xmlSerializer = new XmlSerializer(type, extraTypes);
+            XmlSerializer xmlSerializer = GetSerializer(type, extraTypes);
 
             /* デシリアライズ */
             using (StringReader sr = new StringReader(xml))
             {
                 return xmlSerializer.Deserialize(sr);
             }
+        }
+
+        /// <summary>
+        /// Returns the serializer for the type with these extra types, made on the first call.
+        /// </summary>
+        private static XmlSerializer GetSerializer(Type type, Type[] extraTypes)
+        {
+            StringBuilder key = new StringBuilder(type.AssemblyQualifiedName);
+            foreach (Type extraType in extraTypes)
+            {
+                key.Append('|').Append(extraType.AssemblyQualifiedName);
+            }
+            return extraTypesSerializerTable.GetOrAdd(key.ToString(), k => new XmlSerializer(type, extraTypes));
         }
     }
     #endregion

@@ -104,9 +104,11 @@ namespace CALTETIX.Softphone.DataMeeting.Common
                         gmIPAddoress = args[++i];
                         break;
                     case "-GMPORT":
-                        // Convert throws FormatException or OverflowException on a non-numeric or
-                        // out-of-range value instead of returning false.
-                        gmPort = Convert.ToInt32(args[++i]);
+                        // A non-numeric or out-of-range value rejects the command line.
+                        if (!int.TryParse(args[++i], out gmPort))
+                        {
+                            return false;
+                        }
                         break;
                     case "-SLAPID":
                         slapID = args[++i];
@@ -118,7 +120,10 @@ namespace CALTETIX.Softphone.DataMeeting.Common
                         idling = args[++i];
                         break;
                     case "-LOGLEVEL":
-                        logLevel = Convert.ToInt32(args[++i]);
+                        if (!int.TryParse(args[++i], out logLevel))
+                        {
+                            return false;
+                        }
                         break;
                     case "-LOGPATH":
                         logFilePath = args[++i];
@@ -127,21 +132,36 @@ namespace CALTETIX.Softphone.DataMeeting.Common
                         localAddress = args[++i];
                         break;
                     case "-MINPORT":
-                        // Ports are parsed as unsigned, so a negative value throws rather than
-                        // wrapping.
-                        localPortMin = Convert.ToUInt32(args[++i]);
+                        // Ports are parsed as unsigned, so a negative value is rejected rather
+                        // than wrapping.
+                        if (!uint.TryParse(args[++i], out localPortMin))
+                        {
+                            return false;
+                        }
                         break;
                     case "-MAXPORT":
-                        localPortMax = Convert.ToUInt32(args[++i]);
+                        if (!uint.TryParse(args[++i], out localPortMax))
+                        {
+                            return false;
+                        }
                         break;
                     case "-LOGMODE":
-                        logMode = Convert.ToInt32(args[++i]);
+                        if (!int.TryParse(args[++i], out logMode))
+                        {
+                            return false;
+                        }
                         break;
                     case "-LOGSIZE":
-                        logSize = Convert.ToInt32(args[++i]);
+                        if (!int.TryParse(args[++i], out logSize))
+                        {
+                            return false;
+                        }
                         break;
                     case "-LOGCOUNT":
-                        logCount = Convert.ToInt32(args[++i]);
+                        if (!int.TryParse(args[++i], out logCount))
+                        {
+                            return false;
+                        }
                         break;
                     // An unknown option, or a value standing where an option is expected, rejects
                     // the whole command line; fields parsed before it keep their new values.
