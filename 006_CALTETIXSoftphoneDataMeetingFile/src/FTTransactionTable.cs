@@ -29,9 +29,9 @@ namespace CALTETIX.Softphone.DataMeeting.FileTransfer
         /// </summary>
         public void Dispose()
         {
-            // Only empties the table without the mutex; unlike Clear, the records' builders are
-            // not disposed here.
-            table.Clear();
+            // Disposes the records' builders and empties the table, as Clear does. The mutex stays
+            // open, as messages can still reach the table until the client itself is disposed.
+            Clear();
         }
 
         /// <summary>
@@ -210,8 +210,17 @@ namespace CALTETIX.Softphone.DataMeeting.FileTransfer
                 if (record != null)
                 {
                     // Disposing closes every builder, so unfinished restores delete their
-                    // temporary files and finished ones are renamed.
-                    record.Dispose();
+                    // temporary files and finished ones are renamed. If it throws, the record
+                    // stays in the table and false is returned after releasing the mutex.
+                    try
+                    {
+                        record.Dispose();
+                    }
+                    catch (Exception)
+                    {
+                        mutex.ReleaseMutex();
+                        return false;
+                    }
                 }
                 table.Remove(hashKey);
                 mutex.ReleaseMutex();
@@ -237,8 +246,14 @@ namespace CALTETIX.Softphone.DataMeeting.FileTransfer
                 if (rec != null)
                 {
                     // Records are disposed before the table is emptied so no open file stream is
-                    // left behind.
-                    rec.Dispose();
+                    // left behind; one that throws does not stop the others.
+                    try
+                    {
+                        rec.Dispose();
+                    }
+                    catch (Exception)
+                    {
+                    }
                 }
             }
             table.Clear();

@@ -174,9 +174,8 @@ namespace CALTETIX.Softphone.DataMeeting.FileTransfer
                     else
                     {
                         string name = fi.Name;
-                        // Replace removes every occurrence of the extension within the name, not
-                        // only the trailing one.
-                        name = name.Replace(tempFileExt, "");
+                        // Only the trailing extension is removed.
+                        name = name.Substring(0, name.Length - tempFileExt.Length);
                         string origPath = Path.Combine(fi.DirectoryName, name);
                         return origPath;
                     }
@@ -581,6 +580,11 @@ namespace CALTETIX.Softphone.DataMeeting.FileTransfer
 
                     // ファイルのリネーム名
                     string newName = GetOriginalPath();
+                    // A file already under the original name is replaced by the received one.
+                    if (File.Exists(newName))
+                    {
+                        File.Delete(newName);
+                    }
                     // ファイルのリネーム
                     File.Move(tempPath, newName);
                     // Clears the Hidden attribute that Interrupt may have set.

@@ -524,8 +524,8 @@ namespace CALTETIX.Softphone.DataMeeting.FileTransfer
             if (sendState != FTClientSendState.Waiting)
             {
                 logger.Information("It is transmitting or it is unconnecting it.");
-                // Returns 0 unless StartAccept has run and no send is in progress. The send thread
-                // sets Sending in SendStarted and Waiting on every exit path.
+                // Returns 0 unless StartAccept has run and no send is in progress. SendFile sets
+                // Sending before it starts the send thread, which sets Waiting on every exit path.
                 return 0;
             }
 
@@ -574,11 +574,13 @@ namespace CALTETIX.Softphone.DataMeeting.FileTransfer
                 // A background thread does not keep the process alive, so closing the application
                 // ends an unfinished transfer without a Join.
                 this.sendThread.IsBackground = true;
+                this.sendState = FTClientSendState.Sending;
                 this.sendThread.Start(param);
             }
             catch
             {
                 logger.Information("It failed in the start of the transmission thread.");
+                this.sendState = FTClientSendState.Waiting;
                 return 0;
             }
 

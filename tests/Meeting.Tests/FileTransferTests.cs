@@ -46,6 +46,8 @@ namespace Meeting.Tests
                 second.Window.Accept = true;
                 long sent = first.Transfer.SendFile(toSecond, new string[] { files[0], files[1] });
                 Assert.True(sent > declined);
+                // A second send made at once is refused while the first runs
+                Assert.Equal(0, first.Transfer.SendFile(toSecond, new string[] { files[1] }));
                 User.WaitFor(() => first.Window.Saw("send started " + sent + " 1002") && first.Window.Saw("send completed " + sent)
                     && second.Window.Saw("receive completed " + sent), "the accepted transfer");
                 FileTransferInfo received = second.Window.Received;
@@ -74,14 +76,63 @@ namespace Meeting.Tests
         }
 
         [Fact]
-        public void ASecondTransactionOfTheSameSenderAndIDIsRefusedAndTheTableStaysUsable()
+        public void TheTableStaysUsableAfterARefusedTransactionOrARecordThatFailsToClose()
         {
             FTTransactionTable table = new FTTransactionTable();
             Assert.NotNull(table.Add(1, "1001"));
             Assert.Null(table.Add(1, "1001"));
+            Usable(table);
+
+            // The files of transactions 2 and 3 cannot take their names, as folders have them
+            string folder = Fresh("FileTransferTable");
+            for (int id = 2; id <= 4; id++)
+            {
+                FTRestoreModule module = new FTRestoreModule();
+                module.FileID = 1;
+                module.Builder = new FileBuilder(Path.Combine(folder, id + ".bin"));
+                Assert.True(module.Builder.OpenRestoreFile(1) && module.Builder.WorkNext(new byte[1]));
+                table.Add(id, "1001").Modules = new FTRestoreModule[] { module };
+            }
+            Directory.CreateDirectory(Path.Combine(folder, "2.bin"));
+            Directory.CreateDirectory(Path.Combine(folder, "3.bin"));
+            Assert.False(table.Remove(2, "1001"));
+            Usable(table);
+            // Clear still closes the record after the one that fails
+            table.Clear();
+            Assert.True(File.Exists(Path.Combine(folder, "4.bin")));
+            Usable(table);
+        }
+
+        [Fact]
+        public void ACompletedRestoreReplacesAFileOfItsName()
+        {
+            string path = Path.Combine(Fresh("FileTransferBuilder"), "a.bin");
+            File.WriteAllText(path, "older");
+            FileBuilder builder = new FileBuilder(path);
+            Assert.True(builder.OpenRestoreFile(3) && builder.WorkNext(new byte[] { 1, 2, 3 }));
+            builder.CloseFile();
+            Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(path));
+            Assert.False(File.Exists(builder.GetTemplatePath()));
+            Assert.Equal(FileBuilderWork.None, builder.WorkType);
+        }
+
+        private static void Usable(FTTransactionTable table)
+        {
             Thread other = new Thread(delegate() { table.GetTransactionCount(); });
+            other.IsBackground = true;
             other.Start();
             Assert.True(other.Join(5000), "the table stayed locked");
+        }
+
+        private static string Fresh(string name)
+        {
+            string folder = Path.Combine(Path.Combine(Path.GetTempPath(), "MeetingTests"), name);
+            if (Directory.Exists(folder))
+            {
+                Directory.Delete(folder, true);
+            }
+            Directory.CreateDirectory(folder);
+            return folder;
         }
 
         /// <summary>
