@@ -295,10 +295,10 @@ namespace CALTETIX.Rtc.RtcFoundationNet
 					if (size != dataSize)
 					{
 						// On a size mismatch the partial data is dropped, so the client sees a
-						// null buffer and size 0. The error value stays the one the notification
-						// reported.
+						// null buffer, size 0 and an error code of its own.
 						data = null;
 						size = 0;
+						error = RtcError.MakeErrorCode(304, 2, 0, 11);
 						_loggingNet.Error("OnMcuReceive" + 
 							string.Format("([0x{0:X8}]受信したデータサイズがOnMcuReceiveで通知されたサイズではありませんでした)", 
 							MCUGetLastError()));
@@ -590,6 +590,9 @@ namespace CALTETIX.Rtc.RtcFoundationNet
             // 常にコネクションを切断する
             iResult = MCUCloseConnection(_connection, timeout); //相手がすでに切断していると失敗するがその場合でも
 																//自分がコネクションを解放する
+			// The closed handle is dropped, so that a later Login whose connection fails does
+			// not take it for a connected one.
+			_connection = IntPtr.Zero;
 
 			return iResult;
 		}
@@ -650,10 +653,9 @@ namespace CALTETIX.Rtc.RtcFoundationNet
 			for (int ii = 0; _protocol[ii] != McuWrapper.MCU_PROTOCOL.MAX_PROTOCOL; ii++)
 			{
 				_loggingNet.Debug("McuSetConnectionTimeout" + string.Format("(protocol：{0})",_protocol[ii]));
-				// Matches only when every bit of descriptor lies inside this one flag. Descriptor
-				// 1024 matches only the 1024 entry; 0 matches every entry; 3072 (1024|2048)
-				// matches none.
-				if ((descriptor & (uint)_protocol[ii]) == descriptor)
+				// Matches every flag that descriptor holds. Descriptor 1024 matches only the 1024
+				// entry; 3072 (1024|2048) matches both; 0 matches none.
+				if ((descriptor & (uint)_protocol[ii]) == (uint)_protocol[ii])
 				{
 					iResult = MCUSetConnectionTimeout((uint)_protocol[ii], timeout);
 					// Stops at the first failure. Protocols handled earlier in the list keep the
@@ -687,9 +689,9 @@ namespace CALTETIX.Rtc.RtcFoundationNet
                 _loggingNet.Debug("McuSetProxy" + string.Format("(protocol:{0:X8})",
 					  (uint)_protocol[ii]));
 
-				// Same subset test as the timeout setter: a descriptor that combines several flags
-				// matches no entry.
-				if ((descriptor & (uint)_protocol[ii]) == descriptor)
+				// Same flag test as the timeout setter: a descriptor that combines several flags
+				// matches each of them.
+				if ((descriptor & (uint)_protocol[ii]) == (uint)_protocol[ii])
 				{
 					iResult = MCUSetProxy((uint)_protocol[ii], 
 						proxySetting, 
@@ -730,9 +732,8 @@ namespace CALTETIX.Rtc.RtcFoundationNet
 			int iResult = 0;
 			for (int ii = 0; _protocol[ii] != McuWrapper.MCU_PROTOCOL.MAX_PROTOCOL; ii++)
 			{
-				// Same subset test; a combined descriptor configures nothing and the method
-				// returns 0.
-				if ((descriptor & (uint)_protocol[ii]) == descriptor)
+				// Same flag test; a combined descriptor configures each protocol it holds.
+				if ((descriptor & (uint)_protocol[ii]) == (uint)_protocol[ii])
 				{
 					iResult = MCUSetConnectionAddress( (uint)_protocol[ii], 
 						localAddress,

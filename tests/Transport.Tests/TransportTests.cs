@@ -274,5 +274,22 @@ namespace Transport.Tests
                 a.Transport.Dispose();
             }
         }
+
+        [Fact]
+        public void AddressIsSetForEachProtocolFlagOfTheDescriptorAndForNoneOfZero()
+        {
+            using (Relay relay = new Relay())
+            {
+                Party server = Party.Listener();
+                Assert.Equal(0, server.Transport.McuInitialize());
+                Assert.Equal(0, server.Transport.McuSetConnectionAddress(1 | 1024, "", 0, 0, "127.0.0.1", (uint)relay.Port));
+                Assert.Equal(0, server.Transport.McuSetConnectionTimeout(1 | 1024, 5000));
+                Assert.Equal(0, server.Transport.McuSetConnectionAddress(0, "", 0, 0, "127.0.0.1", 1));
+                Assert.NotEqual(IntPtr.Zero, server.Transport.McuCreateConnection(1, 0, false, 0));
+                Assert.Equal("connect 0", server.Next());
+                Assert.Equal("listen 1", server.Next());
+                server.Transport.Dispose();
+            }
+        }
     }
 }
