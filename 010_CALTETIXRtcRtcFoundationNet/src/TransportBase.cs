@@ -384,8 +384,9 @@ namespace CALTETIX.Rtc.RtcFoundationNet
                     _loggingNet.Debug("McuSend (★電文送信)");
                     ret = _mcuWrapper.McuSend(channel, to, except, dataSize, data);
                     // This return value is the engine's send-queue-full code, as the log text
-                    // shows. In File mode it switches to saving messages and reports success (0)
-                    // to the caller. In other modes the code is passed back unchanged.
+                    // shows. In File mode it switches to saving messages, starting with this one,
+                    // and reports success (0) to the caller once it is saved. In other modes the
+                    // code is passed back unchanged.
                     if (ret == -266985185)
                     {
                         _loggingNet.Information("McuSend (MCU_MCUSEND_SENDQUEUE_UPPERLIMIT)");
@@ -395,7 +396,7 @@ namespace CALTETIX.Rtc.RtcFoundationNet
                             // order. Only the resend thread sets it back to true, once the file
                             // queue is empty.
                             _canMcuSend = false;
-                            ret = 0;
+                            ret = _transportDataManage.TransportDataSave(channel, to, except, dataSize, data) ? 0 : -1;
                         }
                     }
                     else if (ret != 0)
@@ -450,10 +451,12 @@ namespace CALTETIX.Rtc.RtcFoundationNet
                                     transportData.except,
                                     transportData.dataSize, transportData.sendData);
 
-                            // The file is deleted whatever the result, so a message that hit a
-                            // full queue again is dropped rather than retried. The thread then
-                            // waits for the next OnMcuSendReady.
-                            _transportDataManage.DeleteTransportData();
+                            // The file is kept when the queue is full again, so the message is
+                            // retried after the next OnMcuSendReady; otherwise it is deleted.
+                            if (ret != -266985185)
+                            {
+                                _transportDataManage.DeleteTransportData();
+                            }
 
                             switch (ret)
                             {
@@ -487,6 +490,7 @@ namespace CALTETIX.Rtc.RtcFoundationNet
                     _loggingNet.Fatal("McuSendThread ( file read error)" + functionName + ex.ToString());
                     // After an exception the loop goes on to wait again, but McuSend refuses all
                     // further calls.
+                    _reSendEvent.Reset();
                     _reSendStatus = -1;
                 }
 
@@ -607,10 +611,15 @@ namespace CALTETIX.Rtc.RtcFoundationNet
         /// </summary>
         public virtual void OnMcuSendReady()
         {
-            if (_canMcuSend == false)
+            // Taken under the same lock as McuSend, so a ready call that comes while McuSend is
+            // still turning buffering on sees the flag it sets.
+            lock (this)
             {
-                _loggingNet.Information("OnMcuSendReady");
-                _reSendEvent.Set();
+                if (_canMcuSend == false)
+                {
+                    _loggingNet.Information("OnMcuSendReady");
+                    _reSendEvent.Set();
+                }
             }
 
         }
