@@ -14,7 +14,11 @@ namespace CALTETIX.Softphone.DataMeeting.Whiteboard
         public CacheInfo[] CacheList = new CacheInfo[0];
         public override string ToString()
         {
-            // Shows the absolute form of the target path.
+            // Shows the absolute form of the target path, or nothing while no path is set.
+            if (string.IsNullOrEmpty(FileName))
+            {
+                return string.Empty;
+            }
             FileInfo fileInfo = new FileInfo(FileName);
             return fileInfo.FullName;
         }

@@ -17,9 +17,9 @@ namespace CALTETIX.Softphone.DataMeeting.Whiteboard
         {
             foreach (SaveDocumentInfo saveInfo in saveInfos)
             {
-                // Returns false as soon as any target equals its source document, comparing
-                // case-sensitively.
-                if (saveInfo.FileName.Equals(saveInfo.SaveDocInfo.BaseDocument))
+                // Returns false as soon as any target equals its source document, ignoring case
+                // as Windows paths do.
+                if (saveInfo.FileName.Equals(saveInfo.SaveDocInfo.BaseDocument, StringComparison.OrdinalIgnoreCase))
                     return false;
             }
             return true;
