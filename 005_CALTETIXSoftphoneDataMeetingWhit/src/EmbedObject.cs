@@ -123,6 +123,7 @@ namespace CALTETIX.Softphone.DataMeeting.Whiteboard
 
             // 挿入処理
             bool sucess = false;
+            bool copied = false;
             try
             {
                // A case-insensitive compare is used because Windows paths ignore case; equal names
@@ -130,6 +131,7 @@ namespace CALTETIX.Softphone.DataMeeting.Whiteboard
                if (inFileName.ToLower() != outFileName.ToLower())
                 {
                     File.Copy(inFileName, outFileName, true);
+                    copied = true;
 
                     // R.O.属性ではない
                     FileInfo fi = new FileInfo(outFileName);
@@ -163,13 +165,14 @@ namespace CALTETIX.Softphone.DataMeeting.Whiteboard
             }
             finally
             {
-                // Only the copied output is removed. When editing in place the original is left as
-                // it is, including any partial changes.
+                // Only the copied output is removed; an output file the copy did not replace is
+                // kept. When editing in place the original is left as it is, including any partial
+                // changes.
                 if (!sucess)
                 {
                     if (inFileName.ToLower() != outFileName.ToLower())
                     {
-                        if (File.Exists(outFileName))
+                        if (copied && File.Exists(outFileName))
                         {
                             File.Delete(outFileName);
                         }
@@ -279,7 +282,7 @@ namespace CALTETIX.Softphone.DataMeeting.Whiteboard
                     psi.CreateNoWindow = true;
                     psi.Arguments = string.Format("--width --height \"{0}\"", fileName);
                     {
-                        Process children = Process.Start(psi);
+                        using (Process children = Process.Start(psi))
                         {
                             // Output is read to the end before WaitForExit; waiting first could
                             // block forever once the redirected pipe buffer fills.
