@@ -15,7 +15,7 @@ namespace Common.Tests
             Holder holder = new Holder();
             holder.Value = new Item();
             SerializableData.Desirialize(SerializableData.Serialize(holder, new Type[] { typeof(Item) }), typeof(Holder), new Type[] { typeof(Item) });
-            int loaded = AppDomain.CurrentDomain.GetAssemblies().Length;
+            int generated = Generated();
             for (int i = 1; i <= 3; i++)
             {
                 ((Item)holder.Value).Number = i;
@@ -23,7 +23,23 @@ namespace Common.Tests
                 Holder read = (Holder)SerializableData.Desirialize(xml, typeof(Holder), new Type[] { typeof(Item) });
                 Assert.Equal(i, ((Item)read.Value).Number);
             }
-            Assert.Equal(loaded, AppDomain.CurrentDomain.GetAssemblies().Length);
+            Assert.Equal(generated, Generated());
+        }
+
+        /// <summary>
+        /// Serializer assemblies are built in memory; other loads (facades and the like) are not counted.
+        /// </summary>
+        private static int Generated()
+        {
+            int count = 0;
+            foreach (System.Reflection.Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                if (assembly.IsDynamic)
+                {
+                    count++;
+                }
+            }
+            return count;
         }
     }
 }
