@@ -22,6 +22,7 @@ namespace Foundation.Tests
             Assert.Equal(1, copy.GetRecordPosition("UserID", "1002"));
             Assert.Equal(-1, copy.GetRecordPosition("UserID", "9999"));
             Assert.Equal(-1, copy.GetRecordPosition(0, "9999"));
+            Assert.Equal(-1, copy.GetRecordPosition("Missing", "1001"));
             Assert.Null(copy.GetRecordValue(0, "Missing"));
         }
     }

@@ -51,5 +51,26 @@ namespace Meeting.Tests
                 Assert.True(server.Printed("GM: 1010 from server AP 1001"), "the chat server AP did not terminate");
             }
         }
+
+        [Fact]
+        public void AUserMissingFromTheUserListComesAndGoes()
+        {
+            using (MeetingServerProcess server = new MeetingServerProcess("00000:1,1001:2:ServerAp.exe"))
+            {
+                User first = new User(server, "1001");
+                Assert.True(first.Booted.WaitOne(20000), "the first user's chat AP did not boot");
+                User.WaitFor(() => first.UserListCount > 0, "first user list");
+
+                // 1009 is not a member of the meeting, so no row of the first user's list holds it
+                User guest = new User(server, "1009");
+                Assert.True(guest.Booted.WaitOne(20000), "the guest's chat AP did not boot");
+                User.WaitFor(() => first.LoginOut.Contains("1009 in"), "the first user sees the guest come");
+
+                guest.Container.ExitMeeting();
+                User.WaitFor(() => guest.Statuses.Contains((ulong)LauncherEvents.RtcLogout), "the guest logged out");
+                User.WaitFor(() => first.LoginOut.Contains("1009 out"), "the first user sees the guest leave");
+                server.Close(first.Container);
+            }
+        }
     }
 }

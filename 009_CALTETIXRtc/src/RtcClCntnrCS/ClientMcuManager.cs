@@ -1145,16 +1145,19 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
                 "UserID", strUserID);
 
             // A login sets both State and Attend to 1. The matching logout sets only State to 0,
-            // so Attend stays set.
-            m_clientcontainer.UserInfo.SetRecordValue(
-                Convert.ToString(1), 
-                position, 
-                "State");
+            // so Attend stays set. A user in no row of the list has no record to change.
+            if (0 <= position)
+            {
+                m_clientcontainer.UserInfo.SetRecordValue(
+                    Convert.ToString(1), 
+                    position, 
+                    "State");
 
-            m_clientcontainer.UserInfo.SetRecordValue(
-                "1", 
-                position, 
-                "Attend");
+                m_clientcontainer.UserInfo.SetRecordValue(
+                    "1", 
+                    position, 
+                    "Attend");
+            }
 
             m_clientSlApManager.UserLoginInd(ref strUserID);
         }
@@ -1175,10 +1178,13 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
             int position = m_clientcontainer.UserInfo.GetRecordPosition(
                 "UserID", strUserID);
 
-            m_clientcontainer.UserInfo.SetRecordValue(
-                Convert.ToString(0), 
-                position, 
-                "State");
+            if (0 <= position)
+            {
+                m_clientcontainer.UserInfo.SetRecordValue(
+                    Convert.ToString(0), 
+                    position, 
+                    "State");
+            }
 
             //GCで送信
             m_clientSlApManager.UserLogoutInd(ref strUserID);
@@ -1870,7 +1876,10 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
                 if (m_clientSlApManager.m_SLAPList != null)
                 {
                     int position = m_clientSlApManager.m_SLAPList.GetRecordPosition("SLAPID", strSLAPID);
-                    m_clientSlApManager.m_SLAPList.SetRecordValue("1", position, "ClientBoot");
+                    if (0 <= position)
+                    {
+                        m_clientSlApManager.m_SLAPList.SetRecordValue("1", position, "ClientBoot");
+                    }
                 }
                 else
                 {
