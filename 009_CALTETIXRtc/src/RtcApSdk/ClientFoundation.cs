@@ -556,9 +556,9 @@ namespace CALTETIX.Rtc.RtcApSdk {
 										return;
 								}
 						} else {
-								// A non-zero status is treated as a socket error code and routed
-								// through LogOutputMcuErr.
-								LogOutputMcuErr(status);
+								// A non-zero status means the connection failed; the socket error
+								// code is routed through LogOutputMcuErr.
+								LogOutputMcuErr(errorcode);
 						}
 				}
 

@@ -815,12 +815,12 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
 				_loggingNet.Error(string.Format("SendSpecifiedAPStartReq (【送信失敗】APハンドル送信 クライアントSL[{0}]が存在しない。) (errorCode=0x{1:X8})", sApId, nRc));
 				return nRc;
 			}
-			// A request for a module that has not started (BootState not 1) returns the error code
-			// and sends nothing.
-			if (m_SLAPDictionary[sApId].BootState != 1)
+			// A request made while the client SL has not started (BootState not 1) returns the
+			// error code and sends nothing.
+			if (m_SLAPDictionary[strSlapID].BootState != 1)
 			{
 				nRc = CALTETIX.Rtc.RtcFoundationNet.RtcError.MakeErrorCode(288, 15, 0);
-				_loggingNet.Error(string.Format("SendSpecifiedAPStartReq (【送信失敗】APハンドル送信 クライアントSL[{0}]は未起動です。)", sApId));
+				_loggingNet.Error(string.Format("SendSpecifiedAPStartReq (【送信失敗】APハンドル送信 クライアントSL[{0}]は未起動です。)", strSlapID));
 				return nRc;
 			}
 			// Converted before the type checks. The SL receives the bytes with their length, while
