@@ -1,7 +1,7 @@
 #!/bin/bash
-# PostgreSQL for the database back end of 003 (through the SQL Server stand-in, stubs/SqlServerStandIn):
-# installs it where missing, starts it on 127.0.0.1:5432, creates the user and database named in
-# 003_PELSALIA/communicationdataaccess.dll.config and runs 003_PELSALIA/schema.sql.
+# PostgreSQL for the database back end of CommunicationDataAccess (through the SQL Server stand-in,
+# stubs/SqlServerStandIn): installs it where missing, starts it on 127.0.0.1:5432, creates the user and database named in
+# communicationdataaccess.dll.config and runs schema.sql, both in PELSALIA.Rtc.CommunicationDataAccess/.
 set -euo pipefail
 cd "$(dirname "$0")/.."
 export DEBIAN_FRONTEND=noninteractive
@@ -23,4 +23,4 @@ if [ -z "$(as_postgres psql -tAc "SELECT 1 FROM pg_database WHERE datname = 'Dat
     as_postgres createdb -O datameeting DataMeeting
 fi
 PGPASSWORD=datameeting PGOPTIONS="-c client_min_messages=warning" psql -h 127.0.0.1 -p 5432 -U datameeting -d DataMeeting -v ON_ERROR_STOP=1 -q \
-    -f 003_PELSALIA/schema.sql
+    -f PELSALIA.Rtc.CommunicationDataAccess/schema.sql

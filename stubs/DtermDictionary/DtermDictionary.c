@@ -1,5 +1,5 @@
 /*
- * Stand-in for DtermDictionary.dll, the message dictionary that MessageUtil (folder 004) calls.
+ * Stand-in for DtermDictionary.dll, the message dictionary that MessageUtil (DataMeeting.Common) calls.
  * It loads a main and a fallback message file, each a UTF-8 text file of "key=text" lines, and
  * looks keys up in the main file first, then in the fallback file. Built by
  * DtermDictionary.csproj into build/libDtermDictionary.so, which Mono finds for

@@ -1,6 +1,6 @@
 /*
  * Stand-in for the native MCU transport library RTCTransportWrapper.dll that McuWrapper.cs
- * (folder 010) calls through DllImport. Built as libRTCTransportWrapper.so, which Mono finds
+ * (RtcFoundationNet) calls through DllImport. Built as libRTCTransportWrapper.so, which Mono finds
  * beside the program. It talks over TCP to the relay in stubs/McuRelay and reports back through
  * the caller's callbacks from one thread of its own, one at a time, after the call that caused
  * them has returned, with no lock held (callbacks call back into the library).

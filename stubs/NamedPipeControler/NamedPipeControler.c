@@ -1,5 +1,5 @@
 /*
- * Stand-in for NamedPipeControler.dll, the pipe library that SoftphoneConnector (folder 012)
+ * Stand-in for NamedPipeControler.dll, the pipe library that SoftphoneConnector
  * calls through DllImport with CharSet.Unicode. Built by NamedPipeControler.csproj into
  * build/libNamedPipeControler.so, which Mono finds for DllImport("NamedPipeControler.dll").
  *
