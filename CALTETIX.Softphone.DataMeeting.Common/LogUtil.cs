@@ -83,8 +83,8 @@ namespace CALTETIX.Softphone.DataMeeting.Common
 
             LoggingNet loggingNet = new LoggingNet(strLogFile);
 
-            // Compression is fixed at 0 here, the same value as LOG_COMPRESS_TYPE.
-            loggingNet.SetfileCompressType(0);
+            // Compression is fixed at LOG_COMPRESS_TYPE here.
+            loggingNet.SetfileCompressType(LOG_COMPRESS_TYPE);
             loggingNet.SetfunctionName(LOG_FUNCTION_NAME);
             loggingNet.SetfileName(LOG_CODE_NAME);
             // This file count is only a default; the Gui and Container factories replace it
