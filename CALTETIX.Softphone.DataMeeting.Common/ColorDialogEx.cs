@@ -138,11 +138,10 @@ namespace CALTETIX.Softphone.DataMeeting.Common
                 case WM_USER_CLOSEDLG:
                     // A color dialog's hook receives the dialog window itself, not a child of it,
                     // so EndDialog is called with that handle.
-                    IntPtr hDlg = hWnd;
-                    if (hDlg != IntPtr.Zero)
+                    if (hWnd != IntPtr.Zero)
                     {
                         // Result 0 makes ShowDialog return Cancel.
-                        EndDialog(hDlg, IntPtr.Zero);
+                        EndDialog(hWnd, IntPtr.Zero);
                     }
                     break;
             }
