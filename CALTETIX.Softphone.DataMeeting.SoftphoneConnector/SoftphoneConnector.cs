@@ -107,9 +107,9 @@ namespace CALTETIX.Softphone.DataMeeting.SoftphoneConnector
                     logger.SetoutLevel(traceLogInfo.GuiLogLevel);
                     logger.SetfileSizeMax(traceLogInfo.MaxLengthLogFile);
                     logger.SetfileCountMax(traceLogInfo.MaxCountLargeLogFile);
-                    // The compression type is fixed at 1 here and is not taken from the trace
+                    // The compression type is fixed at zip here and is not taken from the trace
                     // settings.
-                    logger.SetfileCompressType(1);
+                    logger.SetfileCompressType(Constant.RTC_LOG_FILECOMP_ZIP);
 
                     logger.SetfileName("SoftphoneConnector.cs");
                 }
