@@ -240,8 +240,8 @@ namespace CALTETIX.Softphone.DataMeeting.Chat
                     chatInfo.IsCast = true;
                 }
                 else {
-                    for (int i2 = 0; i2 < address.Length; i2++) {
-                        _loggingNet.Debug( string.Format( "SendChat (address={0})", address[i2] ) );
+                    for (int i = 0; i < address.Length; i++) {
+                        _loggingNet.Debug( string.Format( "SendChat (address={0})", address[i] ) );
                     }
                     chatInfo.IsCast = false;
                 }
