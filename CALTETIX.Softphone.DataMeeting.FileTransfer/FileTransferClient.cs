@@ -542,11 +542,11 @@ namespace CALTETIX.Softphone.DataMeeting.FileTransfer
 
 
             // 指定するファイルパスに不正があるか
-            foreach (string filePath2 in filePath)
+            foreach (string path in filePath)
             {
                 try
                 {
-                    FileInfo info = new FileInfo(filePath2);
+                    FileInfo info = new FileInfo(path);
                     if (info.Exists == false)
                     {
                         logger.Information("An invalid passing to the transmission file is included.");
@@ -635,8 +635,8 @@ namespace CALTETIX.Softphone.DataMeeting.FileTransfer
                 {
                     // The cancel event is raised with a null FileTransferInfo here. Handlers of
                     // ToControlSendCanceled must accept null, because no transfer info exists yet.
-                    object[] param2 = new object[] { null };
-                    this.control.BeginInvoke(this.ToControlSendCanceled, param2);
+                    object[] cancelParam = new object[] { null };
+                    this.control.BeginInvoke(this.ToControlSendCanceled, cancelParam);
                 }
 
 
@@ -656,8 +656,8 @@ namespace CALTETIX.Softphone.DataMeeting.FileTransfer
                 {
                     // sendTransInfo may already be built at this point, but the handler still
                     // receives null on this path.
-                    object[] param2 = new object[] { null };
-                    this.control.BeginInvoke(this.ToControlSendCanceled, param2);
+                    object[] cancelParam = new object[] { null };
+                    this.control.BeginInvoke(this.ToControlSendCanceled, cancelParam);
                 }
 
 
@@ -670,11 +670,11 @@ namespace CALTETIX.Softphone.DataMeeting.FileTransfer
             for (int i = 0; i < filePath.Length; i++)
             {
                 // 各ファイルのパス
-                string filePath2 = filePath[i];
+                string path = filePath[i];
                 // File IDs are 1-based and match MakeTransferInfo, so receivers can map packets to
                 // modules. Zero is reserved for "unknown" in PacketHeader.
                 int fileID = (i + 1);
-                logger.Information(string.Format("filePath( {0} )", filePath2));
+                logger.Information(string.Format("filePath( {0} )", path));
                 logger.Information(string.Format("fileID( {0} )", fileID));
 
 
@@ -682,7 +682,7 @@ namespace CALTETIX.Softphone.DataMeeting.FileTransfer
                 PacketHeader header = this.CreatePacketHeader(transID, this.myAddress, fileID);
                 if (header == null)
                 {
-                    this.sendErrList.Add(new SendErrorInfo(address, filePath2));
+                    this.sendErrList.Add(new SendErrorInfo(address, path));
                     logger.Information("It failed in making the packet header. SendFileData() == false");
                     continue;
                 }
@@ -690,12 +690,12 @@ namespace CALTETIX.Softphone.DataMeeting.FileTransfer
 
                 // 同じファイルを、S 端末に送信。各端末処理は 送信完了まで同期
                 bool isError = false;
-                if (this.SendFileData(address, filePath2, header) == false)
+                if (this.SendFileData(address, path, header) == false)
                 {
                     // 送信エラーあり
                     if (this.sendThreadFlag == true)
                     {
-                        this.sendErrList.Add(new SendErrorInfo(address, filePath2));
+                        this.sendErrList.Add(new SendErrorInfo(address, path));
                         logger.Information("It failed in the transmission of the file data. SendFileData() == false");
                         isError = true;
                     }
@@ -827,8 +827,8 @@ namespace CALTETIX.Softphone.DataMeeting.FileTransfer
 
             // 送信中止メッセージが来たらキャンセル待ち
             logger.Information("Before : Wait_SendCancelMessage");
-            WaitHandle[] handleSet2 = new WaitHandle[] { this.sendWaitReady, this.sendWaitCancel };
-            WaitHandle.WaitAny(handleSet2);
+            WaitHandle[] cancelHandleSet = new WaitHandle[] { this.sendWaitReady, this.sendWaitCancel };
+            WaitHandle.WaitAny(cancelHandleSet);
             logger.Information("After : Wait_SendCancelMessage");
 
             // After the start request has gone out, recipients already hold a transaction. A
@@ -893,12 +893,12 @@ namespace CALTETIX.Softphone.DataMeeting.FileTransfer
 
             for (int i = 0; i < filePath.Length; i++)
             {
-                string filePath2 = filePath[i];
+                string path = filePath[i];
                 int fileID = (i + 1);
 
 
                 // ファイル情報を取得 (ディクテクトリ修飾子はトリミングされる)
-                FileInfo info = new FileInfo(filePath2);
+                FileInfo info = new FileInfo(path);
                 transInfo.FileID[i] = fileID;
                 transInfo.FileName[i] = info.Name;
                 transInfo.FileSize[i] = info.Length;
