@@ -760,13 +760,13 @@ namespace CALTETIX.Softphone.DataMeeting.FileTransfer
             logger.Information("SendBusyTest");
             // テストパケットを送信する
             string[] SendListAddr = new string[] { this.myAddress };
-            string[] SendListName = null;
+            string[] ExceptListAddr = null;
             int commandID = FTM_SEND_BUSY_TEST;
             byte[] transData = new byte[1];
 
             // The one-byte probe goes to this client's own address only. Its purpose is the
             // returned status, not delivery to anyone else.
-            MCUSendStatus status = base.Send(SendListAddr, SendListName, commandID, transData);
+            MCUSendStatus status = base.Send(SendListAddr, ExceptListAddr, commandID, transData);
             if (status == MCUSendStatus.Send_NG)
             {
                 logger.Information("It makes an error while testing the state of Busy.");
@@ -994,11 +994,11 @@ namespace CALTETIX.Softphone.DataMeeting.FileTransfer
         {
             // 送信パラメータに、ファイル送信情報を格納
             string[] SendListAddr = addressList;
-            string[] SendListName = null;
+            string[] ExceptListAddr = null;
             int commandID = FTM_START_REQUEST;
             byte[] transData = FileTransferInfo.GetBytes(transInfo);
 
-            MCUSendStatus status = base.Send(SendListAddr, SendListName, commandID, transData);
+            MCUSendStatus status = base.Send(SendListAddr, ExceptListAddr, commandID, transData);
             if (status == MCUSendStatus.Send_NG)
             {
                 logger.Information("It failed in the transmission of file transfer information.");
@@ -1021,7 +1021,7 @@ namespace CALTETIX.Softphone.DataMeeting.FileTransfer
         private void NotifyMemberBeginSend(string masterAddr, long transID)
         {
             string[] addressArray = new string[] { masterAddr };
-            string[] nameArray = null;
+            string[] exceptArray = null;
             int commandID = FTM_MEMBER_BEGIN_SEND;
             BaseMessageParam param = new BaseMessageParam();
             param.address = this.myAddress;
@@ -1029,7 +1029,7 @@ namespace CALTETIX.Softphone.DataMeeting.FileTransfer
 
             byte[] buffer = BaseMessageParam.GetBytes(param);
 
-            MCUSendStatus status = base.Send(addressArray, nameArray, commandID, buffer);
+            MCUSendStatus status = base.Send(addressArray, exceptArray, commandID, buffer);
             if (status == MCUSendStatus.Send_NG)
             {
                 logger.Information("The transmission beginning was not able to be notified to those who sponsored it.");
@@ -1174,11 +1174,11 @@ namespace CALTETIX.Softphone.DataMeeting.FileTransfer
         {
             // 送信パラメータに、パケットデータを格納
             string[] SendListAddr = addressList;
-            string[] SendListName = null;
+            string[] ExceptListAddr = null;
             int commandID = FTM_SEND_PACKET;
             byte[] transData = PacketData.GetBytes(packetData);
 
-            MCUSendStatus status = base.Send(SendListAddr, SendListName, commandID, transData);
+            MCUSendStatus status = base.Send(SendListAddr, ExceptListAddr, commandID, transData);
             if (status == MCUSendStatus.Send_NG)
             {
                 logger.Information("It failed in the packet transmission.");
@@ -1201,7 +1201,7 @@ namespace CALTETIX.Softphone.DataMeeting.FileTransfer
         {
             // 送信パラメータに、パケットデータを格納
             string[] SendListAddr = addressList;
-            string[] SendListName = null;
+            string[] ExceptListAddr = null;
             int commandID = FTM_SEND_FILE_END;
             PacketData packetData = new PacketData();
             packetData.header = header;
@@ -1211,7 +1211,7 @@ namespace CALTETIX.Softphone.DataMeeting.FileTransfer
             packetData.error = error;
             byte[] transData = PacketData.GetBytes(packetData);
 
-            MCUSendStatus status = base.Send(SendListAddr, SendListName, commandID, transData);
+            MCUSendStatus status = base.Send(SendListAddr, ExceptListAddr, commandID, transData);
             if (status == MCUSendStatus.Send_NG)
             {
                 logger.Information("The terminal notification of the file was not able to be transmitted.");
@@ -1340,7 +1340,7 @@ namespace CALTETIX.Softphone.DataMeeting.FileTransfer
         {
             // 送信パラメータに、対象としたいトランザクションIDを格納
             string[] SendListAddr = addressList;
-            string[] SendListName = null;
+            string[] ExceptListAddr = null;
             int commandID = FTM_CANCEL_REQUEST;
 
             BaseMessageParam param = new BaseMessageParam();
@@ -1348,7 +1348,7 @@ namespace CALTETIX.Softphone.DataMeeting.FileTransfer
             param.transID = transID;
             byte[] transData = BaseMessageParam.GetBytes(param);
 
-            MCUSendStatus status = base.Send(SendListAddr, SendListName, commandID, transData);
+            MCUSendStatus status = base.Send(SendListAddr, ExceptListAddr, commandID, transData);
 
             if (status == MCUSendStatus.Send_NG)
             {
@@ -1410,7 +1410,7 @@ namespace CALTETIX.Softphone.DataMeeting.FileTransfer
         {
             // 送信パラメータに、対象としたいトランザクションIDを格納
             string[] SendListAddr = addressList;
-            string[] SendListName = null;
+            string[] ExceptListAddr = null;
             int commandID = FTM_END_REQUEST;
 
             BaseMessageParam param = new BaseMessageParam();
@@ -1418,7 +1418,7 @@ namespace CALTETIX.Softphone.DataMeeting.FileTransfer
             param.transID = transID;
             byte[] transData = BaseMessageParam.GetBytes(param);
 
-            MCUSendStatus status = base.Send(SendListAddr, SendListName, commandID, transData);
+            MCUSendStatus status = base.Send(SendListAddr, ExceptListAddr, commandID, transData);
             
             if (status == MCUSendStatus.Send_NG)
             {
@@ -1441,7 +1441,7 @@ namespace CALTETIX.Softphone.DataMeeting.FileTransfer
         {
             // 送信パラメータに、対象としたいトランザクションIDを格納
             string[] SendListAddr = new string[] { masterAddr };
-            string[] SendListName = null;
+            string[] ExceptListAddr = null;
             int commandID = FTM_MEMBER_END_SEND;
 
             BaseMessageParam param = new BaseMessageParam();
@@ -1449,7 +1449,7 @@ namespace CALTETIX.Softphone.DataMeeting.FileTransfer
             param.transID = transID;
             byte[] transData = BaseMessageParam.GetBytes(param);
 
-            MCUSendStatus status = base.Send(SendListAddr, SendListName, commandID, transData);
+            MCUSendStatus status = base.Send(SendListAddr, ExceptListAddr, commandID, transData);
 
             if (status == MCUSendStatus.Send_NG)
             {
