@@ -176,8 +176,7 @@ namespace CALTETIX.Softphone.DataMeeting.FileTransfer
                         string name = fi.Name;
                         // Only the trailing extension is removed.
                         name = name.Substring(0, name.Length - tempFileExt.Length);
-                        string origPath = Path.Combine(fi.DirectoryName, name);
-                        return origPath;
+                        return Path.Combine(fi.DirectoryName, name);
                     }
                 }
                 catch

@@ -1753,9 +1753,6 @@ namespace CALTETIX.Softphone.DataMeeting.FileTransfer
             List<FTRestoreModule> moduleList = new List<FTRestoreModule>();
             try
             {
-                long id = transInfo.TransID;
-                string address = transInfo.UserID;
-
                 for (int i = 0; i < transInfo.FileID.Length; i++)
                 {
                     int fileID = transInfo.FileID[i];
@@ -2119,9 +2116,6 @@ namespace CALTETIX.Softphone.DataMeeting.FileTransfer
         {
             logger.Information("IN: ThrowReceivedFiles");
 
-            long transID = transInfo.TransID;
-            string userID = transInfo.UserID;
-
             // 受信ファイルをクリア
             for (int i = 0; i < transInfo.FileID.Length; i++)
             {
@@ -2192,9 +2186,6 @@ namespace CALTETIX.Softphone.DataMeeting.FileTransfer
 
             List<string> successList = new List<string>();
             List<string> failureList = new List<string>();
-
-            long transID = transInfo.TransID;
-            string userID = transInfo.UserID;
 
             // 受信ファイルを検証
             for (int i = 0; i < transInfo.FileID.Length; i++)
