@@ -104,7 +104,7 @@ namespace CALTETIX.Softphone.DataMeeting.FileTransfer
             List<string> senderList = new List<string>();
             foreach (KeyValuePair<string,long> pair in table)
             {
-                senderList.Add(pair.Key.ToString());
+                senderList.Add(pair.Key);
             }
 
             mutex.ReleaseMutex();
