@@ -42,21 +42,21 @@ namespace CALTETIX.Softphone.DataMeeting.Whiteboard
             {
                 saveFileDialog.DefaultExt = SAVEEXTENSION_POWERPOINT;
                 saveFileDialog.Filter = string.Format(SAVEFILE_FILTER_FORMAT,
-                    MessageUtil.GetMessageString("2_3_8_0_Whiteboard_Register_PPT"),
+                    MessageUtil.GetMessageString(WhiteboardMessageKey.REGISTER_PPT_FILE),
                     SAVEEXTENSION_POWERPOINT);
             }
             else if (DocumentType.PowerPoint.Equals(docInfo.Type))
             {
                 saveFileDialog.DefaultExt = fileExtension;
                 saveFileDialog.Filter = string.Format(SAVEFILE_FILTER_FORMAT,
-                    MessageUtil.GetMessageString("2_3_8_0_Whiteboard_Register_PPT"),
+                    MessageUtil.GetMessageString(WhiteboardMessageKey.REGISTER_PPT_FILE),
                     fileExtension);
             }
             else if (DocumentType.Word.Equals(docInfo.Type))
             {
                 saveFileDialog.DefaultExt = fileExtension;
                 saveFileDialog.Filter = string.Format(SAVEFILE_FILTER_FORMAT,
-                    MessageUtil.GetMessageString("2_3_8_0_Whiteboard_Register_Word"),
+                    MessageUtil.GetMessageString(WhiteboardMessageKey.REGISTER_WORD_FILE),
                     fileExtension);
             }
             else
