@@ -508,8 +508,8 @@ namespace CALTETIX.Softphone.DataMeeting.Whiteboard.Embedding {
                     case ELEMENT_NAME_LINETO:
                         {
                             #region Getting point of path.
-                            string x = child.GetAttribute("x");
-                            string y = child.GetAttribute("y");
+                            string x = child.GetAttribute(ATTRIBUTE_NAME_X);
+                            string y = child.GetAttribute(ATTRIBUTE_NAME_Y);
                             // Only the first lineto is logged, because a freehand stroke can hold
                             // many points.
                             if (firstElement) {
