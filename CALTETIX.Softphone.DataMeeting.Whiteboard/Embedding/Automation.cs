@@ -475,9 +475,9 @@ namespace CALTETIX.Softphone.DataMeeting.Whiteboard.Embedding {
             // Color and alpha are parsed as hexadecimal text, while size is parsed as a decimal
             // number in the current culture. A missing or malformed value throws and stops the
             // whole Embed call.
-            stroke.Color = Convert.ToInt32(_color, 0x10);
+            stroke.Color = Convert.ToInt32(_color, 16);
             stroke.Size = Convert.ToSingle(size);
-            stroke.Alpha = Convert.ToInt32(alpha, 0x10);
+            stroke.Alpha = Convert.ToInt32(alpha, 16);
             #endregion
 
             // The child elements must all be elements, for the same cast reason as in Embed.
@@ -573,9 +573,9 @@ namespace CALTETIX.Softphone.DataMeeting.Whiteboard.Embedding {
             Rect rect = new Rect();
 
             #region Getting drawing pen attribute.
-            rect.Color = Convert.ToInt32(_color, 0x10);
+            rect.Color = Convert.ToInt32(_color, 16);
             rect.Size = Convert.ToSingle(size);
-            rect.Alpha = Convert.ToInt32(alpha, 0x10);
+            rect.Alpha = Convert.ToInt32(alpha, 16);
             #endregion
 
             #region Getting points of drawing rect.
@@ -674,9 +674,9 @@ namespace CALTETIX.Softphone.DataMeeting.Whiteboard.Embedding {
             Oval oval = new Oval();
 
             #region Getting drawing pen attribute.
-            oval.Color = Convert.ToInt32(_color, 0x10);
+            oval.Color = Convert.ToInt32(_color, 16);
             oval.Size = Convert.ToSingle(size);
-            oval.Alpha = Convert.ToInt32(alpha, 0x10);
+            oval.Alpha = Convert.ToInt32(alpha, 16);
             #endregion
 
             #region Getting points of drawing oval.
@@ -763,7 +763,7 @@ namespace CALTETIX.Softphone.DataMeeting.Whiteboard.Embedding {
                         log.Debug("text=" + _text);
 
                         text.Font.Type = _type;
-                        text.Font.Color = Convert.ToInt32(color, 0x10);
+                        text.Font.Color = Convert.ToInt32(color, 16);
                         text.Font.Size = Convert.ToSingle(size);
                         // Convert.ToBoolean accepts only "True" or "False", ignoring case. Any
                         // other value throws, including an empty string from a missing attribute.
