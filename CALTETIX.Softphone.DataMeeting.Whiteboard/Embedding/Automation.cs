@@ -446,7 +446,7 @@ namespace CALTETIX.Softphone.DataMeeting.Whiteboard.Embedding {
 
             #region Getting element attribute.
             string action = element.GetAttribute(ATTRIBUTE_NAME_ACTION);
-            string _color = element.GetAttribute(ATTRIBUTE_NAME_COLOR);
+            string color = element.GetAttribute(ATTRIBUTE_NAME_COLOR);
             string size = element.GetAttribute(ATTRIBUTE_NAME_SIZE);
             string alpha = element.GetAttribute(ATTRIBUTE_NAME_ALPHA);
             #endregion
@@ -458,7 +458,7 @@ namespace CALTETIX.Softphone.DataMeeting.Whiteboard.Embedding {
 
             #region Debug output
             log.Debug("action=" + action);
-            log.Debug("color=" + _color);
+            log.Debug("color=" + color);
             log.Debug("size=" + size);
             log.Debug("alpha=" + alpha);
             #endregion
@@ -475,7 +475,7 @@ namespace CALTETIX.Softphone.DataMeeting.Whiteboard.Embedding {
             // Color and alpha are parsed as hexadecimal text, while size is parsed as a decimal
             // number in the current culture. A missing or malformed value throws and stops the
             // whole Embed call.
-            stroke.Color = Convert.ToInt32(_color, 16);
+            stroke.Color = Convert.ToInt32(color, 16);
             stroke.Size = Convert.ToSingle(size);
             stroke.Alpha = Convert.ToInt32(alpha, 16);
             #endregion
@@ -547,7 +547,7 @@ namespace CALTETIX.Softphone.DataMeeting.Whiteboard.Embedding {
 
             #region Getting element attribute.
             string action = element.GetAttribute(ATTRIBUTE_NAME_ACTION);
-            string _color = element.GetAttribute(ATTRIBUTE_NAME_COLOR);
+            string color = element.GetAttribute(ATTRIBUTE_NAME_COLOR);
             string size = element.GetAttribute(ATTRIBUTE_NAME_SIZE);
             string alpha = element.GetAttribute(ATTRIBUTE_NAME_ALPHA);
             #endregion
@@ -559,7 +559,7 @@ namespace CALTETIX.Softphone.DataMeeting.Whiteboard.Embedding {
 
             #region Debug output
             log.Debug("action=" + action);
-            log.Debug("color=" + _color);
+            log.Debug("color=" + color);
             log.Debug("size=" + size);
             log.Debug("alpha=" + alpha);
             #endregion
@@ -573,7 +573,7 @@ namespace CALTETIX.Softphone.DataMeeting.Whiteboard.Embedding {
             Rect rect = new Rect();
 
             #region Getting drawing pen attribute.
-            rect.Color = Convert.ToInt32(_color, 16);
+            rect.Color = Convert.ToInt32(color, 16);
             rect.Size = Convert.ToSingle(size);
             rect.Alpha = Convert.ToInt32(alpha, 16);
             #endregion
@@ -640,7 +640,7 @@ namespace CALTETIX.Softphone.DataMeeting.Whiteboard.Embedding {
 
             #region Getting element attribute.
             string action = element.GetAttribute(ATTRIBUTE_NAME_ACTION);
-            string _color = element.GetAttribute(ATTRIBUTE_NAME_COLOR);
+            string color = element.GetAttribute(ATTRIBUTE_NAME_COLOR);
             string size = element.GetAttribute(ATTRIBUTE_NAME_SIZE);
             string alpha = element.GetAttribute(ATTRIBUTE_NAME_ALPHA);
             string x = element.GetAttribute(ATTRIBUTE_NAME_X);
@@ -656,7 +656,7 @@ namespace CALTETIX.Softphone.DataMeeting.Whiteboard.Embedding {
 
             #region Debug output
             log.Debug("action=" + action);
-            log.Debug("color=" + _color);
+            log.Debug("color=" + color);
             log.Debug("size=" + size);
             log.Debug("alpha=" + alpha);
             log.Debug("x=" + x);
@@ -674,7 +674,7 @@ namespace CALTETIX.Softphone.DataMeeting.Whiteboard.Embedding {
             Oval oval = new Oval();
 
             #region Getting drawing pen attribute.
-            oval.Color = Convert.ToInt32(_color, 16);
+            oval.Color = Convert.ToInt32(color, 16);
             oval.Size = Convert.ToSingle(size);
             oval.Alpha = Convert.ToInt32(alpha, 16);
             #endregion
@@ -749,20 +749,20 @@ namespace CALTETIX.Softphone.DataMeeting.Whiteboard.Embedding {
                     if (child.Name == ELEMENT_NAME_FONT) {
                         TextBoxText text = new TextBoxText();
 
-                        string _type = child.GetAttribute(ATTRIBUTE_NAME_TYPE);
+                        string type = child.GetAttribute(ATTRIBUTE_NAME_TYPE);
                         string color = child.GetAttribute(ATTRIBUTE_NAME_COLOR);
                         string size = child.GetAttribute(ATTRIBUTE_NAME_SIZE);
                         string italic = child.GetAttribute(ATTRIBUTE_NAME_ITALIC);
                         string bold = child.GetAttribute(ATTRIBUTE_NAME_BOLD);
-                        string _text = child.InnerText;
-                        log.Debug("type=" + _type);
+                        string innerText = child.InnerText;
+                        log.Debug("type=" + type);
                         log.Debug("color=" + color);
                         log.Debug("size=" + size);
                         log.Debug("italic=" + italic);
                         log.Debug("bold=" + bold);
-                        log.Debug("text=" + _text);
+                        log.Debug("text=" + innerText);
 
-                        text.Font.Type = _type;
+                        text.Font.Type = type;
                         text.Font.Color = Convert.ToInt32(color, 16);
                         text.Font.Size = Convert.ToSingle(size);
                         // Convert.ToBoolean accepts only "True" or "False", ignoring case. Any
@@ -771,7 +771,7 @@ namespace CALTETIX.Softphone.DataMeeting.Whiteboard.Embedding {
                         text.Font.Bold = Convert.ToBoolean(bold);
                         // The run text is stored URL-encoded in the XML, so a plus sign becomes a
                         // space and percent escapes are decoded.
-                        text.Text = HttpUtility.UrlDecode(_text);
+                        text.Text = HttpUtility.UrlDecode(innerText);
                         textBox.AddText(text);
                     }
                 }
