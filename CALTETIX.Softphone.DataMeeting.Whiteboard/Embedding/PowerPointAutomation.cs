@@ -100,11 +100,11 @@ namespace CALTETIX.Softphone.DataMeeting.Whiteboard.Embedding
 			log.Debug("fileName="+ fileName);
 
 			// 開く
-			MsoTriState readOnly_ = MsoTriState.msoFalse ;
+			MsoTriState readOnly = MsoTriState.msoFalse ;
 			MsoTriState untitled = MsoTriState.msoFalse ;
 			MsoTriState withWindow = MsoTriState.msoFalse ;
 			presentations = application.Presentations;
-			presentation = presentations.Open(fileName, readOnly_, untitled, withWindow);
+			presentation = presentations.Open(fileName, readOnly, untitled, withWindow);
 
 			// スライド幅と高さを設定
 			slideWidth = presentation.PageSetup.SlideWidth;
@@ -531,29 +531,29 @@ namespace CALTETIX.Softphone.DataMeeting.Whiteboard.Embedding
 				log.Debug("text.Font.Color="+ text.Font.Color);
 
 				// 描画
-				Microsoft.Office.Interop.PowerPoint.TextRange textRange2 = textRange.InsertAfter(text.Text);
+				Microsoft.Office.Interop.PowerPoint.TextRange insertedRange = textRange.InsertAfter(text.Text);
 				// Formatting is applied only to the characters just appended. For example, runs
 				// "ab" then "cde" are styled at (1,2) and then (3,3).
-				Microsoft.Office.Interop.PowerPoint.TextRange textRange3 = textRange.Characters(textPos, text.Text.Length);
-				textRange3.Font.Size = text.Font.Size;
-				textRange3.Font.Color.RGB = ConvertToRGB(text.Font.Color);
+				Microsoft.Office.Interop.PowerPoint.TextRange runRange = textRange.Characters(textPos, text.Text.Length);
+				runRange.Font.Size = text.Font.Size;
+				runRange.Font.Color.RGB = ConvertToRGB(text.Font.Color);
 				// Font name assignments that PowerPoint rejects are ignored, so an unknown font
 				// keeps the default face instead of aborting the text box.
-				try { textRange3.Font.Name = text.Font.Type; }
+				try { runRange.Font.Name = text.Font.Type; }
 				catch { }	// 読み飛ばし
-				try { textRange3.Font.NameFarEast = text.Font.Type; }
+				try { runRange.Font.NameFarEast = text.Font.Type; }
 				catch { }	// 読み飛ばし
-				try { textRange3.Font.NameAscii = text.Font.Type; }
+				try { runRange.Font.NameAscii = text.Font.Type; }
 				catch { }	// 読み飛ばし
-				textRange3.Font.Italic = text.Font.Italic ? MsoTriState.msoTrue : MsoTriState.msoFalse;
-				textRange3.Font.Bold = text.Font.Bold ? MsoTriState.msoTrue : MsoTriState.msoFalse;
+				runRange.Font.Italic = text.Font.Italic ? MsoTriState.msoTrue : MsoTriState.msoFalse;
+				runRange.Font.Bold = text.Font.Bold ? MsoTriState.msoTrue : MsoTriState.msoFalse;
 				textPos += text.Text.Length;
 
 				// リリース
-				ReleaseObject(textRange3.Font.Color);
-				ReleaseObject(textRange3.Font);
-				ReleaseObject(textRange3);
-				ReleaseObject(textRange2);
+				ReleaseObject(runRange.Font.Color);
+				ReleaseObject(runRange.Font);
+				ReleaseObject(runRange);
+				ReleaseObject(insertedRange);
 			}
 			ReleaseObject(paragraphFormat);
 			ReleaseObject(textRange);
