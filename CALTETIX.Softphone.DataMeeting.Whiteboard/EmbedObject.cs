@@ -271,29 +271,22 @@ namespace CALTETIX.Softphone.DataMeeting.Whiteboard
             }
 
             string[] ret;
+            ProcessStartInfo psi = new ProcessStartInfo();
+            psi.FileName = Path.Combine(swfToolsPath, SWFDUMP);
+            psi.RedirectStandardInput = false;
+            psi.RedirectStandardOutput = true;
+            psi.UseShellExecute = false;
+            psi.CreateNoWindow = true;
+            psi.Arguments = string.Format("--width --height \"{0}\"", swfFile);
+            using (Process children = Process.Start(psi))
             {
-                string fileName = swfFile;
-                {
-                    ProcessStartInfo psi = new ProcessStartInfo();
-                    psi.FileName = Path.Combine(swfToolsPath, SWFDUMP);
-                    psi.RedirectStandardInput = false;
-                    psi.RedirectStandardOutput = true;
-                    psi.UseShellExecute = false;
-                    psi.CreateNoWindow = true;
-                    psi.Arguments = string.Format("--width --height \"{0}\"", fileName);
-                    {
-                        using (Process children = Process.Start(psi))
-                        {
-                            // Output is read to the end before WaitForExit; waiting first could
-                            // block forever once the redirected pipe buffer fills.
-                            string retString = children.StandardOutput.ReadToEnd();
-                            children.WaitForExit();
-                            ret = retString.Split(new char[] { ' ' }, 4);
-                            width = Convert.ToInt32(ret[1]);
-                            height = Convert.ToInt32(ret[3]);
-                        }
-                    }
-                }
+                // Output is read to the end before WaitForExit; waiting first could
+                // block forever once the redirected pipe buffer fills.
+                string retString = children.StandardOutput.ReadToEnd();
+                children.WaitForExit();
+                ret = retString.Split(new char[] { ' ' }, 4);
+                width = Convert.ToInt32(ret[1]);
+                height = Convert.ToInt32(ret[3]);
             }
         }
 
