@@ -326,7 +326,7 @@ namespace CALTETIX.Softphone.DataMeeting.Whiteboard
             {
                 // Letterサイズの場合の補正
                 word.AlphaSizeX = 1.407f;
-                word.AlphaSizeY = (float)1.41;
+                word.AlphaSizeY = 1.41f;
 
                 if (word.PageHeight > word.PageWidth)
                 {
