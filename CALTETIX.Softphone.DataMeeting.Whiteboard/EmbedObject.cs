@@ -278,12 +278,12 @@ namespace CALTETIX.Softphone.DataMeeting.Whiteboard
             psi.UseShellExecute = false;
             psi.CreateNoWindow = true;
             psi.Arguments = string.Format("--width --height \"{0}\"", swfFile);
-            using (Process children = Process.Start(psi))
+            using (Process process = Process.Start(psi))
             {
                 // Output is read to the end before WaitForExit; waiting first could
                 // block forever once the redirected pipe buffer fills.
-                string retString = children.StandardOutput.ReadToEnd();
-                children.WaitForExit();
+                string retString = process.StandardOutput.ReadToEnd();
+                process.WaitForExit();
                 ret = retString.Split(new char[] { ' ' }, 4);
                 width = Convert.ToInt32(ret[1]);
                 height = Convert.ToInt32(ret[3]);
