@@ -4,7 +4,7 @@ using System.Net;
 namespace CALTETIX.Softphone.DataMeeting.Video
 {
     /// <summary>
-    /// VideoClient.Settings ใฎใฉใใใผใฏใฉใน
+    /// VideoClient.Settings のラッパークラス
     /// </summary>
     public class VideoClientWrapper : IVideoSettings
     {
@@ -22,7 +22,7 @@ namespace CALTETIX.Softphone.DataMeeting.Video
             _iVideoClientSettings = iVideoClientSettings;
         }
 
-        #region IVideoSettings ใกใณใ
+        #region IVideoSettings メンバ
 
         public byte Tos
         {
