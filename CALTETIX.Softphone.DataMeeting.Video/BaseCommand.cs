@@ -36,9 +36,7 @@ namespace CALTETIX.Softphone.DataMeeting.Video
            bf.Binder = new CommandSerializationBinder();
            using (MemoryStream ms = new MemoryStream(deta))
            {
-               object body = bf.Deserialize(ms);
-
-               return (T)body;
+               return (T)bf.Deserialize(ms);
            }
 
        }
