@@ -190,9 +190,9 @@ namespace CALTETIX.Rtc.RtcFoundationNet
         /// <returns>なし</returns>
 		public void OnMcuCreateConnection(IntPtr connection, IntPtr caller, int status, uint descriptor, int errorcode)
 		{
-			// Only status 0 stores the handle. Login treats a _connection that is still zero after
-			// the wait as a failed connection.
-			if (status == 0)
+			// Only status RTC_MCU_STATUS_OK stores the handle. Login treats a _connection that is
+			// still zero after the wait as a failed connection.
+			if (status == (int)MCUConstants.RTC_MCU_STATUS_OK)
 			{
 				_connection = connection;
 			}
@@ -325,11 +325,12 @@ namespace CALTETIX.Rtc.RtcFoundationNet
         /// <returns>なし</returns>
 		public void OnMcuLogin(IntPtr channel, IntPtr caller, int status, int errorcode)
 		{
-			// Only statuses 1 and 2 record the channel handle that Send and Logout later use.
+			// Only statuses MCU_LOGIN_OK and MCU_LOGIN record the channel handle that Send and Logout
+			// later use.
 			switch(status)
 			{
-				case 1:
-				case 2:
+				case (int)MCUConstants.MCU_LOGIN_OK:
+				case (int)MCUConstants.MCU_LOGIN:
 					_channel = channel;
 					break;
 			}
@@ -456,7 +457,7 @@ namespace CALTETIX.Rtc.RtcFoundationNet
 			{
 				// MCUにコネクション接続を要求
 				iRet = McuCreateConnection(descriptor,
-					0,
+					RECONNECTCOUNT,
 					false,
 					0);
 
