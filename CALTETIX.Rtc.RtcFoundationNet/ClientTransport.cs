@@ -101,7 +101,7 @@ namespace CALTETIX.Rtc.RtcFoundationNet
         {
             // Asynchronous: the returned handle only means the request started. The login result
             // comes later through OnMcuLogin.
-            IntPtr iRet = _mcuWrapper.McuLogin(userID, 
+            return _mcuWrapper.McuLogin(userID, 
 				onetimePasswd,
                 serverID,
                 groupID,
@@ -109,7 +109,6 @@ namespace CALTETIX.Rtc.RtcFoundationNet
                 media, 
                 connection,
                 timeout);
-            return iRet;
         }
 
 		/// <summary>
@@ -120,8 +119,7 @@ namespace CALTETIX.Rtc.RtcFoundationNet
         public int McuLogout(IntPtr channel)
         {
             // Asynchronous: the outcome arrives through OnMcuLogout.
-            int iRet = _mcuWrapper.McuLogout(channel);
-            return iRet;
+            return _mcuWrapper.McuLogout(channel);
         }
 
         /// <summary>
@@ -247,7 +245,7 @@ namespace CALTETIX.Rtc.RtcFoundationNet
 		{
             // Blocks until both the connection and login notifications arrive, and returns the
             // login status from the wrapper.
-            int iRet = _mcuWrapper.Login(descriptor, 
+            return _mcuWrapper.Login(descriptor, 
 				userID, 
 				onetimepasswd,
                 serverID,
@@ -255,7 +253,6 @@ namespace CALTETIX.Rtc.RtcFoundationNet
                 channelID,
                 media,
                 timeout);
-			return iRet;
 		}
 
 		/// <summary>
@@ -267,8 +264,7 @@ namespace CALTETIX.Rtc.RtcFoundationNet
 		{
 			// Blocks for the logout notification when logout was requested. The result is that of
 			// closing the connection.
-			int iRet = _mcuWrapper.Logout(timeout);
-			return iRet;
+			return _mcuWrapper.Logout(timeout);
 		}
 
 		#endregion mcu系

@@ -632,9 +632,7 @@ namespace CALTETIX.Rtc.RtcFoundationNet
             }
             // Goes through McuSend, which adds the terminating null entry that the library
             // expects.
-            int iResult = McuSend(_channel, to, except, dataSize, data);
-
-			return iResult;
+            return McuSend(_channel, to, except, dataSize, data);
 		}
 		#endregion mcu mcu=クライアントとサーバがするやつ
 
@@ -932,10 +930,8 @@ namespace CALTETIX.Rtc.RtcFoundationNet
 
 			// Every send reports back through the single handler held since construction, so
 			// OnMcuSend is always the completion callback.
-			int iRet = MCUSend(channel, toArray, execArray, dataSize, 
+			return MCUSend(channel, toArray, execArray, dataSize, 
 				data, Marshal.GetFunctionPointerForDelegate(_onMcuSendHandler));
-
-			return iRet;
 		}
 		#endregion mcuwrp.cs セッション
 

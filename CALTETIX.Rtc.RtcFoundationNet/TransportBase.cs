@@ -307,8 +307,7 @@ namespace CALTETIX.Rtc.RtcFoundationNet
         /// </summary>
         public int McuSetConnectionTimeout(uint descriptor, uint timeout)
         {
-            int ret = _mcuWrapper.McuSetConnectionTimeout(descriptor, timeout);
-            return ret;
+            return _mcuWrapper.McuSetConnectionTimeout(descriptor, timeout);
         }
 
         /// <summary>
@@ -316,8 +315,7 @@ namespace CALTETIX.Rtc.RtcFoundationNet
         /// </summary>
         public int McuSetProxy(uint descriptor, int proxySetting, string proxyServer, string bypassList)
         {
-            int ret = _mcuWrapper.McuSetProxy(descriptor, proxySetting, proxyServer, bypassList);
-            return ret;
+            return _mcuWrapper.McuSetProxy(descriptor, proxySetting, proxyServer, bypassList);
         }
 
         /// <summary>
@@ -325,8 +323,7 @@ namespace CALTETIX.Rtc.RtcFoundationNet
         /// </summary>
         public int McuSetConnectionAddress(uint descriptor, string localAddress, uint localPortMin, uint localPortMax, string address, uint port)
         {
-            int ret = _mcuWrapper.McuSetConnectionAddress(descriptor, localAddress, localPortMin, localPortMax, address, port);
-            return ret;
+            return _mcuWrapper.McuSetConnectionAddress(descriptor, localAddress, localPortMin, localPortMax, address, port);
         }
 
         /// <summary>
@@ -334,8 +331,7 @@ namespace CALTETIX.Rtc.RtcFoundationNet
         /// </summary>
         public IntPtr McuCreateConnection(uint descriptor, uint reconnectCount, bool bNotify, uint disconnectOnReconnectCount)
         {
-            IntPtr ret = _mcuWrapper.McuCreateConnection(descriptor, reconnectCount, bNotify, disconnectOnReconnectCount);
-            return ret;
+            return _mcuWrapper.McuCreateConnection(descriptor, reconnectCount, bNotify, disconnectOnReconnectCount);
         }
 
         /// <summary>
@@ -358,8 +354,7 @@ namespace CALTETIX.Rtc.RtcFoundationNet
         /// </summary>
         public uint McuGetUsingProtocol(IntPtr connection)
         {
-            uint ret = _mcuWrapper.McuGetUsingProtocol(connection);
-            return ret;
+            return _mcuWrapper.McuGetUsingProtocol(connection);
         }
 
         /// <summary>
@@ -503,8 +498,7 @@ namespace CALTETIX.Rtc.RtcFoundationNet
         /// </summary>
         public int McuSetRecvSessionBandwidth(int bandwidth, IntPtr channel)
         {
-            int ret = _mcuWrapper.McuSetRecvSessionBandwidth(bandwidth, channel);
-            return ret;
+            return _mcuWrapper.McuSetRecvSessionBandwidth(bandwidth, channel);
         }
 
         /// <summary>
@@ -512,8 +506,7 @@ namespace CALTETIX.Rtc.RtcFoundationNet
         /// </summary>
         public int McuSetChannelBandwidth(int bandwidth, IntPtr channel)
         {
-            int ret = _mcuWrapper.McuSetChannelBandwidth(bandwidth, channel);
-            return ret;
+            return _mcuWrapper.McuSetChannelBandwidth(bandwidth, channel);
         }
 
         /// <summary>
@@ -521,8 +514,7 @@ namespace CALTETIX.Rtc.RtcFoundationNet
         /// </summary>
         public int McuSetChannelPriority(uint priority, IntPtr channel)
         {
-            int ret = _mcuWrapper.McuSetChannelPriority(priority, channel);
-            return ret;
+            return _mcuWrapper.McuSetChannelPriority(priority, channel);
         }
 
         /// <summary>
@@ -537,7 +529,7 @@ namespace CALTETIX.Rtc.RtcFoundationNet
                                                     Int32 queueSizeMax,
                                                     Int32 retryMax)
         {
-            int ret = _mcuWrapper.McuStartLogger(logFileName,
+            return _mcuWrapper.McuStartLogger(logFileName,
                                                                         outLevel,
                                                                         expire,
                                                                         fileSizeMax,
@@ -545,7 +537,6 @@ namespace CALTETIX.Rtc.RtcFoundationNet
                                                                         logMode,
                                                                         queueSizeMax,
                                                                         retryMax);
-            return ret;
         }
 
         /// <summary>
@@ -554,8 +545,7 @@ namespace CALTETIX.Rtc.RtcFoundationNet
         /// <returns> int関数 0:成功、その他：失敗 </returns>
         public int McuInitialize()
         {
-            int ret = _mcuWrapper.McuInitialize();
-            return ret;
+            return _mcuWrapper.McuInitialize();
         }
 
         /// <summary>
@@ -564,8 +554,7 @@ namespace CALTETIX.Rtc.RtcFoundationNet
         /// <returns> int関数 0:成功、その他：失敗 </returns>
         public int McuFinalize()
         {
-            int ret = _mcuWrapper.McuFinalize();
-            return ret;
+            return _mcuWrapper.McuFinalize();
         }
 
         /// <summary>
@@ -754,9 +743,8 @@ namespace CALTETIX.Rtc.RtcFoundationNet
         public IntPtr McuListen(string serverID, string groupID, uint channelID, string media,
         IntPtr connection, uint timeout)
         {
-            IntPtr ret = _mcuWrapper.McuListen(serverID, groupID, channelID, media,
+            return _mcuWrapper.McuListen(serverID, groupID, channelID, media,
                                                                         connection, timeout);
-            return ret;
         }
 
         /// <summary>
@@ -767,9 +755,8 @@ namespace CALTETIX.Rtc.RtcFoundationNet
         public int McuAccept(string userID, string circuitID,
                         int status, IntPtr channel)
         {
-            int ret = _mcuWrapper.McuAccept(userID, circuitID,
+            return _mcuWrapper.McuAccept(userID, circuitID,
                                                                 status, channel);
-            return ret;
         }
 
         /// <summary>
@@ -780,8 +767,7 @@ namespace CALTETIX.Rtc.RtcFoundationNet
         public int McuAbort(string userID, string circuitID,
                                                 IntPtr channel)
         {
-            int ret = _mcuWrapper.McuAbort(userID, circuitID, channel);
-            return ret;
+            return _mcuWrapper.McuAbort(userID, circuitID, channel);
         }
 
         /// <summary>
@@ -792,8 +778,7 @@ namespace CALTETIX.Rtc.RtcFoundationNet
         public int McuLogoutAnswer(IntPtr channel, string userID,
                                 string circuitID)
         {
-            int ret = _mcuWrapper.McuLogoutAnswer(userID, circuitID, channel);
-            return ret;
+            return _mcuWrapper.McuLogoutAnswer(userID, circuitID, channel);
         }
 
         /// <summary>
