@@ -882,7 +882,7 @@ namespace CALTETIX.Rtc.RtcFoundationNet
 			byte[] data)
 		{
 			string[] toArray   = null;
-			string[] execArray = null; 
+			string[] exceptArray = null; 
 
 			if (to != null)
 			{
@@ -919,18 +919,18 @@ namespace CALTETIX.Rtc.RtcFoundationNet
 				// recipient list.
 				if (except.Length == 0 || except[except.Length-1] != null)
 				{
-					execArray = new string[except.Length +1];
-					Array.Copy(except, execArray, except.Length);
+					exceptArray = new string[except.Length +1];
+					Array.Copy(except, exceptArray, except.Length);
 				}
 				else
 				{
-					execArray = except;
+					exceptArray = except;
 				}
 			}
 
 			// Every send reports back through the single handler held since construction, so
 			// OnMcuSend is always the completion callback.
-			return MCUSend(channel, toArray, execArray, dataSize, 
+			return MCUSend(channel, toArray, exceptArray, dataSize, 
 				data, Marshal.GetFunctionPointerForDelegate(_onMcuSendHandler));
 		}
 		#endregion mcuwrp.cs セッション
