@@ -1698,7 +1698,7 @@ namespace CALTETIX.Rtc.RtcFoundationNet
 			IntPtr channel);
 
 		/// <summary>
-		/// Declared here, but no shown method in this class calls it.
+		/// Declared here, but no method in this class calls it.
 		/// </summary>
 		[DllImport("RTCTransportWrapper.dll", EntryPoint="MCUToExpectFree")]
 		private static extern Int32 MCUToExpectFree(IntPtr buffer);

@@ -7,7 +7,7 @@ namespace CALTETIX.Rtc.RtcFoundationNet
 {
     /// <summary>
     /// This class connects a socket client and the native engine wrapper. When the engine queue is
-    /// full in File mode, it queues outgoing messages as temporary files and resends them in order
+    /// full in Normal mode, it queues outgoing messages as temporary files and resends them in order
     /// from a background thread.
     /// </summary>
     public class TransportBase : McuCallbackInterface ,IDisposable
@@ -364,7 +364,7 @@ namespace CALTETIX.Rtc.RtcFoundationNet
                 uint dataSize, byte[] data)
         {
             // Once the resend thread has hit a send failure or an exception, every later McuSend
-            // is refused with -1. Nothing shown resets _reSendStatus.
+            // is refused with -1. Nothing resets _reSendStatus.
             if (_reSendStatus == -1)
             {
                 _loggingNet.Error("McuSend (reMcuSend error.)");
@@ -379,7 +379,7 @@ namespace CALTETIX.Rtc.RtcFoundationNet
                     _loggingNet.Debug("McuSend (★電文送信)");
                     ret = _mcuWrapper.McuSend(channel, to, except, dataSize, data);
                     // This return value is the engine's send-queue-full code, as the log text
-                    // shows. In File mode it switches to saving messages, starting with this one,
+                    // shows. In Normal mode it switches to saving messages, starting with this one,
                     // and reports success (0) to the caller once it is saved. In other modes the
                     // code is passed back unchanged.
                     if (ret == -266985185)
