@@ -347,10 +347,10 @@ namespace PELSALIA.Rtc.GenericTableCS
 
             // Each length and count is zero-padded upper-case hex, 10 characters wide. A total of
             // 9 is written as "0000000009".
-            string trtObj = String.Format("{0:X10}", count);
-            trtObj += strTbl.ToString();
+            string strResult = String.Format("{0:X10}", count);
+            strResult += strTbl.ToString();
 
-            return trtObj;
+            return strResult;
         }
 
         /// <summary>
