@@ -96,9 +96,7 @@ namespace PELSALIA.Rtc.GenericTableCS
 
 		public int GetRecordCount()
 		{
-			int size = this.m_DataTable.Count;
-	
-			return size;
+			return this.m_DataTable.Count;
 		}
 
 		public int GetFieldCount()
@@ -117,8 +115,7 @@ namespace PELSALIA.Rtc.GenericTableCS
 
 		public string[] GetFieldName()
 		{
-			string[] temp = (string[])m_FieldName[0];
-			return temp;
+			return (string[])m_FieldName[0];
 		}
 
 		public void SetFieldName(string[] fieldName)
@@ -201,8 +198,7 @@ namespace PELSALIA.Rtc.GenericTableCS
 
 		public string[] GetRecordValue(int row)
 		{
-			string[] temp = (string[])m_DataTable[row];
-			return temp;
+			return (string[])m_DataTable[row];
 		}
 
 		public string GetRecordValue(int row, int col)
