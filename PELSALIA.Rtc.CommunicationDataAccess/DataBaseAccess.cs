@@ -215,9 +215,9 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			//SQL文格納用StringBuilder登録
 			StringBuilder sbSqlParam;
 			//一時格納用テーブル
-			GenericTable gTableTemp;
-			GenericTable ggTableTemp;
-			GenericTable gggTableTemp;
+			GenericTable communicationTableTemp;
+			GenericTable slapTableTemp;
+			GenericTable userTableTemp;
 
 			// 引数のテーブル名に該当する処理に分岐する。
 			switch(tableName)
@@ -242,7 +242,7 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 						("FOR XML AUTO, ELEMENTS");
 
 					//通信情報テーブル///////////////////////////////////////////////////////////////////
-					gTableTemp = m_sqlDB.Select(sbSqlParam.ToString());
+					communicationTableTemp = m_sqlDB.Select(sbSqlParam.ToString());
 
 					//XML用SQL文作成///////////////////////////////////////////////////////////////////
 					sbSqlParam = new StringBuilder
@@ -257,7 +257,7 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 						("FOR XML AUTO, ELEMENTS");
 
 					//SLAPテーブル///////////////////////////////////////////////////////////////////
-					ggTableTemp = m_sqlDB.Select(sbSqlParam.ToString());
+					slapTableTemp = m_sqlDB.Select(sbSqlParam.ToString());
 
 					//XML用SQL文作成///////////////////////////////////////////////////////////////////
 					sbSqlParam = new StringBuilder
@@ -272,24 +272,24 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 						("FOR XML AUTO, ELEMENTS");
 
 					//ユーザーテーブル///////////////////////////////////////////////////////////////////
-					gggTableTemp = m_sqlDB.Select(sbSqlParam.ToString());
+					userTableTemp = m_sqlDB.Select(sbSqlParam.ToString());
 
 					// 取得失敗時はエラーステータスを返す
-					if(gTableTemp.GetStatus() != 0 || ggTableTemp.GetStatus() != 0 || gggTableTemp.GetStatus() != 0)
+					if(communicationTableTemp.GetStatus() != 0 || slapTableTemp.GetStatus() != 0 || userTableTemp.GetStatus() != 0)
 					{
 						retTable.SetStatus((int)Result.ERR_UNKNOWN);
 						break;
 					}
 
 					//戻り値作成///////////////////////////////////////////////////////////////////
-					if(gTableTemp.GetRecordCount() > 0)
-						sbSqlStr.Append(gTableTemp.GetRecordValue(0, 0));
+					if(communicationTableTemp.GetRecordCount() > 0)
+						sbSqlStr.Append(communicationTableTemp.GetRecordValue(0, 0));
 
-					if(ggTableTemp.GetRecordCount() > 0)
-						sbSqlStr.Append(ggTableTemp.GetRecordValue(0, 0));
+					if(slapTableTemp.GetRecordCount() > 0)
+						sbSqlStr.Append(slapTableTemp.GetRecordValue(0, 0));
 
-					if(gggTableTemp.GetRecordCount() > 0)
-						sbSqlStr.Append(gggTableTemp.GetRecordValue(0, 0));
+					if(userTableTemp.GetRecordCount() > 0)
+						sbSqlStr.Append(userTableTemp.GetRecordValue(0, 0));
 
 					sbSqlStr.Append("</RtcTable>");
 
