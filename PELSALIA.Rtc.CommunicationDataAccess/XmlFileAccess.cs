@@ -178,8 +178,8 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 				string[] field = { DIR_FIELD_NAME };
 				// Only the first value of the Dir field is used. An empty result array makes the
 				// indexing throw, and that case ends up in the catch below.
-				string[] buffXyield = xmlConfigInfo.GetXMLMultiData(XMLINFO_TABLE_NAME, field); //取得したXMLファイルをバッファに入れる
-				FolderPath = buffXyield[0];
+				string[] dirValues = xmlConfigInfo.GetXMLMultiData(XMLINFO_TABLE_NAME, field); //取得したXMLファイルをバッファに入れる
+				FolderPath = dirValues[0];
 			}
 			catch(Exception ex)
 			{
@@ -763,12 +763,12 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			// search and discards the matches already found.
 			string[] searchStr = System.IO.Directory.GetFiles(folderPath  , strBuil.ToString());
 
-			foreach (string i in searchStr)
+			foreach (string fileName in searchStr)
 			{
 				XmlDocument xdoc = new XmlDocument();
 				try
 				{
-					xdoc.Load(i);
+					xdoc.Load(fileName);
 				}
 				catch (XmlException ex)
 				{
@@ -1337,12 +1337,12 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			
 			string[] searchStr = System.IO.Directory.GetFiles(folderPath  , strBuil.ToString());
 
-			foreach (string i in searchStr)
+			foreach (string fileName in searchStr)
 			{
 				XmlDocument xdoc = new XmlDocument();
 				try
 				{
-					xdoc.Load(i);
+					xdoc.Load(fileName);
 				}
 				catch (XmlException ex)
 				{
@@ -2212,21 +2212,21 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 				strBuil.Append(table);
 				strBuil.Append(EXTENSION_XML);
 				xmlDoc.Load(strBuil.ToString());
-				XmlElement myRoot3 = xmlDoc.DocumentElement;
+				XmlElement root = xmlDoc.DocumentElement;
 
 				// Only direct children of the root are walked, and each is expected to hold a
 				// SLAPID child.
-				XmlNode targetRoot = myRoot3.FirstChild;
+				XmlNode targetRoot = root.FirstChild;
 				
 				while (targetRoot != null)
 				{
-					XmlElement newEle = targetRoot["SLAPID"];
-					string slapid = newEle.InnerText;
+					XmlElement slapIDElement = targetRoot["SLAPID"];
+					string slapid = slapIDElement.InnerText;
 					if ( slapid.Equals(gTable.GetRecordValue(0, "SLAPID")))
 					{
 						XmlNode removeNode = targetRoot;
 						targetRoot = targetRoot.NextSibling;
-						myRoot3.RemoveChild(removeNode);
+						root.RemoveChild(removeNode);
 						System.Text.StringBuilder strBuil1 = new System.Text.StringBuilder();
 						strBuil1.Append(FolderPath);
 						strBuil1.Append(table);
