@@ -185,7 +185,7 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			{
 				int errorCode = 0;
 				// ここは何の例外が出るか分からないのでシステム例外で対応。
-				errorCode = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,14,0);
+				errorCode = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_NOT_FOUND_CONFIG,0);
 				return errorCode;
 			}
 			return 0;
@@ -312,7 +312,7 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			string communicationID = gTable.GetRecordValue(0, "CommunicationID");
 			if (!IsFileNamePart(communicationID))
 			{
-				resultGTable.SetStatus(CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,1,107));
+				resultGTable.SetStatus(CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_FILE_ERROR,107));
 				return resultGTable;
 			}
 			XmlDocument xmlDoc = new XmlDocument();
@@ -322,7 +322,7 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			}
 			catch (Exception ex)
 			{
-				resultGTable.SetStatus(CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,1,107));
+				resultGTable.SetStatus(CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_FILE_ERROR,107));
 				return resultGTable;
 			}
 			resultGTable.AppendRecord(new string[] { xmlDoc.DocumentElement.OuterXml });
@@ -381,7 +381,7 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 				// An unknown table name is reported as an invalid-operation error rather than
 				// ignored.
 				default:
-					status = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS, 5, 1);
+					status = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS, CommunicationDataAccess.TYPE_PARAMETER_ERROR, 1);
 					break;
 			}
 
@@ -413,7 +413,7 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			// even for table names that would otherwise be ignored.
 			if (!System.IO.Directory.Exists(FolderPath))
 			{
-				status = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,0,2);
+				status = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_SYSTEM_ERROR,2);
 				return status;
 			}
 			string searchWord = "";
@@ -428,7 +428,7 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 					// redirect the path.
 					if (!IsFileNamePart(gt.GetRecordValue(0, 0)))
 					{
-						return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,1,4);
+						return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_FILE_ERROR,4);
 					}
 					strSearch = new System.Text.StringBuilder();
 					strSearch.Append(FolderPath);
@@ -451,7 +451,7 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 				{
 					if (!IsFileNamePart(gt.GetRecordValue(0, 0)))
 					{
-						return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,1,4);
+						return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_FILE_ERROR,4);
 					}
 					strSearch = new System.Text.StringBuilder();
 					strSearch.Append(FolderPath);
@@ -483,23 +483,23 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 				}
 				catch (System.UnauthorizedAccessException ex)
 				{
-					status = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,1,3);
+					status = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_FILE_ERROR,3);
 				}
 				catch (System.ArgumentException ex)
 				{
-					status = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,1,4);
+					status = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_FILE_ERROR,4);
 				} 
 				catch (System.IO.PathTooLongException ex)
 				{
-					status = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,1,5);
+					status = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_FILE_ERROR,5);
 				} 
 				catch (System.IO.IOException ex)
 				{
-					status = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,1,6);
+					status = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_FILE_ERROR,6);
 				}
 				catch (System.NotSupportedException ex)
 				{
-					status = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,1,7);
+					status = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_FILE_ERROR,7);
 				}
 			}
 			return status;
@@ -581,7 +581,7 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 
 			if (!System.IO.Directory.Exists(FolderPath))
 			{
-				int ret = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,0,64);
+				int ret = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_SYSTEM_ERROR,64);
 				gTable.SetStatus(ret);
 				return gTable;
 			}
@@ -643,7 +643,7 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			else
 			{
 				gTable = new GenericTable(CommunicationDataAccess.COMMUNICATIONMASTER_FIELD_GET);
-				int ret = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,5,8);
+				int ret = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_PARAMETER_ERROR,8);
 				gTable.SetStatus(ret);
 			}
 			
@@ -674,7 +674,7 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			// "CommunicationInfo_.xml" from being opened.
 			if (searchCommunicationID == null || searchCommunicationID.Equals(string.Empty) || !IsFileNamePart(searchCommunicationID))
 			{
-				int ret = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,5,9);
+				int ret = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_PARAMETER_ERROR,9);
 				gTable.SetStatus(ret);
 				return gTable;
 			}
@@ -693,13 +693,13 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			}
 			catch (XmlException ex)
 			{
-				int ret = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,15,10);
+				int ret = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_OTHER_ERROR,10);
 				gTable.SetStatus(ret);
 				return gTable;
 			}
 			catch (Exception ex)
 			{
-				int ret = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,0,11);
+				int ret = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_SYSTEM_ERROR,11);
 				gTable.SetStatus(ret);
 				return gTable;
 			}
@@ -742,14 +742,14 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			// would throw, so callers pass an empty string to mean "any status".
 			if (searchUserID == null || searchUserID.Equals(string.Empty))
 			{
-				int ret = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,5,12);
+				int ret = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_PARAMETER_ERROR,12);
 				gTable.SetStatus(ret);
 				return gTable;
 			}
 		
 			if (!System.IO.Directory.Exists(folderPath))
 			{
-				int ret = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,5,13);
+				int ret = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_PARAMETER_ERROR,13);
 				gTable.SetStatus(ret);
 				return gTable;
 			}
@@ -772,13 +772,13 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 				}
 				catch (XmlException ex)
 				{
-					int ret = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,15,14);
+					int ret = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_OTHER_ERROR,14);
 					gTable.SetStatus(ret);
 					return gTable;
 				}
 				catch (Exception ex)
 				{
-					int ret = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,0,15);
+					int ret = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_SYSTEM_ERROR,15);
 					gTable.SetStatus(ret);
 					return gTable;
 				}
@@ -850,7 +850,7 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 
 			if (communicationMaster.GetElementsByTagName("CommunicationInfo").Count == 0)
 			{
-				int ret = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,15,16);
+				int ret = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_OTHER_ERROR,16);
 				gTable.SetStatus(ret);
 				return gTable;
 			}
@@ -859,7 +859,7 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			// detail code.
 			if (communicationMasterNode["CommunicationID"] == null)
 			{
-				int ret = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,15,99);
+				int ret = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_OTHER_ERROR,99);
 				gTable.SetStatus(ret);
 				return gTable;
 			}
@@ -928,14 +928,14 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 
 			if (communicationMaster.GetElementsByTagName("CommunicationInfo").Count == 0)
 			{
-				int ret = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,15,17);
+				int ret = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_OTHER_ERROR,17);
 				gTable.SetStatus(ret);
 				return gTable;
 			}
 			XmlNode communicationMasterNode = communicationMaster.GetElementsByTagName("CommunicationInfo")[0];
 			if (communicationMasterNode["CommunicationID"] == null)
 			{
-				int ret = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,15,98);
+				int ret = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_OTHER_ERROR,98);
 				gTable.SetStatus(ret);
 				return gTable;
 			}
@@ -982,7 +982,7 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			// tell the two apart.
 			if (!IsFileNamePart(communicationID))
 			{
-				int ret = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,1,65);
+				int ret = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_FILE_ERROR,65);
 				gTable.SetStatus(ret);
 				return gTable;
 			}
@@ -994,7 +994,7 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			strBuil.Append(EXTENSION_XML);
 			if(!System.IO.File.Exists(strBuil.ToString()))
 			{
-				int ret = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,1,65);
+				int ret = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_FILE_ERROR,65);
 				gTable.SetStatus(ret);
 				return gTable;
 			}
@@ -1005,13 +1005,13 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			}
 			catch (XmlException ex)
 			{
-				int ret = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,15,18);
+				int ret = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_OTHER_ERROR,18);
 				gTable.SetStatus(ret);
 				return gTable;
 			}
 			catch (Exception ex)
 			{
-				int ret = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,0,19);
+				int ret = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_SYSTEM_ERROR,19);
 				gTable.SetStatus(ret);
 				return gTable;
 			}
@@ -1060,7 +1060,7 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			string communicatioID = gt.GetRecordValue(0,"CommunicationID");
 			if (!IsFileNamePart(communicatioID))
 			{
-				int ret = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,1,66);
+				int ret = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_FILE_ERROR,66);
 				gTable.SetStatus(ret);
 				return gTable;
 			}
@@ -1072,7 +1072,7 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			strBuil.Append(EXTENSION_XML);
 			if(!System.IO.File.Exists(strBuil.ToString()))
 			{
-				int ret = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,1,66);
+				int ret = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_FILE_ERROR,66);
 				gTable.SetStatus(ret);
 				return gTable;
 			}
@@ -1084,13 +1084,13 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			}
 			catch (XmlException ex)
 			{
-				int ret = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,15,20);
+				int ret = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_OTHER_ERROR,20);
 				gTable.SetStatus(ret);
 				return gTable;
 			}
 			catch (Exception ex)
 			{
-				int ret = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,0,21);
+				int ret = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_SYSTEM_ERROR,21);
 				gTable.SetStatus(ret);
 				return gTable;
 			}
@@ -1155,7 +1155,7 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			strBuil.Append(EXTENSION_XML);
 			if(!System.IO.File.Exists(strBuil.ToString()))
 			{
-				int ret= CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,1,69);
+				int ret= CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_FILE_ERROR,69);
 				gTable.SetStatus(ret);
 				return gTable;
 			}
@@ -1168,7 +1168,7 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			}
 			catch (Exception ex)
 			{
-				gTable.SetStatus(CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,1,69));
+				gTable.SetStatus(CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_FILE_ERROR,69));
 				return gTable;
 			}
 			XmlElement sLAPMaster = xmlDoc.DocumentElement;
@@ -1241,7 +1241,7 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			strBuil.Append(EXTENSION_XML);
 			if(!System.IO.File.Exists(strBuil.ToString()))
 			{
-				int ret= CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,1,92);
+				int ret= CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_FILE_ERROR,92);
 				gTable.SetStatus(ret);
 				return gTable;
 			}
@@ -1253,7 +1253,7 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			}
 			catch (Exception ex)
 			{
-				gTable.SetStatus(CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,1,92));
+				gTable.SetStatus(CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_FILE_ERROR,92));
 				return gTable;
 			}
 			XmlElement sLAPMaster = xmlDoc.DocumentElement;
@@ -1318,14 +1318,14 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			string searchUserID		= gt.GetRecordValue(0, CommunicationDataAccess.AVAILABLE_COMMUNICATION_LIST[0]);
 			if (searchUserID == null || searchUserID.Equals(string.Empty))
 			{
-				int ret = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,5,93);
+				int ret = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_PARAMETER_ERROR,93);
 				gTable.SetStatus(ret);
 				return gTable;
 			}
 		
 			if (!System.IO.Directory.Exists(folderPath))
 			{				
-				int ret= CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,5,94);
+				int ret= CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_PARAMETER_ERROR,94);
 				gTable.SetStatus(ret);
 				return gTable;
 			}
@@ -1346,13 +1346,13 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 				}
 				catch (XmlException ex)
 				{
-					int ret = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,15,95);
+					int ret = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_OTHER_ERROR,95);
 					gTable.SetStatus(ret);
 					return gTable;
 				}
 				catch (Exception ex)
 				{
-					int ret = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,0,96);
+					int ret = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_SYSTEM_ERROR,96);
 					gTable.SetStatus(ret);
 					return gTable;
 				}
@@ -1445,17 +1445,17 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			// their own file-name check.
 			if (searchCommunicationID == null || searchCommunicationID.Equals(string.Empty) || !IsFileNamePart(searchCommunicationID))
 			{
-				return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,1,22);
+				return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_FILE_ERROR,22);
 			}
 			// Name and delivery method must be present (non-null). An empty string is accepted and
 			// written as an empty element.
 			if (communicationName == null)
 			{
-				return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,1,23);
+				return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_FILE_ERROR,23);
 			}
 			if (userListDeliveryWay == null)
 			{
-				return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,1,24);
+				return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_FILE_ERROR,24);
 			}
 
 			System.Text.StringBuilder xmlfilename = new System.Text.StringBuilder();
@@ -1481,11 +1481,11 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 				}
 				catch (XmlException ex)
 				{
-					return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,15,25);
+					return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_OTHER_ERROR,25);
 				}
 				catch (Exception ex)
 				{
-					return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,0,26);
+					return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_SYSTEM_ERROR,26);
 				}
 			}
 			XmlElement xmlBuildDoc = xmlDoc.DocumentElement;
@@ -1495,19 +1495,19 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			XmlNode communicationMaster = xmlBuildDoc.GetElementsByTagName("CommunicationInfo")[0];
 			if (communicationMaster == null)
 			{
-				return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,1,70);
+				return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_FILE_ERROR,70);
 			}
 			XmlNode communicationID = xmlBuildDoc.GetElementsByTagName("CommunicationID")[0];
 			if (communicationID == null)
 			{
-				return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,1,97);
+				return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_FILE_ERROR,97);
 			}
 			// The file name comes from the ID, but the ID stored inside the file is still compared
 			// against it. A file whose content belongs to a different ID is refused with a
 			// distinct code.
 			if (!searchCommunicationID.Equals(communicationID.InnerText))
 			{
-				return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,1,71);
+				return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_FILE_ERROR,71);
 			}
 
 			// Each missing child element is created before any value is assigned. Without this
@@ -1557,11 +1557,11 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			}
 			catch (XmlException ex)
 			{
-				return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,15,27);
+				return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_OTHER_ERROR,27);
 			}
 			catch (Exception ex)
 			{
-				return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,0,28);
+				return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_SYSTEM_ERROR,28);
 			}
 			return ret;
 		}
@@ -1599,11 +1599,11 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			// non-null user ID. The user name may be null.
 			if (communicationID == null || communicationID.Equals(string.Empty) || !IsFileNamePart(communicationID))
 			{
-				return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,5,29);
+				return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_PARAMETER_ERROR,29);
 			}
 			if (userID == null)
 			{
-				return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,5,30);
+				return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_PARAMETER_ERROR,30);
 			}
 
 			System.Text.StringBuilder xmlfilename = new System.Text.StringBuilder();
@@ -1628,11 +1628,11 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 				}
 				catch (XmlException ex)
 				{
-					return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,15,31);
+					return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_OTHER_ERROR,31);
 				}
 				catch (Exception ex)
 				{
-					return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,0,32);
+					return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_SYSTEM_ERROR,32);
 				}
 			}
 			XmlElement xmlBuildDoc = xmlDoc.DocumentElement;
@@ -1682,11 +1682,11 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			}
 			catch (XmlException ex)
 			{	
-				return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,15,33);
+				return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_OTHER_ERROR,33);
 			}
 			catch (Exception ex)
 			{
-				return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,0,34);
+				return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_SYSTEM_ERROR,34);
 			}
 			return ret;
 		}
@@ -1725,23 +1725,23 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			// All five module fields are required to be non-null before the file is touched.
 			if (communicationID == null || communicationID.Equals(string.Empty) || !IsFileNamePart(communicationID))
 			{
-				return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,5,35);
+				return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_PARAMETER_ERROR,35);
 			}
 			if (innerSLAPID == null)
 			{
-				return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,5,36);
+				return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_PARAMETER_ERROR,36);
 			}
 			if (SLAPID == null)
 			{
-				return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,5,37);
+				return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_PARAMETER_ERROR,37);
 			}
 			if (bootFlag == null)
 			{
-				return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,5,38);
+				return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_PARAMETER_ERROR,38);
 			}
 			if (channelID == null)
 			{
-				return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,5,39);
+				return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_PARAMETER_ERROR,39);
 			}
 
 			System.Text.StringBuilder xmlfilename =new System.Text.StringBuilder();
@@ -1764,11 +1764,11 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 				}
 				catch (XmlException ex)
 				{
-					return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,15,40);
+					return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_OTHER_ERROR,40);
 				}
 				catch (Exception ex)
 				{
-					return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,0,41);
+					return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_SYSTEM_ERROR,41);
 				}
 			}
 			XmlElement xmlBuildDoc = xmlDoc.DocumentElement;
@@ -1827,11 +1827,11 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			}
 			catch (XmlException ex)
 			{	
-				return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,15,42);
+				return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_OTHER_ERROR,42);
 			}
 			catch (Exception ex)
 			{
-				return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,0,43);
+				return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_SYSTEM_ERROR,43);
 			}
 			return ret;
 		}
@@ -1860,19 +1860,19 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			// kept, and a new entry gets an empty one.
 			if (sLAPID == null)
 			{
-				return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,5,72);
+				return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_PARAMETER_ERROR,72);
 			}
 			if (sLAPName == null)
 			{
-				return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,5,73);
+				return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_PARAMETER_ERROR,73);
 			}
 			if (sLAPFlag == null)
 			{
-				return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,5,74);
+				return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_PARAMETER_ERROR,74);
 			}
 			if (objectName == null)
 			{
-				return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,5,75);
+				return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_PARAMETER_ERROR,75);
 			}
 
 			System.Text.StringBuilder xmlfilename = new System.Text.StringBuilder();
@@ -1893,11 +1893,11 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 				}
 				catch (XmlException ex)
 				{
-					return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,15,76);
+					return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_OTHER_ERROR,76);
 				}
 				catch (Exception ex)
 				{
-					return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,0,77);
+					return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_SYSTEM_ERROR,77);
 				}
 			}
 			XmlElement xmlBuildDoc = xmlDoc.DocumentElement;
@@ -1953,11 +1953,11 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			}
 			catch (XmlException ex)
 			{
-				ret = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,1,56);
+				ret = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_FILE_ERROR,56);
 			}
 			catch (Exception ex)
 			{
-				ret = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,15,57);
+				ret = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_OTHER_ERROR,57);
 			}
 			return ret;
 		}
@@ -1989,7 +1989,7 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			// element. It never creates either one.
 			if (!IsFileNamePart(searchCommunicationID))
 			{
-				return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,1,78);
+				return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_FILE_ERROR,78);
 			}
 			System.Text.StringBuilder strBuil = new System.Text.StringBuilder();
 			strBuil.Append(folderPath);
@@ -2000,7 +2000,7 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			XmlDocument xmlDoc = new XmlDocument();
 			if (!System.IO.File.Exists(strBuil.ToString()))
 			{
-				ret = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,1,78);
+				ret = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_FILE_ERROR,78);
 				return ret;
 			}
 			else
@@ -2011,11 +2011,11 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 				}
 				catch (XmlException ex)
 				{
-					return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,15,79);
+					return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_OTHER_ERROR,79);
 				}
 				catch (Exception ex)
 				{
-					return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,0,80);
+					return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_SYSTEM_ERROR,80);
 				}
 			}
 
@@ -2026,7 +2026,7 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 
 			if (communicationMaster["CommunicationStatus"] == null)
 			{
-				return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,0,81);
+				return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_SYSTEM_ERROR,81);
 			}
 			communicationMaster["CommunicationStatus"].InnerText = communicationStatus;
 
@@ -2036,11 +2036,11 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			}
 			catch (XmlException ex)
 			{
-				return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,15,82);
+				return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_OTHER_ERROR,82);
 			}
 			catch (Exception ex)
 			{
-				return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,0,83);
+				return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_SYSTEM_ERROR,83);
 			}
 			return ret;
 		}
@@ -2073,7 +2073,7 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			// exist.
 			if (!IsFileNamePart(searchCommunicationID))
 			{
-				return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,1,84);
+				return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_FILE_ERROR,84);
 			}
 
 			System.Text.StringBuilder strBuil = new System.Text.StringBuilder();
@@ -2085,7 +2085,7 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			XmlDocument xmlDoc = new XmlDocument();
 			if (!System.IO.File.Exists(strBuil.ToString()))
 			{
-				ret = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,1,84);
+				ret = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_FILE_ERROR,84);
 				return ret;
 			}
 			else
@@ -2096,11 +2096,11 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 				}
 				catch (XmlException ex)
 				{
-					return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,15,85);
+					return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_OTHER_ERROR,85);
 				}
 				catch (Exception ex)
 				{
-					return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,0,86);
+					return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_SYSTEM_ERROR,86);
 				}
 			}
 
@@ -2109,7 +2109,7 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 
 			if (communicationMaster["ErrorStatus"] == null)
 			{
-				return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,0,87);
+				return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_SYSTEM_ERROR,87);
 			}
 			communicationMaster["ErrorStatus"].InnerText = errorStatus;
 
@@ -2119,11 +2119,11 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			}
 			catch (XmlException ex)
 			{
-				return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,15,88);
+				return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_OTHER_ERROR,88);
 			}
 			catch (Exception ex)
 			{
-				return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,0,89);
+				return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_SYSTEM_ERROR,89);
 			}
 
 			return ret;
@@ -2176,7 +2176,7 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			DateTime endDateTime;
 			if (!DateTime.TryParse(master.GetRecordValue(0, "EndDateTime"), out endDateTime))
 			{
-				return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,5,108);
+				return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_PARAMETER_ERROR,108);
 			}
 			GenericTable record = new GenericTable(CommunicationDataAccess.COMMUNICATIONMASTER_FIELD_COMMUNICATIONID_STATUS);
 			record.AppendRecord(new string[] { communicationID, DateTime.Now >= endDateTime ? "6" : "7" });
@@ -2244,17 +2244,17 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			}
 			catch (System.IO.FileNotFoundException)
 			{
-				ret = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,1,58);
+				ret = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_FILE_ERROR,58);
 				return ret;
 			}
 			catch (System.Xml.XmlException)
 			{
-				ret = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,1,59);
+				ret = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_FILE_ERROR,59);
 				return ret;
 			}
 			catch (Exception ex)
 			{
-				ret = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,15,60);
+				ret = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_OTHER_ERROR,60);
 			}
 			return ret;
 		}
@@ -2286,11 +2286,11 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			// opened.
 			if (communicationID == null || communicationID.Equals(string.Empty) || !IsFileNamePart(communicationID))
 			{
-				return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,5,100);
+				return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_PARAMETER_ERROR,100);
 			}
 			if (userID == null)
 			{
-				return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,5,101);
+				return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_PARAMETER_ERROR,101);
 			}
 
 			System.Text.StringBuilder strBuil = new System.Text.StringBuilder();
@@ -2314,11 +2314,11 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 				}
 				catch (XmlException ex)
 				{
-					return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,15,102);
+					return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_OTHER_ERROR,102);
 				}
 				catch (Exception ex)
 				{
-					return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,0,103);
+					return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_SYSTEM_ERROR,103);
 				}
 			}
 			XmlElement xmlBuildDoc = xmlDoc.DocumentElement;
@@ -2351,11 +2351,11 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 				}
 				catch (XmlException ex)
 				{	
-					return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,15,104);
+					return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_OTHER_ERROR,104);
 				}
 				catch (Exception ex)
 				{
-					return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,0,105);
+					return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_SYSTEM_ERROR,105);
 				}
 			}
 			return ret;
@@ -2394,7 +2394,7 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			}
 			catch (Exception ex)
 			{
-				return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,1,106);
+				return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_FILE_ERROR,106);
 			}
 			return 0;
 		}
@@ -2423,13 +2423,13 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			// Both failures share one code.
 			if (!System.IO.Directory.Exists(FolderPath))
 			{
-				ret= CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,1,61);
+				ret= CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_FILE_ERROR,61);
 				return ret;
 			}
 			
 			if (!IsFileNamePart(gTable.GetRecordValue(0, 0)))
 			{
-				ret= CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,1,61);
+				ret= CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_FILE_ERROR,61);
 				return ret;
 			}
 			
@@ -2460,12 +2460,12 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 				}
 				catch (XmlException ex)
 				{
-					ret = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,1,61);
+					ret = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_FILE_ERROR,61);
 					return ret;
 				}
 				catch (Exception ex)
 				{
-					ret = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,1,61);
+					ret = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_FILE_ERROR,61);
 					return ret;
 				}
 			}
@@ -2579,12 +2579,12 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 				}
 				catch (XmlException ex)
 				{
-					ret = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,1,62);
+					ret = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_FILE_ERROR,62);
 					return ret;
 				}
 				catch (Exception ex)
 				{
-					ret = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,1,62);
+					ret = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_FILE_ERROR,62);
 					return ret;
 				}
 			}
@@ -2658,7 +2658,7 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			{
 				// Only XmlException is caught here. I/O failures from Save propagate to the
 				// caller.
-				ret = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,1,91);
+				ret = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_FILE_ERROR,91);
 				return ret;
 			}
 			return ret;
