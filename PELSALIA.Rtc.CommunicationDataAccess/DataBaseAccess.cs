@@ -72,7 +72,7 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			int ret = m_sqlDB.Initalize();
 			if (ret != 0)
 			{
-				ret = CommunicationDataAccess.MakeErrorCode((int)CommunicationDataAccess.errorCode.Trouble_at_BussinessLogic,(int)CommunicationDataAccess.errorType.InitializeFailed,0);
+				ret = CommunicationDataAccess.MakeErrorCode((int)CommunicationDataAccess.errorCode.Trouble_at_BussinessLogic,(int)CommunicationDataAccess.errorType.InitializeFailed,CommunicationDataAccess.ERROR_DETAIL_INITIALIZE);
 			}
 			return ret;
 		}
