@@ -195,7 +195,7 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
                 Trace.WriteLine(e.Message);
                 // Any failure, including connection errors, returns -1, so callers cannot tell it
                 // apart from a command that reports -1 affected rows.
-                return -1;
+                return (int)Result.ERR_UNKNOWN;
             }
 
             return nRet;
