@@ -287,9 +287,7 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			tableInfo.SetFieldName(INITIALIZE_COMMUNICATION_STATUS);
 			tableInfo.AppendRecord(data);
 
-			int ret = DataAccess.Write(COMMUNICATION_MASTER, tableInfo);
-
-			return ret;
+			return DataAccess.Write(COMMUNICATION_MASTER, tableInfo);
 		}
 
 		/// <summary>
@@ -319,9 +317,7 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			inputInfo.SetFieldName(AVAILABLE_COMMUNICATION_LIST);
 			inputInfo.AppendRecord(inputData);
 						
-			GenericTable outputInfo = DataAccess.Read(COMMUNICATION_MASTER, inputInfo);
-			
-			return outputInfo;
+			return DataAccess.Read(COMMUNICATION_MASTER, inputInfo);
 		}
 		
 		/// <summary>
@@ -333,8 +329,7 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			// An empty table with no field names or records asks Read for every row.
 			GenericTable tableinfo = new GenericTable();
 			
-			GenericTable outputInfo = DataAccess.Read(COMMUNICATION_MASTER, tableinfo);
-			return outputInfo;
+			return DataAccess.Read(COMMUNICATION_MASTER, tableinfo);
 		}
 		/// <summary>
 		/// 回線制御情報管理テーブル取得メソッドです。
@@ -361,8 +356,7 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 					
 			// ReadXML is used instead of Read so the stored line definition comes back rather than
 			// the master columns.
-			GenericTable outputInfo = DataAccess.ReadXML(COMMUNICATION_MASTER, tableinfo);
-			return outputInfo;
+			return DataAccess.ReadXML(COMMUNICATION_MASTER, tableinfo);
 		}
 
 		/// <summary>
@@ -388,8 +382,7 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			tableinfo.SetFieldName(FIELD_COMMUNICATIONID);
 			tableinfo.AppendRecord(data);
 					
-			GenericTable outputInfo = DataAccess.Read(COMMUNICATION_MASTER, tableinfo);
-			return outputInfo;
+			return DataAccess.Read(COMMUNICATION_MASTER, tableinfo);
 		}
 
 		/// <summary>
@@ -418,9 +411,7 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			inputInfo.SetFieldName(COMMUNICATIONMASTER_FIELD_USERID_STATUS);
 			inputInfo.AppendRecord(inputData);
 						
-			GenericTable outputInfo = DataAccess.Read(COMMUNICATION_MASTER, inputInfo);
-			
-			return outputInfo;
+			return DataAccess.Read(COMMUNICATION_MASTER, inputInfo);
 		}
 		/// <summary>
 		/// 回線制御情報管理テーブル削除メソッドです。
@@ -450,9 +441,7 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			DataAccess.Delete(OPERATION_RIGHTS, intputInfo);
 			DataAccess.Delete(USERS_RIGHTS, intputInfo);
 			DataAccess.Delete(PARTICIPANT, intputInfo);
-			int ret2 = DataAccess.Delete(COMMUNICATION_MASTER, intputInfo);
-
-			return ret2;
+			return DataAccess.Delete(COMMUNICATION_MASTER, intputInfo);
 		}
 
 		/// <summary>
@@ -528,9 +517,7 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			}
 			intputInfo.SetFieldName(COMMUNICATIONMASTER_FIELD_UPDATE);
 			intputInfo.AppendRecord(data);
-			int ret2 = DataAccess.Write(COMMUNICATION_MASTER, intputInfo);
-
-			return ret2;
+			return DataAccess.Write(COMMUNICATION_MASTER, intputInfo);
 		}
 		/// <summary>
 		/// 回線制御情報管理テーブル更新メソッド(回線会議ステータス取得)
@@ -772,8 +759,7 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			}
 			intputInfo.SetFieldName(FIELD_COMMUNICATIONID);
 			intputInfo.AppendRecord(data);
-			GenericTable outputInfo = DataAccess.Read(PARTICIPANT, intputInfo);
-			return outputInfo;
+			return DataAccess.Read(PARTICIPANT, intputInfo);
 		}
 		
 		/// <summary>
@@ -798,8 +784,7 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			}
 			intputInfo.SetFieldName(PARTICIPANT_FIELD_UPDATE);
 			intputInfo.AppendRecord(data);
-			int ret2 = DataAccess.Write(PARTICIPANT, intputInfo);
-			return ret2;
+			return DataAccess.Write(PARTICIPANT, intputInfo);
 		}
 		
 		/// <summary>
@@ -825,8 +810,7 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			}
 			inputInfo.SetFieldName(FIELD_COMMUNICATIONID_USERID);
 			inputInfo.AppendRecord(data);
-			int ret2 = DataAccess.Delete(PARTICIPANT, inputInfo);
-			return ret2;
+			return DataAccess.Delete(PARTICIPANT, inputInfo);
 		}
 	
 		// 通信回線SLAP管理テーブル関連メソッド
@@ -854,8 +838,7 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			}
 			intputInfo.SetFieldName(COMMUNICATION_SLAP_FIELD_GET);
 			intputInfo.AppendRecord(data);
-			GenericTable outputInfo = DataAccess.Read(COMMUNICATION_SLAP, intputInfo);
-			return outputInfo;
+			return DataAccess.Read(COMMUNICATION_SLAP, intputInfo);
 		}
 		
 		/// <summary>
@@ -879,8 +862,7 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			}
 			intputInfo.SetFieldName(COMMUNICATION_SLAP_FIELD_GET);
 			intputInfo.AppendRecord(data);
-			int ret2 = DataAccess.Delete(COMMUNICATION_SLAP, intputInfo);
-			return ret2;
+			return DataAccess.Delete(COMMUNICATION_SLAP, intputInfo);
 		}
 
 		/// <summary> 
@@ -908,8 +890,7 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			}
 			intputInfo.SetFieldName(COMMUNICATION_SLAP_FIELD_UPDATE);
 			intputInfo.AppendRecord(data);
-			int ret2 = DataAccess.Write(COMMUNICATION_SLAP, intputInfo);
-			return ret2;
+			return DataAccess.Write(COMMUNICATION_SLAP, intputInfo);
 		}
 
 		// ユーザ権限管理テーブル関連メソッド
@@ -937,8 +918,7 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			}
 			intputInfo.SetFieldName(FIELD_COMMUNICATIONID_USERID);
 			intputInfo.AppendRecord(data);
-			GenericTable outputInfo = DataAccess.Read(USERS_RIGHTS, intputInfo);
-			return outputInfo;
+			return DataAccess.Read(USERS_RIGHTS, intputInfo);
 		}
 
 		/// <summary>
@@ -963,8 +943,7 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			}
 			intputInfo.SetFieldName(USERS_RIGHTS_FIELD_UPDATE);
 			intputInfo.AppendRecord(data);
-			int ret2 = DataAccess.Write(USERS_RIGHTS, intputInfo);
-			return ret2;
+			return DataAccess.Write(USERS_RIGHTS, intputInfo);
 		}
 
 		/// <summary>
@@ -988,8 +967,7 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			}
 			intputInfo.SetFieldName(FIELD_COMMUNICATIONID_USERID);
 			intputInfo.AppendRecord(data);
-			int ret2 = DataAccess.Delete(USERS_RIGHTS, intputInfo);
-			return ret2;
+			return DataAccess.Delete(USERS_RIGHTS, intputInfo);
 		}
 	
 		// 機能制限管理テーブル関連メソッド
@@ -1015,8 +993,7 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			}
 			intputInfo.SetFieldName(FIELD_COMMUNICATIONID);
 			intputInfo.AppendRecord(data);
-			GenericTable outputInfo = DataAccess.Read(OPERATION_RIGHTS, intputInfo);
-			return outputInfo;
+			return DataAccess.Read(OPERATION_RIGHTS, intputInfo);
 		}
 
 		/// <summary>
@@ -1043,8 +1020,7 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			intputInfo.SetFieldName(OPERATION_RIGHTS_FIELD_UPDATE);
 			intputInfo.AppendRecord(data);
 
-			int ret2 = DataAccess.Write(OPERATION_RIGHTS, intputInfo);
-			return ret2;
+			return DataAccess.Write(OPERATION_RIGHTS, intputInfo);
 		}
 
 		/// <summary>
@@ -1067,8 +1043,7 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			}
 			intputInfo.SetFieldName(FIELD_COMMUNICATIONID);
 			intputInfo.AppendRecord(data);
-			int ret2 = DataAccess.Delete(OPERATION_RIGHTS, intputInfo);
-			return ret2;
+			return DataAccess.Delete(OPERATION_RIGHTS, intputInfo);
 		}
 	
 		// 事業者回線定義情報管理関連メソッド
@@ -1098,9 +1073,7 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 
 			// Create is used rather than Write so a new line definition is added with its file
 			// data.
-			int ret2 = DataAccess.Create(COMMUNICATION_MASTER, inputInfo);
-			
-			return ret2;
+			return DataAccess.Create(COMMUNICATION_MASTER, inputInfo);
 		}
 
 		/// <summary>
@@ -1129,8 +1102,7 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			// master result is returned.
 			DataAccess.Erase(OPERATION_RIGHTS, inputInfo);
 			DataAccess.Erase(USERS_RIGHTS, inputInfo);
-			int ret2 = DataAccess.Erase(COMMUNICATION_MASTER, inputInfo);
-			return ret2;
+			return DataAccess.Erase(COMMUNICATION_MASTER, inputInfo);
 		}
 	
 		// フォーマットマスタ関連メソッド
@@ -1157,9 +1129,7 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			intputInfo.SetFieldName(SLAP_MASTER_FIELD_GET);
 			intputInfo.AppendRecord(data);
 
-			GenericTable outputInfo = DataAccess.Read(SLAP_MASTER, intputInfo);
-			
-			return outputInfo;
+			return DataAccess.Read(SLAP_MASTER, intputInfo);
 		}
 		/// <summary>
 		/// 抽出フォーマットマスタ取得メソッド
@@ -1170,9 +1140,7 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			// An empty criteria table returns the whole SLAP master.
 			GenericTable intputInfo = new GenericTable();
 
-			GenericTable outputInfo = DataAccess.Read(SLAP_MASTER, intputInfo);
-			
-			return outputInfo;
+			return DataAccess.Read(SLAP_MASTER, intputInfo);
 		}
 		/// <summary>
 		/// 抽出フォーマットマスタ更新メソッド
@@ -1201,9 +1169,7 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			intputInfo.SetFieldName(SLAP_MASTER_FIELD_UPDATE);
 			intputInfo.AppendRecord(data);
 			
-			int ret2 = DataAccess.Write(SLAP_MASTER, intputInfo);
-			
-			return ret2;
+			return DataAccess.Write(SLAP_MASTER, intputInfo);
 		}
 		
 		/// <summary>
@@ -1228,9 +1194,7 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			intputInfo.SetFieldName(SLAP_MASTER_FIELD_GET);
 			intputInfo.AppendRecord(data);
 
-			int ret2 = DataAccess.Delete(SLAP_MASTER, intputInfo);
-			
-			return ret2;
+			return DataAccess.Delete(SLAP_MASTER, intputInfo);
 		}
 
 		/// <summary>
@@ -1259,9 +1223,7 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 
 			// Ending a meeting is sent to Write as a request on the communication master, not as a
 			// delete.
-			int ret2 = DataAccess.Write(COMMUNICATION_MASTER, intputInfo);
-						
-			return ret2;
+			return DataAccess.Write(COMMUNICATION_MASTER, intputInfo);
 		}
 
 		/// <summary>
