@@ -78,9 +78,7 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			// Only the first row is read. A missing table gives a null reference here, an empty
 			// table throws on Rows[0], and an unknown field name throws. A DBNull value comes back
 			// as an empty string.
-			string sReturnValue = dtData.Rows[0][sFieldName].ToString();
-			
-			return sReturnValue;
+			return dtData.Rows[0][sFieldName].ToString();
 		}
 
 		/// <summary>

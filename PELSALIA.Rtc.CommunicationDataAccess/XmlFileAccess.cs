@@ -183,10 +183,8 @@ namespace PELSALIA.Rtc.CommunicationDataAccess
 			}
 			catch(Exception ex)
 			{
-				int errorCode = 0;
 				// ここは何の例外が出るか分からないのでシステム例外で対応。
-				errorCode = CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_NOT_FOUND_CONFIG,CommunicationDataAccess.ERROR_DETAIL_INITIALIZE);
-				return errorCode;
+				return CommunicationDataAccess.MakeErrorCode(MODULE_CODE_XML_FILE_ACCESS,CommunicationDataAccess.TYPE_NOT_FOUND_CONFIG,CommunicationDataAccess.ERROR_DETAIL_INITIALIZE);
 			}
 			return 0;
 		}
