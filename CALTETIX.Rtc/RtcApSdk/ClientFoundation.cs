@@ -336,8 +336,8 @@ namespace CALTETIX.Rtc.RtcApSdk {
 
 						// The init-data request to the container is synchronous. Its table is
 						// processed at once, and that processing also starts the connection.
-						GenericTable strMessageData = SendCCClSLAPInitdataReq();
-						ProcessSLAPInitDataRsp(strMessageData);
+						GenericTable initDataRsp = SendCCClSLAPInitdataReq();
+						ProcessSLAPInitDataRsp(initDataRsp);
 				}
 				#endregion
 
@@ -397,8 +397,8 @@ namespace CALTETIX.Rtc.RtcApSdk {
 												_loggingNet.Debug("McuLogout (McuLogout OK)");
 												//MCUログアウト指示が正常の場合、OnMcuLogoutが呼び出される
 												//OnMcuLogout待ち
-												bool ret2 = _logoutEvent.WaitOne(OnLogout_TimeOut, false);
-												if(ret2) {
+												bool signaled = _logoutEvent.WaitOne(OnLogout_TimeOut, false);
+												if(signaled) {
 														_loggingNet.Debug("McuLogout (OnMcuLogout待ちOK)");
 												} else {
 														_loggingNet.Warning("McuLogout (OnMcuLogout待ちタイムアウト)");
@@ -421,8 +421,8 @@ namespace CALTETIX.Rtc.RtcApSdk {
 												_loggingNet.Debug("McuLogout (McuCloseConnection OK)");
 												//MCU切断指示が正常の場合、OnMcuCloseConnectionが呼び出される
 												//OnMcuCloseConnection待ち
-												bool ret2 = _closeEvent.WaitOne(OnLogout_TimeOut, false);
-												if(ret2) {
+												bool signaled = _closeEvent.WaitOne(OnLogout_TimeOut, false);
+												if(signaled) {
 														_loggingNet.Debug("McuLogout (OnMcuCloseConnection待ちOK)");
 												} else {
 														_loggingNet.Warning("McuLogout (OnMcuCloseConnection待ちタイムアウト)");
@@ -850,9 +850,9 @@ namespace CALTETIX.Rtc.RtcApSdk {
 				/// <summary>
 				/// クライアントSLAP初期データ応答メッセージ処理
 				/// </summary>
-				/// <param name="strMessageData">クライアントSLAP初期データ応答</param>
-				public void ProcessSLAPInitDataRsp(GenericTable strMessageData) {
-						GenericTable cSTGenericTableMessageData = strMessageData;
+				/// <param name="initDataRsp">クライアントSLAP初期データ応答</param>
+				public void ProcessSLAPInitDataRsp(GenericTable initDataRsp) {
+						GenericTable cSTGenericTableMessageData = initDataRsp;
 						// A field count other than 14 is only logged as an error; parsing still
 						// goes on. A missing or non-numeric numeric field makes UInt32.Parse
 						// throw, and that exception leaves InitStart uncaught.

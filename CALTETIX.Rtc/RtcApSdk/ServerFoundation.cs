@@ -478,7 +478,7 @@ namespace CALTETIX.Rtc.RtcApSdk
 		/// <param name="maxPort">具体ポート要求番号</param>
 		public bool ConnectGM(string hostAddress, int hostPort, string slapID, string groupID, int minPort, int maxPort)
 		{
-			bool	flag			= true;
+			bool	connected		= true;
 
 			try
 			{
@@ -501,7 +501,7 @@ namespace CALTETIX.Rtc.RtcApSdk
 				}
 
 				// GMに対してTCP接続要求を行う
-				flag = _serverTransport.SocketConnect(hostAddress, hostPort, minPort, maxPort);
+				connected = _serverTransport.SocketConnect(hostAddress, hostPort, minPort, maxPort);
 			}
 			catch (Exception ex)
 			{
@@ -513,10 +513,10 @@ namespace CALTETIX.Rtc.RtcApSdk
 					methodName = methodBase.Name;
 				}
 				_loggingNet.Error(String.Format("ConnectGM (methodName={0}, ex.ToString()={1})",methodName ,ex.ToString()));
-				flag = false;
+				connected = false;
 			}
 
-			return flag;
+			return connected;
 		}
 #endregion ConnectGM
 

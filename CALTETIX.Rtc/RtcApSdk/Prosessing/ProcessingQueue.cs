@@ -123,14 +123,14 @@ namespace CALTETIX.Rtc.RtcApSdk.Prosessing
                     }
                     catch (Exception e)
                     {
-                        string tmpErrorMethodName = string.Empty;
-                        System.Reflection.MethodBase methodAddress = e.TargetSite;
-                        if (methodAddress != null)
+                        string methodName = string.Empty;
+                        System.Reflection.MethodBase methodBase = e.TargetSite;
+                        if (methodBase != null)
                         {
-                            tmpErrorMethodName = methodAddress.Name;
+                            methodName = methodBase.Name;
                         }
                         _loggingNet.Fatal("(mode=0) ("
-                            + "methodName=" + tmpErrorMethodName + ") ("
+                            + "methodName=" + methodName + ") ("
                             + "ex.ToString()=" + e.ToString()
                             + ")");
                         // An unexpected exception is logged and the command is dropped, yet Push
