@@ -39,12 +39,12 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
             for (int nRecordCount = 0; nRecordCount < m_tblAPInformaition.GetRecordCount(); nRecordCount++)
             {
                 strApId = m_tblAPInformaition.GetRecordValue(nRecordCount, "SLAPID");
-                string nventObject = m_tblAPInformaition.GetRecordValue(nRecordCount, "ClientBoot");
-                string nServerState = m_tblAPInformaition.GetRecordValue(nRecordCount, "ServerBootState");
-                string nventObjectType = m_tblAPInformaition.GetRecordValue(nRecordCount, "SLAPType");
+                string strClientBoot = m_tblAPInformaition.GetRecordValue(nRecordCount, "ClientBoot");
+                string strServerBootState = m_tblAPInformaition.GetRecordValue(nRecordCount, "ServerBootState");
+                string strSlapType = m_tblAPInformaition.GetRecordValue(nRecordCount, "SLAPType");
                 // A record qualifies only when all three hold: SLAPType "0", ServerBootState "0"
                 // and ClientBoot "1".
-                if (nventObjectType == "0" && nServerState == "0" && nventObject == "1")    // SLCancellation–¢‹N“®‚ÉŒ‹‚¹‚é
+                if (strSlapType == "0" && strServerBootState == "0" && strClientBoot == "1")    // SLCancellation–¢‹N“®‚ÉŒ‹‚¹‚é
                 {
                     break;
                 }

@@ -294,8 +294,8 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
             // AsyncState is the delegate itself, because every BeginInvoke in this class passes
             // rtcClCntnrPostMessageHandler as its last argument. EndInvoke pairs each BeginInvoke
             // and also completes the call when the host handler throws.
-            RtcClCntnrPostMessageHandler ar = (RtcClCntnrPostMessageHandler)result.AsyncState;
-            ar.EndInvoke( result );
+            RtcClCntnrPostMessageHandler handler = (RtcClCntnrPostMessageHandler)result.AsyncState;
+            handler.EndInvoke( result );
         }
             
         #region ClientCallbackInterface メンバ
@@ -1833,7 +1833,7 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
         public void InitMcu()
         {
             // MCUとの接続要求を行なう。
-            IntPtr m_hMcuConnection = m_ClientTrans.McuCreateConnection(
+            IntPtr hMcuConnection = m_ClientTrans.McuCreateConnection(
                 this.m_clcntnr.m_nMcuProtocol,
                 Convert.ToUInt32(this.m_clcntnr.m_nMcuLoginRetryMax),
                 m_clcntnr.m_bmcuRetryNotify,
@@ -1841,7 +1841,7 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
 
             // A zero handle means the connection request failed at once. No OnMcuCreateConnection
             // callback is expected, so the viewer is told here.
-            if ( m_hMcuConnection == IntPtr.Zero )
+            if ( hMcuConnection == IntPtr.Zero )
             {
 
                 _loggingNet.Error(

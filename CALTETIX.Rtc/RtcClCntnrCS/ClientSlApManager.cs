@@ -383,15 +383,15 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
 				// クライアントSL名を取得
 				string strColonSeparationCLSID = m_SLAPList.GetRecordValue(count, "CLSID");
 				//クライアントボード状態
-				int bootState = int.Parse(m_SLAPList.GetRecordValue(count, "ClientBoot"));
+				int clientBootFlag = int.Parse(m_SLAPList.GetRecordValue(count, "ClientBoot"));
 				//サーババード状態
-				int iBoard_state = int.Parse(m_SLAPList.GetRecordValue(count, "ServerBootState"));
+				int serverBootFlag = int.Parse(m_SLAPList.GetRecordValue(count, "ServerBootState"));
 				//オブジェクトタグ
 				string strSlpObjTag = m_SLAPList.GetRecordValue(count, "SLAPObjTag");
 				//メディアID
 				string strMediaID = m_SLAPList.GetRecordValue(count, "ChannelID");
 				//クライアントSLAP毎の情報が管理するクラスクラスクラスの生成
-				OperateClientSLAP operateClientSLAP = new OperateClientSLAP(this, strColonSeparationSLAPID, nSLAPType, strColonSeparationCLSID, iBoard_state, bootState, strSlpObjTag, strMediaID, m_logFileName);
+				OperateClientSLAP operateClientSLAP = new OperateClientSLAP(this, strColonSeparationSLAPID, nSLAPType, strColonSeparationCLSID, serverBootFlag, clientBootFlag, strSlpObjTag, strMediaID, m_logFileName);
 				operateClientSLAP.LogLevel = this.LogLevel;
 
 				// ロックスタート
@@ -423,15 +423,15 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
 		private bool isNothingRunningSLAP()
 		{
 			// Starts as true, so an empty dictionary counts as having nothing running.
-			bool sw = true;
+			bool isNothingRunning = true;
 			try
 			{
 				// 各AP起動状態に起動中の状態があるかチェック
-				foreach (OperateClientSLAP sslap in m_SLAPDictionary.Values)
+				foreach (OperateClientSLAP slap in m_SLAPDictionary.Values)
 				{
-					if (1 == sslap.BootState)
+					if (1 == slap.BootState)
 					{
-						sw = false;
+						isNothingRunning = false;
 						break;
 					}
 				}
@@ -443,7 +443,7 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
 				_loggingNet.Error(string.Format("isNothingRunningSLAP (*** Exception Client-SLAP {0} ***)", e.Message));
 				throw e;
 			}
-			return sw;
+			return isNothingRunning;
 		}
 		#endregion
 
@@ -614,14 +614,14 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
 			try
 			{
 				// 各AP起動状態をチェック
-				foreach (OperateClientSLAP sslap in m_SLAPDictionary.Values)
+				foreach (OperateClientSLAP slap in m_SLAPDictionary.Values)
 				{
 					// SLの起動ステータスを確認
-					if (SLAP_TYPE_SL == sslap.SLAPType)
+					if (SLAP_TYPE_SL == slap.SLAPType)
 					{
-						_loggingNet.Information(string.Format("GetSLOperateObject (SL:{0})", sslap.m_strSLAPID));
+						_loggingNet.Information(string.Format("GetSLOperateObject (SL:{0})", slap.m_strSLAPID));
 						// ClientSLのSLAPObjectクラスを保存
-						operateClientSLAP = sslap;
+						operateClientSLAP = slap;
 						break;
 					}
 				}
@@ -1062,15 +1062,15 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
         /// <summary>
         /// Sets the request exit.
         /// </summary>
-        /// <param name="sw">if set to <c>true</c> [sw].</param>
-		public void SetRequestExit(bool sw)
+        /// <param name="requestExit">if set to <c>true</c>, every SLAP is asked to exit.</param>
+		public void SetRequestExit(bool requestExit)
 		{
 			try
 			{
 				// 各AP起動状態をチェック
-				foreach (OperateClientSLAP sslap in m_SLAPDictionary.Values)
+				foreach (OperateClientSLAP slap in m_SLAPDictionary.Values)
 				{
-					sslap.RequestExit = sw;
+					slap.RequestExit = requestExit;
 				}
 
 			}

@@ -547,14 +547,14 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
             _loggingNet.Information("MtgSL SetStatusTable");
             lock(this)
             {
-                GenericTable strStatus = new GenericTable();
-                strStatus.Restore(tblAddData.GetRecordValue(0, "Status"));
+                GenericTable tblStatus = new GenericTable();
+                tblStatus.Restore(tblAddData.GetRecordValue(0, "Status"));
                 // A single-record update merges into the existing table. Anything else, including
                 // zero records or an empty current table, replaces the table outright.
-                if (strStatus.GetRecordCount() == 1  &&  0 < m_tblStatusFlag.GetRecordCount())
+                if (tblStatus.GetRecordCount() == 1  &&  0 < m_tblStatusFlag.GetRecordCount())
                 {//１ユーザ単位
                     //ユーザのupdateデータの場合
-                    string strFindID = strStatus.GetRecordValue(0, STATUSIND_STATUS_USERID);
+                    string strFindID = tblStatus.GetRecordValue(0, STATUSIND_STATUS_USERID);
                     // The user ID is in column 0. An existing row for that user is deleted, then
                     // the new row is appended, so the updated user moves to the end.
                     int index = m_tblStatusFlag.GetRecordPosition(STATUSIND_STATUS_USERID, strFindID);
@@ -562,31 +562,31 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
                     {//既に登録されているので、削除して更新する
                         m_tblStatusFlag.DeleteRecord(index);
                     }
-                    string[] strRecord = strStatus.GetRecordValue(0);
+                    string[] strRecord = tblStatus.GetRecordValue(0);
                     m_tblStatusFlag.AppendRecord(strRecord);
                 }
                 else
                 {
-                    m_tblStatusFlag = strStatus;
+                    m_tblStatusFlag = tblStatus;
                 }
             
-                GenericTable strTime = new GenericTable();
-                strTime.Restore(tblAddData.GetRecordValue(0, "Time"));
-                if (strTime.GetRecordCount() == 1  &&  0 < m_tblStatusTime.GetRecordCount())
+                GenericTable tblTime = new GenericTable();
+                tblTime.Restore(tblAddData.GetRecordValue(0, "Time"));
+                if (tblTime.GetRecordCount() == 1  &&  0 < m_tblStatusTime.GetRecordCount())
                 {//１ユーザ単位
                     //ユーザのupdateデータの場合
-                    string strFindID = strTime.GetRecordValue(0, STATUSIND_TIME_USERID);
+                    string strFindID = tblTime.GetRecordValue(0, STATUSIND_TIME_USERID);
                     int index = m_tblStatusTime.GetRecordPosition(STATUSIND_TIME_USERID, strFindID);
                     if (0 <= index)
                     {//既に登録されているので、削除して更新する
                         m_tblStatusTime.DeleteRecord(index);
                     }
-                    string[] strRecord = strTime.GetRecordValue(0);
+                    string[] strRecord = tblTime.GetRecordValue(0);
                     m_tblStatusTime.AppendRecord(strRecord);
                 }
                 else
                 {
-                    m_tblStatusTime = strTime;
+                    m_tblStatusTime = tblTime;
                 }
             }
         }

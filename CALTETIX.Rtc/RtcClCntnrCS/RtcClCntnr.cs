@@ -693,9 +693,9 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
                 //McuRetry
                 case 0x8008:
                     //会議スレッドを作成
-                    System.Threading.Thread Thread = new System.Threading.Thread(m_clientcontainer.InitMcu);
+                    System.Threading.Thread mcuThread = new System.Threading.Thread(m_clientcontainer.InitMcu);
                     //会議スレッドを開始
-                    Thread.Start();
+                    mcuThread.Start();
                     // Each McuRetry message starts a new thread that runs InitMcu. That thread is
                     // not stored in m_InitThread and nothing joins it.
                     break;
