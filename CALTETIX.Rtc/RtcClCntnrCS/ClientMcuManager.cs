@@ -958,7 +958,7 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
                         nRet));
             }
 
-            string strApList = m_clcntnr.ConvertStringToByte(byData);
+            string strApList = m_clcntnr.ConvertByteToString(byData);
 
             // The list must be restored before InstanceOperationSLAPObject, which builds the SLAP
             // objects from it. The viewer is told after both steps.
@@ -978,9 +978,9 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
         /// <param name="uDataSize">ＳＬＡＰＩＤサイズ</param>
         public void TerminateClAppReq(byte[] byData, UInt32 uDataSize)
         {
-            // byData is turned into a string by ConvertStringToByte. Termination is forwarded only
+            // byData is turned into a string by ConvertByteToString. Termination is forwarded only
             // for SLAPIDs in the dictionary, and the host receives the SLAP object, not the ID.
-            string strSLAPID = m_clcntnr.ConvertStringToByte(byData);
+            string strSLAPID = m_clcntnr.ConvertByteToString(byData);
 
             if (!m_clientSlApManager.m_SLAPDictionary.ContainsKey(strSLAPID))
             {
@@ -1030,7 +1030,7 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
                     // リストから削除
                     m_mapRequestData[strIndex] = GetRequestData(strIndex) & ~requestMEETINGINFO;
 
-                    string strMeetingInfo = m_clcntnr.ConvertStringToByte(byData);
+                    string strMeetingInfo = m_clcntnr.ConvertByteToString(byData);
 
                     m_clientcontainer.MeetingInfo.Restore(strMeetingInfo);
 
@@ -1049,7 +1049,7 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
             _loggingNet.Information(
                 "MeetingInfoInd");
 
-            string strMeetingInfo = m_clcntnr.ConvertStringToByte(byData);
+            string strMeetingInfo = m_clcntnr.ConvertByteToString(byData);
 
             //ミーティング情報取得
             m_clientcontainer.MeetingInfo.Restore(strMeetingInfo);
@@ -1082,7 +1082,7 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
                         m_mapRequestData[strIndex] = GetRequestData(strIndex) & ~requestSTATUS;
 
                         GenericTable objTable = new GenericTable();
-                        string strStatus = m_clcntnr.ConvertStringToByte(byData);
+                        string strStatus = m_clcntnr.ConvertByteToString(byData);
                         objTable.Restore(strStatus);
 
                         m_clientSlApManager.StatusRsp(ref strIndex, ref objTable);
@@ -1108,7 +1108,7 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
                 "StatusInd (GMからステータス通知を受信)");
 
             GenericTable objTable = new GenericTable();
-            string strStatus = m_clcntnr.ConvertStringToByte(byData);
+            string strStatus = m_clcntnr.ConvertByteToString(byData);
 
             objTable.Restore(strStatus);
 
@@ -1138,7 +1138,7 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
             _loggingNet.Information(
                 "UserLoginInd");
 
-            string strUserID = m_clcntnr.ConvertStringToByte(byData);
+            string strUserID = m_clcntnr.ConvertByteToString(byData);
 
             // ★ユーザリスト情報の変更★
             int position = m_clientcontainer.UserInfo.GetRecordPosition(
@@ -1172,7 +1172,7 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
             _loggingNet.Information(
                 "UserLogoutInd");
 
-            string strUserID = m_clcntnr.ConvertStringToByte(byData);
+            string strUserID = m_clcntnr.ConvertByteToString(byData);
 
             // ★ユーザリスト情報の変更★
             int position = m_clientcontainer.UserInfo.GetRecordPosition(
@@ -1867,7 +1867,7 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
             _loggingNet.Information(
                 "StartupClAppReq");
 
-            string strSLAPID = m_clcntnr.ConvertStringToByte(byData);
+            string strSLAPID = m_clcntnr.ConvertByteToString(byData);
 
 
             // ＡＰリスト応答を送信前
@@ -1949,7 +1949,7 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
                         // リストから削除
                         m_mapRequestData[strIndex] = GetRequestData(strIndex) & ~requestUSERLIST;
 
-                        string strUserList = m_clcntnr.ConvertStringToByte(byData);
+                        string strUserList = m_clcntnr.ConvertByteToString(byData);
 
                         m_clientcontainer.UserInfo.Restore(strUserList);
 

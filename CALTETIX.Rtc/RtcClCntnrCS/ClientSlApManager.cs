@@ -314,7 +314,7 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
             columnName.Clear();
 
             columnName.Add(m_clcntnr.m_strMCUIPAddress);
-            columnName.Add(m_clcntnr.ConvertStringToInt(m_clcntnr.m_nMCUPortNo));
+            columnName.Add(m_clcntnr.ConvertIntToString(m_clcntnr.m_nMCUPortNo));
             columnName.Add(m_clientContainer.McuInfo.GetRecordValue(0,"McuSessionID"));
 
             columnName.Add(m_clcntnr.m_strCommunicationID);
@@ -324,12 +324,12 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
             columnName.Add(m_clientContainer.McuInfo.GetRecordValue(0,"McuMedia"));
             columnName.Add(strSLAPID);
             columnName.Add(m_SLAPDictionary[strSLAPID].ChannelID);
-            columnName.Add(m_clcntnr.ConvertStringToInt(m_clcntnr.m_nUseMcuProtocol));
-            columnName.Add(m_clcntnr.ConvertStringToInt(m_clcntnr.m_nMcuTimeout));
+            columnName.Add(m_clcntnr.ConvertIntToString(m_clcntnr.m_nUseMcuProtocol));
+            columnName.Add(m_clcntnr.ConvertIntToString(m_clcntnr.m_nMcuTimeout));
 
             columnName.Add(m_clcntnr.m_strLocalAddress);
-            columnName.Add(m_clcntnr.ConvertStringToInt(m_clcntnr.m_nLocalPortMin));
-            columnName.Add(m_clcntnr.ConvertStringToInt(m_clcntnr.m_nLocalPortMax));
+            columnName.Add(m_clcntnr.ConvertIntToString(m_clcntnr.m_nLocalPortMin));
+            columnName.Add(m_clcntnr.ConvertIntToString(m_clcntnr.m_nLocalPortMax));
 
             tblRsp.AppendRecord(columnName.ToArray());
 
@@ -825,7 +825,7 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
 			}
 			// Converted before the type checks. The SL receives the bytes with their length, while
 			// an AP is started directly through clientAp.
-			byte[] bytSendByte = m_clcntnr.ConvertByteToString(sApId);
+			byte[] bytSendByte = m_clcntnr.ConvertStringToByte(sApId);
 			// SLAP種別がSLの場合、SLへクライアントAP起動ハンドル送信
 			if (m_SLAPDictionary[sApId].m_nSLAPType == SLAP_TYPE_SL)
 			{

@@ -514,7 +514,7 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
         /// <summary>SLからの強制アプリ起動応答</summary>
         public void SpecifiedApStartReq(uint nSize, System.Byte[] byteData)
         {
-            string strData = m_clcntnr.ConvertStringToByte(byteData);
+            string strData = m_clcntnr.ConvertByteToString(byteData);
 
             // An empty conversion result means no application was named, so the start mode stays
             // unchanged.

@@ -844,12 +844,11 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
         /// </summary>
         /// <param name="strData"></param>
         /// <returns></returns>
-        internal byte[] ConvertByteToString(string strData)
+        internal byte[] ConvertStringToByte(string strData)
         {
             // Each char becomes one byte, so only code points from 0 to 255 convert. For example
             // "AB" becomes {65, 66}, while a char such as 'あ' makes Convert.ToByte throw an
-            // OverflowException. The name says the opposite of the direction: this converts string
-            // to bytes.
+            // OverflowException.
             Byte[] byData = new Byte[strData.Length];
 
             for (int i = 0; i < strData.Length; i++)
@@ -864,13 +863,12 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
         /// </summary>
         /// <param name="byData"></param>
         /// <returns></returns>
-        internal string ConvertStringToByte(byte[] byData)
+        internal string ConvertByteToString(byte[] byData)
         {
             string strData = string.Empty;
 
             // Each byte maps to the char with the same code, so {65, 66} becomes "AB". The result
-            // is built by repeated concatenation, which costs quadratic time on long arrays. The
-            // name says the opposite of the direction: this converts bytes to string.
+            // is built by repeated concatenation, which costs quadratic time on long arrays.
             for (int i = 0; i < byData.Length; i++)
             {
                 strData = strData + System.Convert.ToChar(byData[i]);
@@ -883,7 +881,7 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
         /// </summary>
         /// <param name="nData"></param>
         /// <returns></returns>
-        internal string ConvertStringToInt(uint nData)
+        internal string ConvertIntToString(uint nData)
         {
             // The number is written in decimal with no padding, so 8080 becomes "8080".
             string strData = string.Format("{0}",nData);
