@@ -148,17 +148,17 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
         /// <summary>
         /// Logout phase1からの呼出回数
         /// </summary>
-        static int counter1;
+        static int logoutPhase1Count;
 
         /// <summary>
         /// Logout phase2からの呼出回数
         /// </summary>
-        static int counter2;
+        static int logoutPhase2Count;
 
         /// <summary>
         /// Logout phase3からの呼出回数
         /// </summary>
-        static int counter3;
+        static int logoutPhase3Count;
         #endregion
 
         /// <summary>
@@ -390,14 +390,14 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
         }
 
         /// <summary>
-        /// Runs once per logout cycle: counter1 stays at 1 until LogoutPhase3 clears all counters,
-        /// so repeat calls only log.
+        /// Runs once per logout cycle: logoutPhase1Count stays at 1 until LogoutPhase3 clears all
+        /// counters, so repeat calls only log.
         /// </summary>
         public void LogoutPhase1()
         {
-            if (counter1 == 0)
+            if (logoutPhase1Count == 0)
             {
-                counter1 ++;
+                logoutPhase1Count ++;
 
                 // Asks the SL/AP manager to exit before the watcher thread starts and before each
                 // client AP is terminated.
@@ -439,9 +439,9 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
         /// </summary>
         public void LogoutPhase2(int LogoutCode)
         {
-            if (counter2 == 0)
+            if (logoutPhase2Count == 0)
             {
-                counter2 ++;
+                logoutPhase2Count ++;
 
                 // SLAPスレッド解放待ち.
                 // LogoutPhase1()の末尾で
@@ -531,7 +531,7 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
             }
             else
             {
-                _loggingNet.Warning(string.Format("LogoutPhase2 ({0}回目のため実行しない。) (Logoutコード={1})", counter2 + 1, LogoutCode));
+                _loggingNet.Warning(string.Format("LogoutPhase2 ({0}回目のため実行しない。) (Logoutコード={1})", logoutPhase2Count + 1, LogoutCode));
             }
         }
 
@@ -541,11 +541,11 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
         public void LogoutPhase3()
         {
             //ログアウト処理を1回でも実施していれば、ここで処理終了、そうでなければ実行する。
-            if (counter3 == 0)
+            if (logoutPhase3Count == 0)
             {
                 // A status of RtcLogout (2), 0 or RtcRecconectFailed (9) counts as a normal end
                 // and is reported; any other value is not reported here.
-                counter3 ++;
+                logoutPhase3Count ++;
 
                 uint packedLogoutStatus = m_McuManager.LogoutStatus;
 
@@ -565,7 +565,7 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
             }
             else
             {
-                 _loggingNet.Warning(string.Format("LogoutPhase3 ({0}回目のため実行しない。)", counter3 + 1));
+                 _loggingNet.Warning(string.Format("LogoutPhase3 ({0}回目のため実行しない。)", logoutPhase3Count + 1));
             }
 
             // カウンタ類初期化
@@ -579,9 +579,9 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
         /// </summary>
         private void ClearCounter()
         {
-            counter1 = 0;
-            counter2 = 0;
-            counter3 = 0;
+            logoutPhase1Count = 0;
+            logoutPhase2Count = 0;
+            logoutPhase3Count = 0;
         }
 
         #endregion // Logout

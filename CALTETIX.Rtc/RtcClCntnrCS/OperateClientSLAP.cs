@@ -15,7 +15,7 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
         ///<summary>
         ///SLAP起動フラグ
         ///</summary>
-        private int			m_bBootState;
+        private int			m_nBootState;
 
         ///<summary>
         ///SLAPのObject状態
@@ -64,11 +64,11 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
         {
             get
             {
-                return m_bBootState;
+                return m_nBootState;
             }
             set
             {
-                m_bBootState = value;
+                m_nBootState = value;
             }
         }
 
