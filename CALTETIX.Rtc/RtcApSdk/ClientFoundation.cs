@@ -831,9 +831,7 @@ namespace CALTETIX.Rtc.RtcApSdk {
 				/// </summary>
 				private GenericTable SendCCClSLAPInitdataReq() {
 						_loggingNet.Debug("SendCCClSLAPInitdataReq (【AP】クライアントSLAP初期データ要求送信)");
-						GenericTable result = null;
-						result = _rtcClCntnrCS.OnCCSlapInitDataReq(_slapID);
-						return result;
+						return _rtcClCntnrCS.OnCCSlapInitDataReq(_slapID);
 				}
 
 
@@ -852,55 +850,54 @@ namespace CALTETIX.Rtc.RtcApSdk {
 				/// </summary>
 				/// <param name="initDataRsp">クライアントSLAP初期データ応答</param>
 				public void ProcessSLAPInitDataRsp(GenericTable initDataRsp) {
-						GenericTable cSTGenericTableMessageData = initDataRsp;
 						// A field count other than 14 is only logged as an error; parsing still
 						// goes on. A missing or non-numeric numeric field makes UInt32.Parse
 						// throw, and that exception leaves InitStart uncaught.
-						if(cSTGenericTableMessageData.GetFieldCount() != AP_CC_CLSLAPINITDATARSP_FIELDSIZE) {
+						if(initDataRsp.GetFieldCount() != AP_CC_CLSLAPINITDATARSP_FIELDSIZE) {
 								_loggingNet.Error(String.Format("ProcessSLAPInitDataRsp (クライアントSLAP初期データ応答メッセージが異常です。)"));
 						}
 
 						//MCUIPアドレス
-						_mcuIPAddress = cSTGenericTableMessageData.GetRecordValue(AP_CC_CLSLAPINITDATARSP_ROW, "McuIPAddr");
+						_mcuIPAddress = initDataRsp.GetRecordValue(AP_CC_CLSLAPINITDATARSP_ROW, "McuIPAddr");
 
 						//MCUポート
-						_mcuPort = UInt32.Parse(cSTGenericTableMessageData.GetRecordValue(AP_CC_CLSLAPINITDATARSP_ROW, "McuPort"));
+						_mcuPort = UInt32.Parse(initDataRsp.GetRecordValue(AP_CC_CLSLAPINITDATARSP_ROW, "McuPort"));
 
 						//MCUセッションID
-						_sessionID = cSTGenericTableMessageData.GetRecordValue(AP_CC_CLSLAPINITDATARSP_ROW, "McuSessionID");
+						_sessionID = initDataRsp.GetRecordValue(AP_CC_CLSLAPINITDATARSP_ROW, "McuSessionID");
 
 						//会議ID
-						_meetingID = cSTGenericTableMessageData.GetRecordValue(AP_CC_CLSLAPINITDATARSP_ROW, "MeetingID");
+						_meetingID = initDataRsp.GetRecordValue(AP_CC_CLSLAPINITDATARSP_ROW, "MeetingID");
 
 						//業務サーバID
-						_serverID = cSTGenericTableMessageData.GetRecordValue(AP_CC_CLSLAPINITDATARSP_ROW, "ServerID");
+						_serverID = initDataRsp.GetRecordValue(AP_CC_CLSLAPINITDATARSP_ROW, "ServerID");
 
 						//自ユーザID
-						_userID = cSTGenericTableMessageData.GetRecordValue(AP_CC_CLSLAPINITDATARSP_ROW, "UserID");
+						_userID = initDataRsp.GetRecordValue(AP_CC_CLSLAPINITDATARSP_ROW, "UserID");
 
 						//メディアタイプ
-						_media = cSTGenericTableMessageData.GetRecordValue(AP_CC_CLSLAPINITDATARSP_ROW, "McuMedia");
+						_media = initDataRsp.GetRecordValue(AP_CC_CLSLAPINITDATARSP_ROW, "McuMedia");
           
 						//自SLAPID
-						_slapID = cSTGenericTableMessageData.GetRecordValue(AP_CC_CLSLAPINITDATARSP_ROW, "SLAPID");
+						_slapID = initDataRsp.GetRecordValue(AP_CC_CLSLAPINITDATARSP_ROW, "SLAPID");
 
 						//_channelID
-						_channelID = UInt32.Parse(cSTGenericTableMessageData.GetRecordValue(AP_CC_CLSLAPINITDATARSP_ROW, "ChannelID"));
+						_channelID = UInt32.Parse(initDataRsp.GetRecordValue(AP_CC_CLSLAPINITDATARSP_ROW, "ChannelID"));
 
 						//MCUモード（通信方式）
-						_descriptor = UInt32.Parse(cSTGenericTableMessageData.GetRecordValue(AP_CC_CLSLAPINITDATARSP_ROW, "Protocol"));
+						_descriptor = UInt32.Parse(initDataRsp.GetRecordValue(AP_CC_CLSLAPINITDATARSP_ROW, "Protocol"));
 
 						//タイムアウト値
-						_timeout = UInt32.Parse(cSTGenericTableMessageData.GetRecordValue(AP_CC_CLSLAPINITDATARSP_ROW, "Timeout"));
+						_timeout = UInt32.Parse(initDataRsp.GetRecordValue(AP_CC_CLSLAPINITDATARSP_ROW, "Timeout"));
 
 						//製品ローカルアドレス
-						_localAddress = cSTGenericTableMessageData.GetRecordValue(AP_CC_CLSLAPINITDATARSP_ROW, "LocalAddress");
+						_localAddress = initDataRsp.GetRecordValue(AP_CC_CLSLAPINITDATARSP_ROW, "LocalAddress");
 
 						//ローカルポート最小値
-						_localPortMin = UInt32.Parse(cSTGenericTableMessageData.GetRecordValue(AP_CC_CLSLAPINITDATARSP_ROW, "LocalPortMin"));
+						_localPortMin = UInt32.Parse(initDataRsp.GetRecordValue(AP_CC_CLSLAPINITDATARSP_ROW, "LocalPortMin"));
 
 						//ローカルポート最大値
-						_localPortMax = UInt32.Parse(cSTGenericTableMessageData.GetRecordValue(AP_CC_CLSLAPINITDATARSP_ROW, "LocalPortMax"));
+						_localPortMax = UInt32.Parse(initDataRsp.GetRecordValue(AP_CC_CLSLAPINITDATARSP_ROW, "LocalPortMax"));
 
 						_loggingNet.Debug(String.Format("ProcessSLAPInitDataRsp (_mcuIPAddress={0})", _mcuIPAddress));
 						_loggingNet.Debug(String.Format("ProcessSLAPInitDataRsp (_mcuPort={0})", _mcuPort));

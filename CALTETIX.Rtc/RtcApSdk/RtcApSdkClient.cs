@@ -313,9 +313,7 @@ namespace CALTETIX.Rtc.RtcApSdk
         protected MCUSendStatus Send(string[] address, string[] except, int commandID, string messageData)
         {
             _loggingNet.Debug("Send (commandID:" + commandID + ")");
-            MCUSendStatus resultStatus = _clientFoundation.McuSendMessage(address, except, commandID, messageData);
-
-            return resultStatus;
+            return _clientFoundation.McuSendMessage(address, except, commandID, messageData);
         }
 
         /// <summary>
@@ -331,9 +329,7 @@ namespace CALTETIX.Rtc.RtcApSdk
             // sendData must not be null, because its Length is logged before the send.
             _loggingNet.Debug("Send (commandID:" + commandID + " sendSize:" + sendData.Length + ")");
 
-            MCUSendStatus resultStatus = _clientFoundation.McuSendMessage_Byte(address, except, commandID, sendData);
-
-            return resultStatus;
+            return _clientFoundation.McuSendMessage_Byte(address, except, commandID, sendData);
         }
 
         /// <summary>

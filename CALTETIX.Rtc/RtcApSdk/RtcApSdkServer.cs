@@ -580,9 +580,7 @@ namespace CALTETIX.Rtc.RtcApSdk
 
 			// The return value tells which media the relay unit confirmed; whether failed retries
 			// are also reported depends on McuRetryCount and McuRetryNotify.
-			MCUSendStatus ret = _serverFoundation.McuSendMessage(address, except, commandID, messageData);
-
-			return ret;
+			return _serverFoundation.McuSendMessage(address, except, commandID, messageData);
 		}
 		#endregion
 
@@ -601,9 +599,7 @@ namespace CALTETIX.Rtc.RtcApSdk
 			// NullReferenceException here instead of reaching ServerFoundation.
 			_loggingNet.Debug(string.Format("Send (commandID:{0} sendSiza:{1})", commandID, sendData.Length));
 
-			MCUSendStatus ret = _serverFoundation.McuSendMessage_Byte(address, except, commandID, sendData);
-
-			return ret;
+			return _serverFoundation.McuSendMessage_Byte(address, except, commandID, sendData);
 		}
 		#endregion
 

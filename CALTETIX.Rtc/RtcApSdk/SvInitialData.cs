@@ -55,9 +55,7 @@ namespace CALTETIX.Rtc.RtcApSdk
         /// <returns>MCUアドレス</returns>
         public string GetMcuAddress()
         {
-            string mcuAdrress = _genericTable.GetRecordValue(0, FLD_SVSLAPINITDATARSP_MCUADDR);
-
-            return mcuAdrress;
+            return _genericTable.GetRecordValue(0, FLD_SVSLAPINITDATARSP_MCUADDR);
         }
         /// <summary><para>MCUポート番号を取得します。</para></summary>
         /// <returns>MCUポート番号</returns>
@@ -65,49 +63,37 @@ namespace CALTETIX.Rtc.RtcApSdk
         {
             // Convert.ToUInt32 throws on text that is not a number or is negative, and returns 0
             // for a null string.
-            uint mcuPort = System.Convert.ToUInt32(_genericTable.GetRecordValue(0, FLD_SVSLAPINITDATARSP_MCUPORT));
-
-            return mcuPort;
+            return System.Convert.ToUInt32(_genericTable.GetRecordValue(0, FLD_SVSLAPINITDATARSP_MCUPORT));
         }
         /// <summary><para>会議IDを取得します。</para></summary>
         /// <returns>会議ID</returns>
         public string GetMeetingID()
         {
-            string meetingID = _genericTable.GetRecordValue(0, FLD_SVSLAPINITDATARSP_MEETINGID);
-
-            return meetingID;
+            return _genericTable.GetRecordValue(0, FLD_SVSLAPINITDATARSP_MEETINGID);
         }
         /// <summary><para>自場所IDを取得します。</para></summary>
         /// <returns>自場所ID</returns>
         public string GetMyID()
         {
-            string myID = _genericTable.GetRecordValue(0, FLD_SVSLAPINITDATARSP_SERVERID);
-
-            return myID;
+            return _genericTable.GetRecordValue(0, FLD_SVSLAPINITDATARSP_SERVERID);
         }
         /// <summary><para>メディア情報を取得します。</para></summary>
         /// <returns>メディア情報</returns>
         public string GetMedia()
         {
-            string media = _genericTable.GetRecordValue(0, FLD_SVSLAPINITDATARSP_MEDIA);
-
-            return media;
+            return _genericTable.GetRecordValue(0, FLD_SVSLAPINITDATARSP_MEDIA);
         }
         /// <summary><para>チャンネルIDを取得します。</para></summary>
         /// <returns>チャンネルID</returns>
         public uint GetChannelID()
         {
-            uint channelID = System.Convert.ToUInt32(_genericTable.GetRecordValue(0, FLD_SVSLAPINITDATARSP_CHANNELID));
-
-            return channelID;
+            return System.Convert.ToUInt32(_genericTable.GetRecordValue(0, FLD_SVSLAPINITDATARSP_CHANNELID));
         }
         /// <summary><para>MCUのProxy情報を取得します。</para></summary>
         /// <returns>Proxy情報</returns>
         public string GetMCUProxy()
         {
-            string mcuProxy = _genericTable.GetRecordValue(0, FLD_SVSLAPINITDATARSP_PROXY);
-
-            return mcuProxy;
+            return _genericTable.GetRecordValue(0, FLD_SVSLAPINITDATARSP_PROXY);
         }
         /// <summary><para>MCUの提供しているプロトコル情報を取得します。	</para></summary>
         /// <returns>MCUの提供しているプロトコル情報</returns>
@@ -115,17 +101,13 @@ namespace CALTETIX.Rtc.RtcApSdk
         {
             // Same conversion rules as the port: non-numeric text throws, and a null value gives
             // 0.
-            uint mcuProtocol = System.Convert.ToUInt32(_genericTable.GetRecordValue(0, FLD_SVSLAPINITDATARSP_PROTOCOL));
-
-            return mcuProtocol;
+            return System.Convert.ToUInt32(_genericTable.GetRecordValue(0, FLD_SVSLAPINITDATARSP_PROTOCOL));
         }
         /// <summary><para>MCUのタイムアウト情報を取得します。	</para></summary>
         /// <returns>タイムアウト情報</returns>
         public uint GetMcuTimeout()
         {
-            uint mcuTimeout = System.Convert.ToUInt32(_genericTable.GetRecordValue(0, FLD_SVSLAPINITDATARSP_TIMEOUT));
-
-            return mcuTimeout;
+            return System.Convert.ToUInt32(_genericTable.GetRecordValue(0, FLD_SVSLAPINITDATARSP_TIMEOUT));
         }
     }
 }

@@ -630,9 +630,7 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
         /// <returns></returns>
         public GenericTable SlapInitDataReq(ref string strSLAPID)
         {
-            GenericTable retTable = m_SlApManager.SlapInitDataReq(ref strSLAPID);
-
-            return retTable;
+            return m_SlApManager.SlapInitDataReq(ref strSLAPID);
         }
 
         /// <summary>

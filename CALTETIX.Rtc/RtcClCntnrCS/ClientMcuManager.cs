@@ -1415,12 +1415,10 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
         /// </summary>
         private int GetMcuServer()
         {
-            int nRet = 0;
             //*************************
             // 接続情報取得（コンフィグ）
             //*************************
-            nRet = GetMcuServerFromConfig();
-            return nRet;
+            return GetMcuServerFromConfig();
         }
         //---------------------------------------------------------------
         //  ＳＬに送るメッセージの作成
@@ -1774,10 +1772,8 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
         private int SetConnectionAddress(UInt32 descriptor, string localAddress, UInt32 localPortMin, UInt32 localPortMax,
                                 string address, UInt32 port)
         {
-            int nRet = ((TransportBase)m_ClientTrans).McuSetConnectionAddress(descriptor, localAddress, localPortMin, localPortMax,
+            return ((TransportBase)m_ClientTrans).McuSetConnectionAddress(descriptor, localAddress, localPortMin, localPortMax,
                                                                 address, port);
-
-            return nRet;
         }
 
 
@@ -1819,11 +1815,9 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
         /// <returns></returns>
         public Int32 MCUCloseConnection()
         {
-            int nRet = ((TransportBase)m_ClientTrans).McuCloseConnection(
+            return ((TransportBase)m_ClientTrans).McuCloseConnection(
                 this.m_clcntnr.m_hMcuConnection,
                 5000 );
-
-            return nRet;
         }
 
         /// <summary>

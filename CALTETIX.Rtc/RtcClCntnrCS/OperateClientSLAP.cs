@@ -364,8 +364,6 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
         /// <param name="strMessageData">参加者情報(文字列型)</param>
         public void ProcessLoginoutUser(string strMessageData, string strSlapID, string strParticipantFlag)
         {
-            string strUri = strMessageData;
-
             bool bParticipantState;
             if (strParticipantFlag == "1")
             {
@@ -375,7 +373,7 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
             {
                 bParticipantState = false;
             }
-            m_clientcontainer.StateChanged(strUri, strSlapID, bParticipantState);
+            m_clientcontainer.StateChanged(strMessageData, strSlapID, bParticipantState);
             return;
         }
 

@@ -884,8 +884,7 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
         internal string ConvertIntToString(uint nData)
         {
             // The number is written in decimal with no padding, so 8080 becomes "8080".
-            string strData = string.Format("{0}",nData);
-            return strData ;
+            return string.Format("{0}",nData);
         }
         #endregion
     }
