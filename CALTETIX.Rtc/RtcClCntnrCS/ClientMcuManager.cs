@@ -580,7 +580,7 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
                 nCommandID));
 
 			// 自クライアントを指し示す
-			if (nMsgKind == Convert.ToChar( MsgLibrary.MSGKIND_CL ) && strSLAPID == PublicConstants.RTC_SLAPID_BROADCAST)
+			if (nMsgKind == MsgLibrary.MSGKIND_CL && strSLAPID == PublicConstants.RTC_SLAPID_BROADCAST)
 			{
 				// Messages for this client, or broadcast ones, are forwarded without checking the
 				// SLAP list. Unknown command IDs are ignored without a log entry.
@@ -1376,7 +1376,7 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
 
             // The extended logger starts before McuInitialize, so initialization is logged. A
             // logger failure does not stop Init.
-            nRet = ((TransportBase)m_ClientTrans).McuInitialize();
+            nRet = m_ClientTrans.McuInitialize();
             if (nRet != 0)
             {
                 return nRet;
@@ -1393,7 +1393,7 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
             }
 
             // タイムアウト設定
-            nRet = ((TransportBase)m_ClientTrans).McuSetConnectionTimeout(m_clcntnr.m_nMcuProtocol, m_clcntnr.m_nMcuTimeout);
+            nRet = m_ClientTrans.McuSetConnectionTimeout(m_clcntnr.m_nMcuProtocol, m_clcntnr.m_nMcuTimeout);
 
             if (nRet == 0)
             {
@@ -1670,7 +1670,7 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
             // The message is encoded as Shift_JIS with the SC message kind. A null result means
             // failure, and the library's last error is returned.
             byte[] sendMsg = _msgLibrary.ShiftJISGenerateMessage(
-                Convert.ToByte( MsgLibrary.MSGKIND_SC ), 
+                MsgLibrary.MSGKIND_SC, 
                 strSLAPID, 
                 nCommand, 
                 strSend);
@@ -1739,7 +1739,7 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
             {
                 // Any exception from the logger start is logged and swallowed, and nRet stays 0,
                 // so Init goes on.
-                nRet = ((TransportBase)m_ClientTrans).McuStartLogger(
+                nRet = m_ClientTrans.McuStartLogger(
                     m_clcntnr.m_fileName,
                     m_clcntnr.m_logLevel,
                     m_clcntnr.m_logBackuphour,
@@ -1772,7 +1772,7 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
         private int SetConnectionAddress(UInt32 descriptor, string localAddress, UInt32 localPortMin, UInt32 localPortMax,
                                 string address, UInt32 port)
         {
-            return ((TransportBase)m_ClientTrans).McuSetConnectionAddress(descriptor, localAddress, localPortMin, localPortMax,
+            return m_ClientTrans.McuSetConnectionAddress(descriptor, localAddress, localPortMin, localPortMax,
                                                                 address, port);
         }
 
@@ -1815,7 +1815,7 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
         /// <returns></returns>
         public Int32 MCUCloseConnection()
         {
-            return ((TransportBase)m_ClientTrans).McuCloseConnection(
+            return m_ClientTrans.McuCloseConnection(
                 this.m_clcntnr.m_hMcuConnection,
                 5000 );
         }

@@ -748,7 +748,7 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
 			//--------------------
 			// クライアントAPの初期起動チェック追加
 			//--------------------
-			int iCount = (int)m_clientContainer.m_APBootList.Count;
+			int iCount = m_clientContainer.m_APBootList.Count;
 
 			// 初期起動時にクライアントＡＰ動的組込機能を使用して存在していたときのみ初期起動を行う
 			if (0 < iCount)
