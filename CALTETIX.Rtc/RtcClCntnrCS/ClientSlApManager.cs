@@ -778,7 +778,7 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
 			}
 
 			// (クラコン通信完了通知)
-			m_clientmcumanager.rtcClCntnrPostMessageHandler.BeginInvoke(32780u, LauncherEvents.RtcLoginOK, 0,new AsyncCallback(m_clientmcumanager.CallEndInvoke), m_clientmcumanager.rtcClCntnrPostMessageHandler);
+			m_clientmcumanager.rtcClCntnrPostMessageHandler.BeginInvoke(RTCPDUs_Define.WM_MCU_STATUS, LauncherEvents.RtcLoginOK, 0,new AsyncCallback(m_clientmcumanager.CallEndInvoke), m_clientmcumanager.rtcClCntnrPostMessageHandler);
 
 			// SL-CC 全AP起動完了通知送信
 			m_clientmcumanager.SendSCApAllStartCompletion();

@@ -683,7 +683,7 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
 
 
                 //LoopbackBootS
-                case 0x8002:
+                case RTCPDUs_Define.WM_NEXTAPBOOT:
                     // Message codes are dispatched by value. The values must match the codes the
                     // sender posts. wParam and lParam are cast with no type check, so a payload of
                     // the wrong type throws an InvalidCastException here.
@@ -691,7 +691,7 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
                     break;
 
                 //McuRetry
-                case 0x8008:
+                case RTCPDUs_Define.WM_INITMCU:
                     //会議スレッドを作成
                     System.Threading.Thread mcuThread = new System.Threading.Thread(m_clientcontainer.InitMcu);
                     //会議スレッドを開始
@@ -701,80 +701,80 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
                     break;
 
                 //CallTerminateSlapRequest
-                case 0x8009:
+                case RTCPDUs_Define.WM_SLAP_TERMINATE:
                     m_clientcontainer.CallTerminateSlap((OperateClientSLAP)wParam);
                     break;
                
                 //LogoutReq
-                case 0x800A:
+                case RTCPDUs_Define.WM_LOGOUT_PHASE1:
                     m_clientcontainer.LogoutPhase1();
                     break;
 
                 //LogoutReq2
-                case 0x800B:
+                case RTCPDUs_Define.WM_LOGOUT_PHASE2:
                     // For these messages wParam carries a number rather than a byte array, so it
                     // is converted instead of cast.
                     m_clientcontainer.LogoutPhase2(System.Convert.ToInt32(wParam));
                     break;
 
                 //LogoutReq3
-                case 0x8017:
+                case RTCPDUs_Define.WM_LOGOUT_PHASE3:
                     m_clientcontainer.LogoutPhase3();
                     break;
 
                 //ConnectionStatusInd
-                case 0x800C:
+                case RTCPDUs_Define.WM_MCU_STATUS:
                     m_clientcontainer.SendConnectionStatusInd(System.Convert.ToUInt32(wParam));
                     break;
                 //SendMeetingInfoRsp
-                case 0x800D:
+                case RTCPDUs_Define.WM_SC_MEETINGINFORSP:
                     m_clientcontainer.MeetingInfoRsp((Byte[])wParam, System.Convert.ToUInt32(lParam));
                     break;
                 //SendMeetingInfoInd
-                case 0x800E:
+                case RTCPDUs_Define.WM_SC_MEETINGINFOIND:
                     m_clientcontainer.MeetingInfoInd((Byte[])wParam, System.Convert.ToUInt32(lParam));
                     break;
                 //StatusRsp
-                case 0x800F:
+                case RTCPDUs_Define.WM_SC_STATUSRRSP:
                     m_clientcontainer.StatusrRsp((Byte[])wParam, System.Convert.ToUInt32(lParam));
                     break;
                 //StatusInd
-                case 0x8010:
+                case RTCPDUs_Define.WM_SC_STATUSIND:
                     m_clientcontainer.StatusInd((Byte[])wParam, System.Convert.ToUInt32(lParam));
                     break;
                 //UserLoginReq
-                case 0x8013:
+                case RTCPDUs_Define.WM_SC_USERLOGININD:
                     m_clientcontainer.UserLoginInd((Byte[])wParam, System.Convert.ToUInt32(lParam));
                     break;
                 //UserLogoutReq
-                case 0x8014:
+                case RTCPDUs_Define.WM_SC_USERLOGOUTIND:
                     m_clientcontainer.UserLogoutInd((Byte[])wParam, System.Convert.ToUInt32(lParam));
                     break;
                 //StartupClApReq
-                case 0x8016:
+                case RTCPDUs_Define.WM_SC_STARTUPCLAPPREQ:
                     m_clientcontainer.StartupClAppReq((Byte[])wParam, System.Convert.ToUInt32(lParam));
                     break;
                 //UserListRsp
-                case 0x8011:
+                case RTCPDUs_Define.WM_SC_USERLISTRSP:
                     m_clientcontainer.UserListRsp((Byte[])wParam, System.Convert.ToUInt32(lParam));
                     break;
 
                 //TerminateClApReq
-                case 0x8019:
+                case RTCPDUs_Define.WM_SC_TERMINTATECLAPPREQ:
                     m_clientcontainer.TerminateClAppReq((Byte[])wParam, System.Convert.ToUInt32(lParam));
                     break;
 
                 //CloseMeetingReq
-                case 0x801A:
+                case RTCPDUs_Define.WM_SC_CLOSEMEETINGIND:
                     m_clientcontainer.CloseMeetingInd();
                     break;
                 //UserLogoutRsp
-                case 0x801B:
+                case RTCPDUs_Define.WM_SC_USERLOGOUTREQ:
                     
                     m_clientcontainer.UserLogoutReq();
                     break;
                 //AppListRsp
-                case 0x801C:
+                case RTCPDUs_Define.WM_SC_APPLISTRSP:
                     m_clientcontainer.AppListRsp((Byte[])wParam, System.Convert.ToUInt32(lParam));
                     break;
 
