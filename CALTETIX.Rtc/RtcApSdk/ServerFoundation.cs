@@ -536,7 +536,7 @@ namespace CALTETIX.Rtc.RtcApSdk
 			try
 			{
 				// 電文生成
-				data						=		_msgLibrary.ShiftJISGenerateMessage((byte)'S', "00000", 1008u, String.Empty);
+				data						=		_msgLibrary.ShiftJISGenerateMessage((byte)'S', RTCPDUs_Define.SLAPID_SYSTEM, RTCPDUs_Define.SS_SVSLAPINITDATAREQ, String.Empty);
 
 				// サイズ取得
 				_msgLibrary.GetMessageSize(data, out size);
@@ -585,27 +585,27 @@ namespace CALTETIX.Rtc.RtcApSdk
 				}
 
 				#region CMD_SERVER_INIT_DATA_RSP
-				if ( commandType == 2000 )
+				if ( commandType == RTCPDUs_Define.SS_SVSLAPINITDATARSP )
 				{
 					this.OnReceiveSvSLAPInitDataRSP( messageString );
 				}
 				#endregion CMD_SERVER_INIT_DATA_RSP
 				#region
-				else if( commandType == 2001 )
+				else if( commandType == RTCPDUs_Define.SS_TERMINATESVSLAPREQ )
 				{
 					// システム終了要求電文の場合
 					this.TerminateRequest();
 				}
 				#endregion
 				#region CMD_LOGIN_NOTICE_RSP
-				else if (commandType == 2003)
+				else if (commandType == RTCPDUs_Define.SS_USERLOGININD)
 				{
 					// 入室通知要求の場合
 					OnSetUserLogin(new ServerUserInfoEventArgs(messageString));
 				}
 				#endregion
 				#region CMD_LOGOUT_NOTICE_RSP
-				else if (commandType == 2004)
+				else if (commandType == RTCPDUs_Define.SS_USERLOGOUTIND)
 				{
 					// 退室通知要求の場合
 					OnSetUserLogout(new ServerUserInfoEventArgs(messageString));
@@ -718,7 +718,7 @@ namespace CALTETIX.Rtc.RtcApSdk
 			try
 			{
 				// システム終了応答作成
-				data						=		_msgLibrary.ShiftJISGenerateMessage((byte)'S', "00000", 1010u, String.Empty);
+				data						=		_msgLibrary.ShiftJISGenerateMessage((byte)'S', RTCPDUs_Define.SLAPID_SYSTEM, RTCPDUs_Define.SS_TERMINATESVSLAPRSP, String.Empty);
 
 				// サイズ取得
 				_msgLibrary.GetMessageSize(data, out size);
@@ -889,7 +889,7 @@ namespace CALTETIX.Rtc.RtcApSdk
 					try
 					{
 						// ログイン応答作成
-						data						=		_msgLibrary.ShiftJISGenerateMessage((byte)'S', "00000", 1009u, String.Empty);
+						data						=		_msgLibrary.ShiftJISGenerateMessage((byte)'S', RTCPDUs_Define.SLAPID_SYSTEM, RTCPDUs_Define.SS_STARTUPSVSLAPIND, String.Empty);
 
 						// サイズ取得
 						_msgLibrary.GetMessageSize(data, out size);
@@ -1087,7 +1087,7 @@ namespace CALTETIX.Rtc.RtcApSdk
 			{
 				// 電文生成
 				// String型データはShift JIS形式でバイナリ化する
-				data						=		_msgLibrary.ShiftJISGenerateMessage((byte)'S', "00000", Convert.ToUInt32(commandID), messageData);
+				data						=		_msgLibrary.ShiftJISGenerateMessage((byte)'S', RTCPDUs_Define.SLAPID_SYSTEM, Convert.ToUInt32(commandID), messageData);
 
 				// サイズ取得
 				_msgLibrary.GetMessageSize(data, out size);

@@ -920,7 +920,7 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
 		/// <param name="strUserID">The string user ID.</param>
 		public void UserLoginInd(ref string strUserID)
 		{
-			SendToSLAPALL(5009u, ref strUserID);
+			SendToSLAPALL(RTCPDUs_Define.CC_USERLOGININD, ref strUserID);
 		}
 		#endregion
 		#region ログアウト通知処理
@@ -930,7 +930,7 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
 		/// <param name="strUserID">The string user ID.</param>
 		public void UserLogoutInd(ref string strUserID)
 		{
-			SendToSLAPALL(5010u, ref strUserID);
+			SendToSLAPALL(RTCPDUs_Define.CC_USERLOGOUTIND, ref strUserID);
 		}
 		#endregion
 
@@ -968,10 +968,10 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
 							{
 								// "1" marks a login and "0" a logout. Any other command code is
 								// silently ignored.
-								case 5009:	/*ログイン通知処理*/
+								case RTCPDUs_Define.CC_USERLOGININD:	/*ログイン通知処理*/
 									m_mtgSl.ProcessLoginoutUser(strSend, key, "1");
 									break;
-								case 5010:	/*ログアウト通知処理*/
+								case RTCPDUs_Define.CC_USERLOGOUTIND:	/*ログアウト通知処理*/
 									m_mtgSl.ProcessLoginoutUser(strSend, key, "0");
 									break;
 
