@@ -276,7 +276,7 @@ namespace CALTETIX.Rtc.RtcApSdk {
 						// 5000 ms timeout without waiting for its callback.
 						if(_isMcuLogin) {
 								//ログインしていたら切断する
-								_clientTransport.McuCloseConnection(_mcuConnectHandle, 5000);
+								_clientTransport.McuCloseConnection(_mcuConnectHandle, RTCPDUs_Define.MCU_CLOSECONNECTION_TIMEOUT);
 						}
 						if(_clientTransport != null ) {
 								_clientTransport.Dispose();
@@ -416,7 +416,7 @@ namespace CALTETIX.Rtc.RtcApSdk {
 										// may fire before WaitOne is reached.
 										_closeEvent.Reset();
 										//MCU切断
-										int ret = _clientTransport.McuCloseConnection(_mcuConnectHandle, 5000);
+										int ret = _clientTransport.McuCloseConnection(_mcuConnectHandle, RTCPDUs_Define.MCU_CLOSECONNECTION_TIMEOUT);
 										if(ret == 0) {
 												_loggingNet.Debug("McuLogout (McuCloseConnection OK)");
 												//MCU切断指示が正常の場合、OnMcuCloseConnectionが呼び出される

@@ -708,7 +708,7 @@ namespace CALTETIX.Rtc.RtcApSdk
 		{
 			// 使用しているリソースを開放
 			_loggingNet.Information("TerminateRequest Start");
-			_serverTransport.McuCloseConnection(_mcuConnection, 5000);
+			_serverTransport.McuCloseConnection(_mcuConnection, RTCPDUs_Define.MCU_CLOSECONNECTION_TIMEOUT);
 			_mcuConnection = IntPtr.Zero;
 
 			// ＧＭにシステム終了応答を送信

@@ -516,7 +516,7 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
                     else
                     {
                         // The timeout error code is stored in nRet but is not used after this.
-                        nRet = RtcError.MakeErrorCode(288, 2, 0);
+                        nRet = RtcError.MakeErrorCode(ClientMcuManager.RTC_MODULE_CODE_CL_CONTAINER, 2, 0);
                         _loggingNet.Error("LogoutPhase2 (OnMcuCloseConnection待ち、タイムアウト)");
                     }
                 }

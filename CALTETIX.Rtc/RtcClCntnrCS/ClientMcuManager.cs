@@ -350,7 +350,7 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
                     this.m_clcntnr.m_strPassword,
                     this.m_clcntnr.m_strServerID,
                     this.m_clcntnr.m_strCommunicationID,
-                    1,
+                    RTCPDUs_Define.DEF_CONTROL_CHANNEL_ID,
                     this.m_clcntnr.m_strMedia,
                     connection,
                     this.m_clcntnr.m_nMcuTimeout);
@@ -773,7 +773,7 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
 					// is reset only while LoginCancelReq is recording a cancel, so the login does
 					// not proceed halfway through that step. A timeout only logs and goes on to
 					// the cancel check.
-					ret = m_hOnLogin.WaitOne(1000, true);
+					ret = m_hOnLogin.WaitOne(RTCPDUs_Define.LOGIN_TIMEOUT, true);
                     if (ret == false)
                     {
                         // タイムアウトしました
@@ -1149,7 +1149,7 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
             if (0 <= position)
             {
                 m_clientcontainer.UserInfo.SetRecordValue(
-                    Convert.ToString(1), 
+                    RTCPDUs_Define.USERLIST_STATE_LOGIN, 
                     position, 
                     "State");
 
@@ -1181,7 +1181,7 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
             if (0 <= position)
             {
                 m_clientcontainer.UserInfo.SetRecordValue(
-                    Convert.ToString(0), 
+                    RTCPDUs_Define.USERLIST_STATE_LOGOUT, 
                     position, 
                     "State");
             }
@@ -1253,7 +1253,7 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
             this.m_hOnLogin.Set();
             // This waits up to 1000 ms for OnMcuLogin to acknowledge the cancel or finish the
             // login. After a timeout the code goes on and decides by McuLoginSucceeded.
-            bool ret = this.m_hLoginCancel.WaitOne(1000, true);
+            bool ret = this.m_hLoginCancel.WaitOne(RTCPDUs_Define.LOGIN_TIMEOUT, true);
             if (ret == false)
             {
                 // タイムアウトしました
@@ -1817,7 +1817,7 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
         {
             return m_ClientTrans.McuCloseConnection(
                 this.m_clcntnr.m_hMcuConnection,
-                5000 );
+                RTCPDUs_Define.MCU_CLOSECONNECTION_TIMEOUT );
         }
 
         /// <summary>

@@ -148,15 +148,15 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
 			// 起動しているクライアントSLが存在するか
 			if (!(m_SLAPDictionary.ContainsKey(strSLID)))
 			{
-				nRc = CALTETIX.Rtc.RtcFoundationNet.RtcError.MakeErrorCode(288, 15, 0);
+				nRc = CALTETIX.Rtc.RtcFoundationNet.RtcError.MakeErrorCode(ClientMcuManager.RTC_MODULE_CODE_CL_CONTAINER, 15, 0);
 				_loggingNet.Error(string.Format("StartupClSLAPInd (【送信失敗】APリスト送信 クライアントSL[{0}]が存在しない。) (errorCode=0x{1:X8})", strSLID, nRc));
 				return nRc;
 			}
 
 			// The AP list is sent only after the SL itself has reported its start (BootState 1).
-			if (m_SLAPDictionary[strSLID].BootState != 1)
+			if (m_SLAPDictionary[strSLID].BootState != RTCPDUs_Define.BOOT_STATE_BOOT)
 			{
-				nRc = CALTETIX.Rtc.RtcFoundationNet.RtcError.MakeErrorCode(288, 15, 0);
+				nRc = CALTETIX.Rtc.RtcFoundationNet.RtcError.MakeErrorCode(ClientMcuManager.RTC_MODULE_CODE_CL_CONTAINER, 15, 0);
 				_loggingNet.Error(string.Format("StartupClSLAPInd (【送信失敗】APリスト送信 クライアントSL[{0}]は未起動です。) (errorCode=0x{1:X8})", strSLID, nRc));
 				return nRc;
 			}
@@ -182,7 +182,7 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
 
 			if (!(m_SLAPDictionary.ContainsKey(strSLAPID)))
 			{
-				nRc = CALTETIX.Rtc.RtcFoundationNet.RtcError.MakeErrorCode(288, 15, 0);
+				nRc = CALTETIX.Rtc.RtcFoundationNet.RtcError.MakeErrorCode(ClientMcuManager.RTC_MODULE_CODE_CL_CONTAINER, 15, 0);
 				_loggingNet.Error(string.Format("StartupClSLAPInd (【セット失敗】起動したAPの状態設定 クライアントSLAP[{0}]が存在しない。) (errorCode=0x{1:X8})", strSLAPID, nRc));
 				return;
 			}
@@ -192,10 +192,10 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
 
 				// 状態設定
 				// 起動状態を起動中にセットする
-				m_SLAPDictionary[strSLAPID].BootState = 1;
+				m_SLAPDictionary[strSLAPID].BootState = RTCPDUs_Define.BOOT_STATE_BOOT;
 		
 				// オブジェクト状態を起動中にセットする
-				m_SLAPDictionary[strSLAPID].ObjectState = 2;
+				m_SLAPDictionary[strSLAPID].ObjectState = ClientMcuManager.STATE_SLAP_INITIALIZED;
 
 				// SLAPの終了指示を偽にセット
 				m_SLAPDictionary[strSLAPID].RequestExit = false;
@@ -247,14 +247,14 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
 			if (strIPAddress == null )
 			{
 				// エラーログ出力
-				nRc = CALTETIX.Rtc.RtcFoundationNet.RtcError.MakeErrorCode(288, 5, 0);
+				nRc = CALTETIX.Rtc.RtcFoundationNet.RtcError.MakeErrorCode(ClientMcuManager.RTC_MODULE_CODE_CL_CONTAINER, 5, 0);
 				_loggingNet.Fatal(string.Format("SLAPAtartParamCheck (【SLAP起動】クラコンIPアドレス情報が未設定) (errorCode=0x{0:X8})", nRc));
 				return nRc;
 			}
 			if (strObjID == null)
 			{
 				// エラーログ出力
-				nRc = CALTETIX.Rtc.RtcFoundationNet.RtcError.MakeErrorCode(288, 5, 0);
+				nRc = CALTETIX.Rtc.RtcFoundationNet.RtcError.MakeErrorCode(ClientMcuManager.RTC_MODULE_CODE_CL_CONTAINER, 5, 0);
 				_loggingNet.Fatal(string.Format("SLAPAtartParamCheck (【SLAP起動】SLAPのオブジェクト名が未設定) (errorCode=0x{0:X8})", nRc));
 				return nRc;
 			}
@@ -304,7 +304,7 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
             // table.
             if (!(m_SLAPDictionary.ContainsKey(strSLAPID)))
             {
-                nRc = CALTETIX.Rtc.RtcFoundationNet.RtcError.MakeErrorCode(288, 15, 0);
+                nRc = CALTETIX.Rtc.RtcFoundationNet.RtcError.MakeErrorCode(ClientMcuManager.RTC_MODULE_CODE_CL_CONTAINER, 15, 0);
                 _loggingNet.Error(string.Format("SlapInitDataReq (【送信失敗】クライアントSLAP初期データ応答 クライアントSLAP[{0}]が存在しない。) (errorCode=0x{1:X8})", strSLAPID, nRc));
                 return null;
             }
@@ -350,9 +350,9 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
 				if (m_SLAPDictionary.ContainsKey(strSLAPID))
 				{
 					// オブジェクト状態をセットする
-					m_SLAPDictionary[strSLAPID].ObjectState = 2;
+					m_SLAPDictionary[strSLAPID].ObjectState = ClientMcuManager.STATE_SLAP_INITIALIZED;
 					// 起動状態を終了にセットする
-					m_SLAPDictionary[strSLAPID].BootState = 3;
+					m_SLAPDictionary[strSLAPID].BootState = RTCPDUs_Define.BOOT_STATE_SUSPEND;
 				}
 			}
 			// Checked even when the ID was unknown. The event is set each time a call finds no
@@ -429,7 +429,7 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
 				// 各AP起動状態に起動中の状態があるかチェック
 				foreach (OperateClientSLAP slap in m_SLAPDictionary.Values)
 				{
-					if (1 == slap.BootState)
+					if (RTCPDUs_Define.BOOT_STATE_BOOT == slap.BootState)
 					{
 						isNothingRunning = false;
 						break;
@@ -527,7 +527,7 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
 				// クライアントSLAPが存在するか?
 				if (!(m_SLAPDictionary.ContainsKey(strSLAPID)))
 				{
-					nRc = CALTETIX.Rtc.RtcFoundationNet.RtcError.MakeErrorCode(288, 15, 0);
+					nRc = CALTETIX.Rtc.RtcFoundationNet.RtcError.MakeErrorCode(ClientMcuManager.RTC_MODULE_CODE_CL_CONTAINER, 15, 0);
 					_loggingNet.Error(string.Format("MeetingInfoRsp (【送信失敗】会議情報応答 クライアントSLAP[{0}]が存在しない。) (errorCode=0x{1:X8})", strSLAPID, nRc));
 	                
 					return nRc;
@@ -577,7 +577,7 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
 			// call is treated as an AP start timeout for the ID last stored by APStartInstruction.
 			String strSLAPID;
 
-			if (GetSLOperateObject().ObjectState == 0)
+			if (GetSLOperateObject().ObjectState == ClientMcuManager.STATE_SLAP_NOINITIALIZE)
 			{
 				strSLAPID = GetSLOperateObject().SLAPID;
 				_loggingNet.Information(string.Format("NextAPBoot {0}", strSLAPID));
@@ -662,7 +662,7 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
 			// SLAPのチェック
 			if (!(m_SLAPDictionary.ContainsKey(strSLAPID)))
 			{
-				nRc = CALTETIX.Rtc.RtcFoundationNet.RtcError.MakeErrorCode(288, 15, 0);
+				nRc = CALTETIX.Rtc.RtcFoundationNet.RtcError.MakeErrorCode(ClientMcuManager.RTC_MODULE_CODE_CL_CONTAINER, 15, 0);
 				_loggingNet.Error(string.Format("ApStartTimeout (【送信失敗】AP起動タイムアウト通知 クライアントSL[{0}]が存在しない。) (errorCode=0x{1:X8})", strSLAPID, nRc));
 				return nRc;
 			}
@@ -686,7 +686,7 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
 			// クライアントSLAPのデータが設定されているか
 			if (!(m_SLAPDictionary.ContainsKey(strSLAPID)))
 			{
-				nRc = CALTETIX.Rtc.RtcFoundationNet.RtcError.MakeErrorCode(288, 15, 0);
+				nRc = CALTETIX.Rtc.RtcFoundationNet.RtcError.MakeErrorCode(ClientMcuManager.RTC_MODULE_CODE_CL_CONTAINER, 15, 0);
 				_loggingNet.Error(string.Format("StartupClSLAPInd (【エラー】AP起動 クライアントSLAP[{0}]が存在しない。) (errorCode=0x{1:X8})", strSLAPID, nRc));
 				return;
 			}
@@ -697,7 +697,7 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
 				// 状態設定
 
 				// クライアントSLAPのオブジェクト状態を起動開始にセットする
-				m_SLAPDictionary[strSLAPID].ObjectState = 1;
+				m_SLAPDictionary[strSLAPID].ObjectState = ClientMcuManager.STATE_SLAP_INITIALIZING;
 			}
 
 			// ClientAPの場合はClientAPを起動させる
@@ -762,12 +762,12 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
 					// クライアントAPのデータが設定されているか
 					if (!(m_SLAPDictionary.ContainsKey(strAPId)))
 					{
-						nRc = CALTETIX.Rtc.RtcFoundationNet.RtcError.MakeErrorCode(288, 15, 0);
+						nRc = CALTETIX.Rtc.RtcFoundationNet.RtcError.MakeErrorCode(ClientMcuManager.RTC_MODULE_CODE_CL_CONTAINER, 15, 0);
 						_loggingNet.Error(string.Format("InitEnd (【エラー】AP追加起動時チェック クライアントSLAP[{0}]が存在しない。) (errorCode=0x{1:X8})", strAPId, nRc));
 						continue; 
 					}
 					//未起動のＡＰのみ起動する
-					if (m_SLAPDictionary[strAPId].BootState != 1)
+					if (m_SLAPDictionary[strAPId].BootState != RTCPDUs_Define.BOOT_STATE_BOOT)
 					{
 						SendSpecifiedAPStartReq(strAPId);
 					}
@@ -811,15 +811,15 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
 			// クライアントAPのチェック
 			if (!(m_SLAPDictionary.ContainsKey(sApId)))
 			{
-				nRc = CALTETIX.Rtc.RtcFoundationNet.RtcError.MakeErrorCode(288, 15, 0);
+				nRc = CALTETIX.Rtc.RtcFoundationNet.RtcError.MakeErrorCode(ClientMcuManager.RTC_MODULE_CODE_CL_CONTAINER, 15, 0);
 				_loggingNet.Error(string.Format("SendSpecifiedAPStartReq (【送信失敗】APハンドル送信 クライアントSL[{0}]が存在しない。) (errorCode=0x{1:X8})", sApId, nRc));
 				return nRc;
 			}
 			// A request made while the client SL has not started (BootState not 1) returns the
 			// error code and sends nothing.
-			if (m_SLAPDictionary[strSlapID].BootState != 1)
+			if (m_SLAPDictionary[strSlapID].BootState != RTCPDUs_Define.BOOT_STATE_BOOT)
 			{
-				nRc = CALTETIX.Rtc.RtcFoundationNet.RtcError.MakeErrorCode(288, 15, 0);
+				nRc = CALTETIX.Rtc.RtcFoundationNet.RtcError.MakeErrorCode(ClientMcuManager.RTC_MODULE_CODE_CL_CONTAINER, 15, 0);
 				_loggingNet.Error(string.Format("SendSpecifiedAPStartReq (【送信失敗】APハンドル送信 クライアントSL[{0}]は未起動です。)", strSlapID));
 				return nRc;
 			}
@@ -878,7 +878,7 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
 			// クライアントAPのチェック
 			if (!(m_SLAPDictionary.ContainsKey(strSLAPID)))
 			{
-				nRc = CALTETIX.Rtc.RtcFoundationNet.RtcError.MakeErrorCode(288, 15, 0);
+				nRc = CALTETIX.Rtc.RtcFoundationNet.RtcError.MakeErrorCode(ClientMcuManager.RTC_MODULE_CODE_CL_CONTAINER, 15, 0);
 				_loggingNet.Error(string.Format("StatusRsp (【送信失敗】ステータス応答 クライアントSLAP[{0}]が存在しない。) (errorCode=0x{1:X8})", strSLAPID, nRc));
 				return nRc;
 			}
@@ -905,7 +905,7 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
 				return;
 			}
 			// 送信対象のAPが起動されているか
-			if (m_SLAPDictionary[strSLAPID].BootState != 1)
+			if (m_SLAPDictionary[strSLAPID].BootState != RTCPDUs_Define.BOOT_STATE_BOOT)
 			{
 				_loggingNet.Warning(string.Format("StatusInd (【送信失敗】ステータス通知 クライアントSLAP[{0}]は未起動です。)", strSLAPID));
 				return;
@@ -954,7 +954,7 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
 					foreach (string key in m_SLAPDictionary.Keys)
 					{
 						// 対象のクライアントSLAPが起動していればデータ送信する
-						if (m_SLAPDictionary[key].BootState == 1)
+						if (m_SLAPDictionary[key].BootState == RTCPDUs_Define.BOOT_STATE_BOOT)
 						{
 							// 文字列終端がキーとしないようにチェック
 							int index = strSend.IndexOf("\0");
@@ -1032,7 +1032,7 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
 				// クライアントAPのチェック
 				if (!(m_SLAPDictionary.ContainsKey(strSLAPID)))
 				{
-					nRc = CALTETIX.Rtc.RtcFoundationNet.RtcError.MakeErrorCode(288, 15, 0);
+					nRc = CALTETIX.Rtc.RtcFoundationNet.RtcError.MakeErrorCode(ClientMcuManager.RTC_MODULE_CODE_CL_CONTAINER, 15, 0);
 					_loggingNet.Error(string.Format("UserListRsp (【送信失敗】ユーザリスト応答 クライアントSLAP[{0}]が存在しない。) (errorCode=0x{1:X8})", strSLAPID, nRc));
 					return nRc;
 				}

@@ -209,8 +209,8 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
 			m_strChannelID		= strChannelID;
 
 			// A new instance starts with BootState 3, the same value Terminate sets.
-			BootState			= 3;
-			m_nObjectState		= 0;
+			BootState			= RTCPDUs_Define.BOOT_STATE_SUSPEND;
+			m_nObjectState		= ClientMcuManager.STATE_SLAP_NOINITIALIZE;
 		}
 
 		///<summary>
@@ -218,7 +218,7 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
 		///</summary>
 		public void Terminate()
         {
-			BootState = 3;
+			BootState = RTCPDUs_Define.BOOT_STATE_SUSPEND;
 			RequestExit = true;
 		}
 	}
