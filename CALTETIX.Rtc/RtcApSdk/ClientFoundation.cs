@@ -65,13 +65,13 @@ namespace CALTETIX.Rtc.RtcApSdk {
 
 				//ログ情報
 				private string _logFileName = String.Empty;
-				private int _logLevel = 4;		// logger出力レベル
+				private int _logLevel = RTCPDUs_Define.RTCLOG_DEFAULT_LOGLEVEL;	// logger出力レベル
 				private int _logBackupHour = 0;		// logger出力ファイルのバックアップ時間
-				private int _logSizeMax = 10000000;		// logger出力ファイルの最大サイズ
-				private int _logLineMax = 100000;		// logger出力ファイルの最大行数
+				private int _logSizeMax = RTCPDUs_Define.RTCLOG_DEFAULT_LOGSIZEMAX;	// logger出力ファイルの最大サイズ
+				private int _logLineMax = RTCPDUs_Define.RTCLOG_DEFAULT_LOGLINEMAX;	// logger出力ファイルの最大行数
 				private bool _logFileMode = true;		// logger出力方式(真：別スレッド、偽：同スレッド)
-				private int _logQueueSize = 1000000;	// loggerキューのサイズ
-				private int _logRetryMax = 102400;		// loggerキューが最大サイズ以上になった場合の、出力保持しておく最大サイズ
+				private int _logQueueSize = RTCPDUs_Define.RTCLOG_DEFAULT_LOGQUEUESIZE;	// loggerキューのサイズ
+				private int _logRetryMax = RTCPDUs_Define.RTCLOG_DEFAULT_LOGRETRYMAX;	// loggerキューが最大サイズ以上になった場合の、出力保持しておく最大サイズ
 
 				//他ログ情報
 				private string _logFunctionName = "RtcApSdk";

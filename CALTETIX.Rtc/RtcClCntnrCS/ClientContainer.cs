@@ -228,7 +228,7 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
         /// Defaults to 4 until LogLevel is set; the setter pushes the level to the logger and all
         /// three managers.
         /// </summary>
-        private int m_logLevel = 4;
+        private int m_logLevel = RTCPDUs_Define.RTCLOG_DEFAULT_LOGLEVEL;
         /// <summary>
         /// ログレベル
         /// </summary>

@@ -257,7 +257,7 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
         /// <summary>
         /// アプリケーション固有詳細ログの出力レベル
         /// </summary>
-        private int m_logLevel = 4;
+        private int m_logLevel = RTCPDUs_Define.RTCLOG_DEFAULT_LOGLEVEL;
 
         /// <summary>
         /// アプリケーション固有詳細ログの出力レベル

@@ -37,7 +37,7 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
 		/// <summary>
 		/// The m_log level
 		/// </summary>
-		private int m_logLevel = 4;
+		private int m_logLevel = RTCPDUs_Define.RTCLOG_DEFAULT_LOGLEVEL;
 
 		#endregion
 

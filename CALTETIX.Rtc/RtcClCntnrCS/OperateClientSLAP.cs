@@ -167,7 +167,7 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
                 m_nBootFlag = value;
             }
         }
-        private int m_logLevel = 4;
+        private int m_logLevel = RTCPDUs_Define.RTCLOG_DEFAULT_LOGLEVEL;
         public int LogLevel
         {
             get
@@ -269,7 +269,7 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
         private const int STATUSIND_TIME_USERID = 0;
 
         // Logging関連
-        private int m_logLevel = 4;
+        private int m_logLevel = RTCPDUs_Define.RTCLOG_DEFAULT_LOGLEVEL;
         public int LogLevel
         {
             get

@@ -58,15 +58,15 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
         /// <summary>
         /// ログ出力レベル
         /// </summary>
-        internal int m_logLevel = 4;
+        internal int m_logLevel = RTCPDUs_Define.RTCLOG_DEFAULT_LOGLEVEL;
         /// <summary>
         /// バックアップログファイルサイズ上限
         /// </summary>
-        internal int m_fileSizeMax = 1000 * 10000;
+        internal int m_fileSizeMax = RTCPDUs_Define.RTCLOG_DEFAULT_LOGSIZEMAX;
         /// <summary>
         /// バックアップログファイル出力行数上限
         /// </summary>
-        internal int m_lineNoMax = 10 * 10000;
+        internal int m_lineNoMax = RTCPDUs_Define.RTCLOG_DEFAULT_LOGLINEMAX;
         /// <summary>
         /// バックアップログファイル生成周期
         /// </summary>
@@ -78,20 +78,20 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
         /// <summary>
         /// ログ退避キューサイズ
         /// </summary>
-        internal int m_queueSizeMax = 100 * 10000;
+        internal int m_queueSizeMax = RTCPDUs_Define.RTCLOG_DEFAULT_LOGQUEUESIZE;
         /// <summary>
         /// ログ退避バッファ最大値
         /// </summary>
-        internal int m_retryMax = 1024 * 100;
+        internal int m_retryMax = RTCPDUs_Define.RTCLOG_DEFAULT_LOGRETRYMAX;
         /// <summary>
         /// ＭＣＵ接続プロトコル
         /// </summary>
-        internal uint m_nMcuProtocol = 1;
+        internal uint m_nMcuProtocol = RTCPDUs_Define.MCU_DEFAULT_PROTOCOL;
         /// <summary>
         /// ＭＣＵタイムアウト監視時間
         /// 50000mSec(50秒)を標準で設定
         /// </summary>
-        internal uint m_nMcuTimeout = 50000;
+        internal uint m_nMcuTimeout = RTCPDUs_Define.MCU_DEFAULT_TIMEOUT;
         /// <summary>
         /// ＭＣＵ再試行すべき処理数
         /// </summary>
@@ -104,7 +104,7 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
         /// SLAPブートタイムアウト監視時間
         /// 60000mSec(60秒)を標準で設定
         /// </summary>
-        internal uint m_nSLAPBootTimeout = 60000;
+        internal uint m_nSLAPBootTimeout = RTCPDUs_Define.SLAP_DEFAULT_BOOTTIMEOUT;
         /// <summary>
         /// ワンタイムパスワード
         /// </summary>
