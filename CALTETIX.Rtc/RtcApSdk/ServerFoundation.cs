@@ -821,13 +821,13 @@ namespace CALTETIX.Rtc.RtcApSdk
 			try
 			{
 				byte					protocol					= 0;
-				string					cp_userID					= String.Empty;
+				string					slapID						= String.Empty;
 				uint					commandType					= 0;
 				uint					dataLength					= 0;
 				byte[]					receiveData					= null;
 				bool					retc						= false;
 
-				retc = _msgLibrary.InterpretMessage(buffer, size, out protocol, out cp_userID, out commandType, out dataLength, out receiveData);
+				retc = _msgLibrary.InterpretMessage(buffer, size, out protocol, out slapID, out commandType, out dataLength, out receiveData);
 
 				// 待ち受けたデータを通知
 				OnSetReceiveData(new SetReceivedDataEventArgs(Convert.ToInt32(commandType), receiveData));

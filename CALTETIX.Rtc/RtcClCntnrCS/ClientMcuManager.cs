@@ -330,17 +330,17 @@ namespace CALTETIX.Rtc.RtcClCntnrCS
                 string strMcuProtocol = string.Format("{0}", m_clcntnr.m_nUseMcuProtocol);
                 string strMcuPort = string.Format("{0}", m_clcntnr.m_nUseMcuPort);
 
-                List<string> lst = new List<string>();
+                List<string> mcuInfoRecord = new List<string>();
                 // The record order here must match the McuInfo columns.
-                lst.Add(m_clcntnr.m_strUseMcuAddress);
-                lst.Add(strMcuPort);
-                lst.Add(m_clcntnr.m_strPassword);
-                lst.Add(strMcuProtocol);
-                lst.Add(m_clcntnr.m_strMedia);
-                lst.Add(m_clcntnr.m_strMCUProxy);
-                lst.Add(strTimeout);
+                mcuInfoRecord.Add(m_clcntnr.m_strUseMcuAddress);
+                mcuInfoRecord.Add(strMcuPort);
+                mcuInfoRecord.Add(m_clcntnr.m_strPassword);
+                mcuInfoRecord.Add(strMcuProtocol);
+                mcuInfoRecord.Add(m_clcntnr.m_strMedia);
+                mcuInfoRecord.Add(m_clcntnr.m_strMCUProxy);
+                mcuInfoRecord.Add(strTimeout);
 
-                this.m_clientcontainer.McuInfo.AppendRecord(lst.ToArray());
+                this.m_clientcontainer.McuInfo.AppendRecord(mcuInfoRecord.ToArray());
 
                 //---------------------------------------------------------------
                 // MCUにログインを行なう。
